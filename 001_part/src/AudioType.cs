@@ -1,0 +1,11 @@
+#pragma warning disable 1591
+
+/// <summary>
+/// Audio channel: music, ambience, or sound effects.
+/// </summary>
+public enum AudioType
+{
+	BGM,
+	AMB,
+	SFX
+}

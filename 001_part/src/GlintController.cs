@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Timers;
+
+/// <summary>
+/// Has no members of its own.
+/// </summary>
+public class GlintController : MonoBehaviour
+{
+
+}

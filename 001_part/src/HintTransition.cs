@@ -1,0 +1,10 @@
+#pragma warning disable 1591
+
+public enum HintTransition
+{
+	/// <summary>
+	/// How a hint appears: all at once or gradually.
+	/// </summary>
+	Burst,
+	Smooth
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SaveGameSettingsOnExit : MonoBehaviour {
+	
+	/// <summary>
+	/// Settings are saved only on a normal quit.
+	/// </summary>
+	void OnApplicationQuit () {
+		Debug.Log("Quit detected. Saving Game Settings.");
+		GameSettings.SaveSettings();
+	}
+}
