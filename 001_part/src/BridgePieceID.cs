@@ -10,5 +10,11 @@ public enum BridgePieceID
 	BridgePiece3 = 2,
 	BridgePiece4 = 3,
 	BridgePiece5 = 4,
-	BridgePiece6 = 5
+	BridgePiece6 = 5,
+	MarshmallowWithToothpicks = 0,
+	VerticalTwoToothpicksOneMarshMallow = 1,
+	CornerToothpicksOneMarshmallow = 2,
+	UpsideDownT = 3,
+	TPlus = 4,
+	MirroredL = 5
 }

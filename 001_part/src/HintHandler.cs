@@ -32,7 +32,7 @@ public class HintHandler : MonoBehaviour
         GameObject[] _hints = GameObject.FindGameObjectsWithTag("HintParticle");
         foreach (GameObject _h in _hints)
         {
-            HintAnimationController _i = _h.GetComponent<HintAnimationController>();
+            HintParticleController _i = _h.GetComponent<HintParticleController>();
 
             if (_i != null)
             {
@@ -119,7 +119,7 @@ public class HintHandler : MonoBehaviour
 
         if (interacttip != null)
         {
-            HintAnimationController _hAC = _hint.GetComponent<HintAnimationController>();
+            HintParticleController _hAC = _hint.GetComponent<HintParticleController>();
             if (_hAC != null)
             {
                 _hAC.m_interactTip = interacttip;

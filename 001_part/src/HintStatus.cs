@@ -89,8 +89,8 @@ public class HintStatus : MonoBehaviour, IProfileDependent, IDifficultyListener
 			// While a puzzle is active the write goes to the puzzle and CurBarTime is left
 			// untouched, so reading Fullness straight after setting it need not return the value
 			// written.
-			if (PuzzleBase.ActivePuzzle) {
-				PuzzleBase.ActivePuzzle.HintFillFactor = value;
+			if (Puzzle.ActivePuzzle) {
+				Puzzle.ActivePuzzle.HintFillFactor = value;
 			} else {
 				CurBarTime = Mathf.Clamp01(value);
 			}

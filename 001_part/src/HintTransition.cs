@@ -6,5 +6,6 @@ public enum HintTransition
 	/// How a hint appears: all at once or gradually.
 	/// </summary>
 	Burst,
+	Step = Burst,
 	Smooth
 }

@@ -7,5 +7,7 @@ public enum InventoryItemGlowType
 	/// </summary>
 	None,
 	Available,
-	Locked
+	Locked,
+	AddTab = 1, // AddTab and RemoveTab: the glow kinds InventoryItemGlowController reads per meta state
+	RemoveTab = 2
 }

@@ -6,5 +6,6 @@ public enum OnGUITextImagePlacement
 	/// Whether the image sits above or below the text.
 	/// </summary>
 	ABOVE,
+	LEFT = ABOVE,
 	BELOW
 }

@@ -2,6 +2,10 @@ using UnityEngine;
 
 public class SaveGameSettingsOnExit : MonoBehaviour {
 	
+	void Start () {
+		GameSettings.LoadSettings();
+	}
+	
 	/// <summary>
 	/// Settings are saved only on a normal quit.
 	/// </summary>

@@ -47,7 +47,7 @@ public class SubtitleAction : Action
 			{
 				// Bottom subtitles with bars and no audio take their timing from events, so every
 				// line's end time is forced to 5 seconds.
-				if ( m_subtitle[ 0 ].DisplayPosition == DisplayPosition.Bottom
+				if ( m_subtitle[ 0 ].DisplayPosition == SubtitlePosition.Bottom
 				     && m_subtitle[ 0 ].audioClip == null
 				     && m_subtitle[ 0 ].ShowBars 
 				     && m_subtitle[ 0 ].HideBars )

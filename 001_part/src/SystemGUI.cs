@@ -115,7 +115,7 @@ public class SystemGUI : MonoBehaviour
 		}
 	}
 	
-	public static void SetStateStack(string[] newStack)
+	public static void SetStateStack(params string[] newStack)
 	{
 		if (s_instance)
 		{

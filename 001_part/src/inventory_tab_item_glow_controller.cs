@@ -1,15 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// None means no glow change. AddTab and RemoveTab are the glow kinds read per meta state.
-/// </summary>
-public enum InventoryItemGlowType {
-	None,
-	AddTab,
-	RemoveTab
-}
-
 public class InventoryItemGlowController : MonoBehaviour, IMetaStateControlled {
 
 	public InventoryItem m_inventoryItem = null;

@@ -1,0 +1,22 @@
+// Stand-in for the publisher library's build setting (LORVOZALibSettings.EnableLORVOZALib).
+// Enabled: this build ships the library's Android bridge (002_part galdevex_lorvoza.cs) with exactly
+// the services the flag gates (ads, more games, privacy, terms, analytics), SystemGUI carries the
+// list of menu modes that show ads, and Support, rating and tutorial code call the library
+// unconditionally. The flag unlocks no content.
+public static class LORVOZALibSettings
+{
+	// Data ---
+
+	private static bool s_enableLORVOZALib = true;
+
+	// Properties ---
+
+	/// <summary>
+	/// True in this build. The setter is for tests only: no game code, setting or start sets it.
+	/// </summary>
+	public static bool EnableLORVOZALib
+	{
+		get { return s_enableLORVOZALib; }
+		set { s_enableLORVOZALib = value; }
+	}
+}

@@ -1,0 +1,154 @@
+// Part of the stand-in for the Unity engine: Component, Behaviour, MonoBehaviour, ScriptableObject.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityStandIn;
+
+namespace UnityEngine
+{
+  public class Component : Object
+  {
+    internal GameObject m_gameObject;
+
+    public GameObject gameObject { get { return m_gameObject; } }
+    public Transform transform { get { return m_gameObject != null ? m_gameObject.transform : null; } }
+    public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+
+    public Renderer renderer { get { return GetComponent<Renderer>(); } }
+    public Animation animation { get { return GetComponent<Animation>(); } }
+    public Collider collider { get { return GetComponent<Collider>(); } }
+    public Camera camera { get { return GetComponent<Camera>(); } }
+    public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+    public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+    public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+    public GUIText guiText { get { return GetComponent<GUIText>(); } }
+
+    public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
+    public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+    public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
+    public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
+    public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
+    public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
+    public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
+    public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
+
+    public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
+    public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
+    public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
+    public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
+    public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
+    public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
+    public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
+    public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
+
+    /// <summary>Engine components (animation, audio, particles) advance here once a frame.</summary>
+    internal virtual void EngineUpdate() { }
+
+    /// <summary>Called on an Instantiate copy after its fields were copied, to give it its own containers.</summary>
+    internal virtual void AfterCopy() { }
+
+    internal bool IsRunning
+    {
+      get
+      {
+        if (!IsAlive || m_gameObject == null || !m_gameObject.ActiveInHierarchy) return false;
+        Behaviour b = this as Behaviour;
+        return b == null || b.enabled;
+      }
+    }
+  }
+
+  public class Behaviour : Component
+  {
+    internal bool m_enabled = true;
+
+    public bool enabled
+    {
+      get { return m_enabled; }
+      set
+      {
+        if (m_enabled == value) return;
+        m_enabled = value;
+        if (this is MonoBehaviour mb && mb.m_awoken && m_gameObject != null && m_gameObject.ActiveInHierarchy)
+        {
+          if (value) Host.Invoke(mb, "OnEnable");
+          else Host.Invoke(mb, "OnDisable");
+        }
+      }
+    }
+  }
+
+  public class MonoBehaviour : Behaviour
+  {
+    internal bool m_awoken;
+    internal bool m_started;
+    internal bool m_enabledCalled;
+    internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+
+    public bool useGUILayout { get; set; } = true;
+
+    public Coroutine StartCoroutine(IEnumerator routine)
+    {
+      return Host.StartCoroutine(this, routine, null);
+    }
+
+    public Coroutine StartCoroutine(string methodName)
+    {
+      return StartCoroutine(methodName, null);
+    }
+
+    public Coroutine StartCoroutine(string methodName, object value)
+    {
+      System.Reflection.MethodInfo m = Host.FindMethod(GetType(), methodName, value != null);
+      if (m == null)
+      {
+        Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+        return null;
+      }
+      IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { value } : null);
+      return Host.StartCoroutine(this, routine, methodName);
+    }
+
+    public void StopCoroutine(string methodName)
+    {
+      foreach (Coroutine c in m_coroutines.ToArray())
+        if (c.m_methodName == methodName) c.Stop();
+    }
+
+    public void StopCoroutine(IEnumerator routine)
+    {
+      foreach (Coroutine c in m_coroutines.ToArray())
+        if (c.m_routine == routine) c.Stop();
+    }
+
+    public void StopCoroutine(Coroutine routine)
+    {
+      if (routine != null) routine.Stop();
+    }
+
+    public void StopAllCoroutines()
+    {
+      foreach (Coroutine c in m_coroutines.ToArray()) c.Stop();
+    }
+
+    public static void print(object message) { Debug.Log(message); }
+  }
+
+  public class ScriptableObject : Object
+  {
+    public ScriptableObject() { Host.RegisterScriptableObject(this); }
+
+    public static T CreateInstance<T>() where T : ScriptableObject
+    {
+      return (T)CreateInstance(typeof(T));
+    }
+
+    public static ScriptableObject CreateInstance(Type type)
+    {
+      ScriptableObject so = (ScriptableObject)Cloner.CreateInstance(type);
+      Host.Invoke(so, "Awake");
+      Host.Invoke(so, "OnEnable");
+      return so;
+    }
+  }
+}
