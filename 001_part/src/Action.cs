@@ -41,8 +41,8 @@ public abstract class Action : ActionQueueElement
 	}
 
 	/// <summary>
-	/// True for actions that are a presentation by nature and so always hold the queue, whatever
-	/// m_wait says.
+	/// True for actions that are a presentation by nature: they always hold the queue, whatever
+	/// m_wait says, and while one plays the sequence can be skipped.
 	/// </summary>
 	public virtual bool AlwaysWaits
 	{

@@ -11,8 +11,9 @@ using System.Collections.Generic;
 /// element that Consumes the lock (a save) drops it, or until the run ends; a later element that
 /// Requires the lock takes it again.
 ///
-/// Skipping: once the run has had to wait on an action it counts as a skippable sequence
-/// (SkipManager, SkipButton) until it ends. On a skip, the actions already started are told
+/// Skipping: once the run has had to wait on an action that always waits (a presentation such as
+/// WaitForSecondsAction, not a state change's crossfade or a tab switch) it counts as a skippable
+/// sequence (SkipManager, SkipButton) until it ends. On a skip, the actions already started are told
 /// SkipWhilePlaying or SkipPostPlay, and each action reached afterwards gets Skip instead of
 /// being played, until an action calls StopSkipping. A skipped save still saves, so the lock state
 /// after it does not depend on skipping.
@@ -42,14 +43,6 @@ public class ActionProcessor
 	}
 
 	// Properties ----------------------------------------------------------------
-
-	internal bool Skipping
-	{
-		get
-		{
-			return m_skipping;
-		}
-	}
 
 	/// <summary>
 	/// False once the queue of this run has been destroyed, which ends the run with it.
@@ -169,7 +162,10 @@ public class ActionProcessor
 					// A skipped action is waited on only when it stopped the skipping itself.
 					if ( running != null && action.Waits && !m_skipping && action.IsPlaying )
 					{
-						BecomeSkippable();
+						if ( action.AlwaysWaits )
+						{
+							BecomeSkippable();
+						}
 						yield return running;
 					}
 				}

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Knows which scripted sequences can be skipped right now: an ActionQueue run becomes skippable
-/// once it has to wait on an action, and stays so until it ends. The SkipButton is shown while
-/// there is one. A skip is refused while a SkippableLockout is active.
+/// once it has to wait on an action that always waits (a presentation), and stays so until it
+/// ends. The SkipButton is shown while there is one. A skip is refused while a SkippableLockout is
+/// active.
 /// </summary>
 public static class SkipManager
 {
