@@ -17,10 +17,13 @@ public class ClockTarget : MonoBehaviour {
 	public float m_fadeInTime = 0.45f;
 	public float m_fadeOutTime = 0.45f;
 	
+	// The puzzle's Start asks IsWin, and may run before this Start.
+	void Awake () {
+		m_stateVC = new StateVariableChecker(m_stateVar);
+	}
+	
 	// Use this for initialization
 	void Start () {
-		
-		m_stateVC = new StateVariableChecker(m_stateVar);
 		
 		// Starts fully transparent; targets peak at alpha 0.5.
 		gameObject.renderer.material.color = new Color(0.5f,0.5f,0.5f,0);

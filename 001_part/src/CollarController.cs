@@ -125,6 +125,11 @@ public class CollarController : Puzzle, IStateListener
 
 		// Always call base.Start() last
 		base.Start();
+		// A puzzle already active on load shows its pattern at once.
+		if (Active)
+		{
+			StartCoroutine("ShowPattern");
+		}
 	}
 	
 	protected override void OnDestroy()

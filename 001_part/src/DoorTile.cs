@@ -74,15 +74,13 @@ public class DoorTile : MonoBehaviour
                 }
             }
         }
-        // The reset runs here rather than in ResetWin; it also mutes sounds afterwards, so a reset
-        // tile stays silent when it is later won.
+        // The reset runs here rather than in ResetWin.
         if (m_mustResetWin)
         {
             if (IsWin())
             {
                 m_tileStateBool.Value = false;
                 m_winSprite.renderer.enabled = false;
-                SoundsActive = false;
             }
             m_mustResetWin = false;
         }

@@ -182,6 +182,7 @@ public partial class LocalText : MonoBehaviour
     // The dictionaries must be copied to persistent data before any scene reads text, which is why
     // the next scene loads only after the copy.
     yield return StartCoroutine(CopyDictionariesAsync());
+    LoadText();
     yield return null;
     Node.LoadNode(m_nextScene);
   }

@@ -116,8 +116,8 @@ public class MirrorFlowerParentPuzzle : Puzzle, IStateListener
     }
 
     /// <summary>
-    /// A win only deactivates the puzzle; no completion coroutine is started here. An empty m_toWin
-    /// counts as a win at once.
+    /// A win deactivates the puzzle and starts its completion. An empty m_toWin counts as a win at
+    /// once.
     /// </summary>
     public void CheckWin()
     {
@@ -134,6 +134,7 @@ public class MirrorFlowerParentPuzzle : Puzzle, IStateListener
         if (bWin)
         {
             Active = false;
+            StartCoroutine(OnCompleted());
         }
 	}
 }

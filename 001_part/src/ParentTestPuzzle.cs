@@ -68,8 +68,7 @@ public class ParentTestPuzzle: Puzzle, IStateListener
 	{
 		Active = false;
 		
-		if(m_actionQueueOnCompleted)
-			m_actionQueueOnCompleted.StartActionQueue();
+		StartCoroutine(OnCompleted());
 	}
 	#endregion	
 }

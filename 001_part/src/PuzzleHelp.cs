@@ -33,11 +33,11 @@ public class PuzzleHelp : Button3D
 	void UpdateDisplay()
 	{
 		if (gameObject.active) {
-			// The button is hidden only by offsetting it; nothing here moves it back to
-			// m_originalPosition.
 			if (RegisteredPuzzle == null || !RegisteredPuzzle.HelpAvailable) {
 				// Hide the button by moving it 500 units aside.
 				transform.position = m_originalPosition + Vector3.right * 500.0f;
+			} else {
+				transform.position = m_originalPosition;
 			}
 		}
 	}

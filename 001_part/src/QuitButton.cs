@@ -18,4 +18,9 @@ public class QuitButton : MonoBehaviour
 			SystemGUI.PushState("main/confirmQuit");
 		}
 	}
+
+	protected void Awake()
+	{
+		m_menu.menu.AddButton(Button, m_menu.drawOrder);
+	}
 }

@@ -27,4 +27,9 @@ public class TellFriendButton : MonoBehaviour
 			LORVOZALib.SendFriendTell();
 		}
 	}
+
+	protected void Awake()
+	{
+		m_menu.menu.AddButton(Button, m_menu.drawOrder);
+	}
 }

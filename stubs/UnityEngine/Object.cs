@@ -153,6 +153,9 @@ namespace UnityEngine
           root.transform.localRotation = srcRoot.transform.rotation;
         }
         root.transform.localScale = srcRoot.transform.localScale;
+        // As Unity: the copy's behaviours wake (Awake, OnEnable) once the whole copy is made.
+        foreach (GameObject g in created)
+          foreach (Component c in g.m_components.ToArray()) Host.ComponentAdded(c);
       }
       finally { Host.EndDeferredAwake(); }
 

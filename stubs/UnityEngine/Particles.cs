@@ -109,7 +109,8 @@ namespace UnityEngine
     /// <summary>True while it still has particles or will emit more.</summary>
     public new bool IsAlive() { return m_ages.Count > 0 || Emitting; }
 
-    bool Emitting { get { return m_playing && enableEmission && (m_loop || m_time < m_duration); } }
+    // A system that plays on awake is playing from the moment it is made (Unity), before its first update.
+    bool Emitting { get { return (m_started ? m_playing : m_playOnAwake) && enableEmission && (m_loop || m_time < m_duration); } }
 
     internal override void EngineUpdate()
     {

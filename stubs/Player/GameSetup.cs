@@ -1,0 +1,619 @@
+// The start of the game as Unity's scenes and assets would hold it: the scenes the Player loads (boot,
+// title, the first level, extras), the Resources prefabs Node.Awake instantiates (EngineTitleInitPrefabs,
+// PlatformTitleInitPrefabs, TitleInitPrefabs, GameInitPrefabs) and the build-settings assets the game
+// loads from Resources. Objects and field values only, set the way a scene load sets serialized fields;
+// the game's own classes do everything else. Public, so the tests build the same start.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityStandIn;
+
+public static class GameSetup
+{
+  // Scene names ---------------------------------------------------------------
+
+  /// <summary>First scene: copies the translation files (LocalText), then loads the title.</summary>
+  public const string BootScene = "boot";
+  /// <summary>The title scene (SystemGUI.m_titleSceneName; FocusWatch never pauses in it).</summary>
+  public const string TitleScene = "title";
+  /// <summary>PlayButton.m_startScene: the first level, a scene with only its Node and camera here.</summary>
+  public const string StartScene = "Intro";
+  /// <summary>PlayButton/CreditsButton.m_creditsScene (not registered here: an empty scene).</summary>
+  public const string CreditsScene = "credits";
+  /// <summary>ExtrasButton.m_extrasScene: the extras scene with its ExtrasController.</summary>
+  public const string ExtrasScene = "extras";
+
+  /// <summary>Title delay before the main menu (TitleScreenLauncher.m_delayBeforeMenuAppears).</summary>
+  public const float MenuDelay = 0.5f;
+  /// <summary>SystemGUI.m_guiTransitionDuration: each half of a menu fade.</summary>
+  public const float GuiTransition = 0.15f;
+
+  // Assets of the last Register (fresh each time) --------------------------------
+
+  /// <summary>StateManager.m_profileLocationVar, also PlayButton's and BonusChapterButton's.</summary>
+  public static StateString LocationVar { get; private set; }
+  public static StateInt HOSeedVar { get; private set; }
+  public static StateBool TrueVar { get; private set; }
+  /// <summary>Standard edition complete (PlayButton.m_SECompleteVar).</summary>
+  public static StateBool SECompleteVar { get; private set; }
+  public static StateBool CECompleteVar { get; private set; }
+  public static StateBool CEChapterBegunVar { get; private set; }
+  /// <summary>Subtitles.ShowDialog.</summary>
+  public static StateBool ShowDialogVar { get; private set; }
+  /// <summary>The completers the shipped challenge graph (Resources/ChallengeGraph, read by StaticInit) names.</summary>
+  public static StateBool[] ChallengeVars { get; private set; }
+
+  /// <summary>The collector's-edition option: given true by the build layer's option set (BuildLayerOptions).</summary>
+  public static OptionBool CollectorsEditionOption { get; private set; }
+
+  public static GUISkin Skin { get; private set; }
+
+  public static AudioClip TitleMusic { get; private set; }
+  public static AudioClip IntroMusic { get; private set; }
+  public static AudioClip IntroAmbience { get; private set; }
+  /// <summary>SettingsMenu.m_adjustVolumeNoise.</summary>
+  public static AudioClip AdjustVolumeNoise { get; private set; }
+  public static AudioClip TransitionSound { get; private set; }
+
+  /// <summary>
+  /// Called with the SystemGUI prefab's root before the prefab is finished, so other parts (e.g. the
+  /// extras modules) can add their menu modules and buttons where SystemGUI.Start collects them. Used by
+  /// the next Register only (it clears it).
+  /// </summary>
+  public static Action<GameObject> ExtendSystemGUI;
+
+  static Action<GameObject> s_extendSystemGUI;
+
+  // Registration --------------------------------------------------------------
+
+  /// <summary>Registers everything with the stand-in (after Host.Reset): assets, prefabs and scenes.</summary>
+  public static void Register()
+  {
+    s_extendSystemGUI = ExtendSystemGUI;
+    ExtendSystemGUI = null;
+    MakeAssets();
+
+    RegisterBuildSetting(MakeLocalizationSettings(LocalizationMode.Development, true, "English", "English", "French"));
+    RegisterBuildSetting(MakeProfileSettings(true));
+    RegisterBuildSetting(MakeBuildLayerOptions());
+    RegisterBuildSetting(ScriptableObject.CreateInstance<OptionDebugSettings>());
+
+    RegisterPrefab("EngineTitleInitPrefabs/StateManager", BuildStateManager);
+    RegisterPrefab("EngineTitleInitPrefabs/AudioManager", BuildAudioManager);
+    RegisterPrefab("EngineTitleInitPrefabs/DifficultyManager", BuildDifficultyManager);
+    RegisterPrefab("EngineTitleInitPrefabs/CursorController", BuildCursorController);
+    RegisterPrefab("EngineTitleInitPrefabs/HybridInput", BuildHybridInput);
+    RegisterPrefab("EngineTitleInitPrefabs/FullscreenFader", BuildFullscreenFader);
+    RegisterPrefab("EngineTitleInitPrefabs/SkippableLockout", BuildSkippableLockout);
+    RegisterPrefab("EngineTitleInitPrefabs/TransitionSounds", BuildTransitionSounds);
+    RegisterPrefab("EngineTitleInitPrefabs/PopupMessageDisplay", BuildPopupMessageDisplay);
+    RegisterPrefab("EngineTitleInitPrefabs/SaveGameSettingsOnExit", BuildSaveGameSettingsOnExit);
+    RegisterPrefab("EngineTitleInitPrefabs/ErrorDisplay", BuildErrorDisplay);
+    RegisterPrefab("PlatformTitleInitPrefabs/Platform", BuildPlatform);
+    RegisterPrefab("TitleInitPrefabs/SystemGUI", BuildSystemGUI);
+    RegisterPrefab("GameInitPrefabs/Subtitles", BuildSubtitles);
+
+    Host.RegisterScene(BootScene, BuildBootScene);
+    Host.RegisterScene(TitleScene, BuildTitleScene);
+    Host.RegisterScene(StartScene, BuildStartScene);
+    Host.RegisterScene(ExtrasScene, BuildExtrasScene);
+  }
+
+  /// <summary>Loads the first scene, as the player starts scene 0.</summary>
+  public static void Start()
+  {
+    Host.LoadFirstScene(BootScene);
+  }
+
+  /// <summary>Registers a build-settings asset where BuildSettings&lt;T&gt; loads it: Resources/Build Settings/&lt;type&gt;.</summary>
+  public static void RegisterBuildSetting(ScriptableObject settings)
+  {
+    Host.RegisterAsset("Build Settings/" + settings.GetType().ToString(), settings);
+  }
+
+  public static LocalizationSettings MakeLocalizationSettings(LocalizationMode mode, bool detectLanguage, string defaultLanguage, params string[] languages)
+  {
+    LocalizationSettings settings = ScriptableObject.CreateInstance<LocalizationSettings>();
+    settings.name = "LocalizationSettings";
+    Host.SetField(settings, "m_mode", mode);
+    Host.SetField(settings, "m_detectLanguage", detectLanguage);
+    Host.SetField(settings, "m_defaultLanguage", defaultLanguage);
+    Host.SetField(settings, "m_availableLanguages", languages);
+    return settings;
+  }
+
+  public static ProfileSettings MakeProfileSettings(bool allowMultipleProfiles)
+  {
+    ProfileSettings settings = ScriptableObject.CreateInstance<ProfileSettings>();
+    settings.name = "ProfileSettings";
+    Host.SetField(settings, "m_allowMultipleProfiles", allowMultipleProfiles);
+    return settings;
+  }
+
+  static BuildLayerOptions MakeBuildLayerOptions()
+  {
+    BuildLayerOptions options = ScriptableObject.CreateInstance<BuildLayerOptions>();
+    options.name = "BuildLayerOptions";
+    OptionSet build = new OptionSet();
+    build.m_name = "Collector's Edition";
+    OptionSetter collectorsEdition = new OptionSetter();
+    collectorsEdition.m_option = CollectorsEditionOption;
+    collectorsEdition.m_value = true;
+    build.m_setters = new OptionSetter[] { collectorsEdition };
+    Host.SetField(options, "m_sets", new OptionSet[] { build });
+    return options;
+  }
+
+  /// <summary>Each prefab is registered by its root Transform: Node loads the folders as Transforms.</summary>
+  static void RegisterPrefab(string path, Func<GameObject> build)
+  {
+    Host.RegisterAsset(path, Host.MakePrefab(build).transform);
+  }
+
+  static void MakeAssets()
+  {
+    LocationVar = Var<StateString>("location");
+    HOSeedVar = Var<StateInt>("HO seed");
+    TrueVar = Var<StateBool>("true");
+    SECompleteVar = Var<StateBool>("SE complete");
+    CECompleteVar = Var<StateBool>("CE complete");
+    CEChapterBegunVar = Var<StateBool>("CE chapter begun");
+    ShowDialogVar = Var<StateBool>("show dialog");
+    ChallengeVars = new StateBool[] { Var<StateBool>("room1 explored"), Var<StateBool>("chest open") };
+
+    CollectorsEditionOption = ScriptableObject.CreateInstance<OptionBool>();
+    CollectorsEditionOption.name = "Collector's Edition";
+
+    TitleMusic = new AudioClip("Title Music", 120f);
+    IntroMusic = new AudioClip("Intro Music", 120f);
+    IntroAmbience = new AudioClip("Intro Ambience", 60f);
+    AdjustVolumeNoise = new AudioClip("Adjust Volume", 0.3f);
+    TransitionSound = new AudioClip("Transition", 0.5f);
+
+    Skin = ScriptableObject.CreateInstance<GUISkin>();
+    Skin.name = "SystemGUISkin";
+    List<GUIStyle> styles = new List<GUIStyle>();
+    foreach (string style in new string[] { "BusinessLabel", "BusinessLabel2", "MenuHeader", "ToggleButton", "DeleteButton",
+      "UnlockNowButton", "UnlockNowButton2", "StratGuideUpsellButton", "InGame_Text_32", "Window" })
+    {
+      styles.Add(new GUIStyle { name = style });
+    }
+    Skin.customStyles = styles.ToArray();
+  }
+
+  static T Var<T>(string name) where T : StateVariable
+  {
+    T v = ScriptableObject.CreateInstance<T>();
+    v.name = name;
+    return v;
+  }
+
+  static StateVariable[] AllVars()
+  {
+    List<StateVariable> vars = new List<StateVariable> { LocationVar, HOSeedVar, TrueVar, SECompleteVar, CECompleteVar, CEChapterBegunVar, ShowDialogVar };
+    vars.AddRange(ChallengeVars);
+    return vars.ToArray();
+  }
+
+  // Scenes --------------------------------------------------------------------
+
+  static void BuildBootScene()
+  {
+    MakeNode(false, false);
+    GameObject localization = new GameObject("Localization");
+    Host.SetField(localization.AddComponent<LocalText>(), "m_nextScene", TitleScene);
+  }
+
+  static void BuildTitleScene()
+  {
+    Node node = MakeNode(false, false);
+    node.m_BGM = TitleMusic;
+
+    GameObject launcher = new GameObject("TitleScreenLauncher");
+    TitleScreenLauncher title = launcher.AddComponent<TitleScreenLauncher>();
+    Host.SetField(title, "m_delayBeforeMenuAppears", MenuDelay);
+    Host.SetField(title, "m_isInMainMenu", true);
+    title.m_copyrightRect = new Rect(0f, 760f, 1280f, 40f);
+
+    GameObject init = new GameObject("StaticInit");
+    init.AddComponent<StaticInit>().m_challengeGraph = Resources.Load("ChallengeGraph") as TextAsset;
+
+    MakeCamera();
+  }
+
+  static void BuildStartScene()
+  {
+    Node node = MakeNode(true, true);
+    node.m_titleInitOnly = false;
+    node.m_BGM = IntroMusic;
+    node.m_ambient = IntroAmbience;
+    MakeCamera();
+  }
+
+  static void BuildExtrasScene()
+  {
+    MakeNode(false, false);
+    GameObject controller = new GameObject("ExtrasController");
+    Host.SetField(controller.AddComponent<ExtrasController>(), "m_delayBeforeMenuAppears", MenuDelay);
+    MakeCamera();
+  }
+
+  /// <summary>A scene's Node; menu scenes do title init only, show no game GUI and are not saved as a location.</summary>
+  static Node MakeNode(bool sceneHasGUI, bool saveOnArrival)
+  {
+    Node node = new GameObject("Node").AddComponent<Node>();
+    node.m_titleInitOnly = true;
+    node.m_sceneHasGUI = sceneHasGUI;
+    node.m_saveOnArrival = saveOnArrival;
+    return node;
+  }
+
+  /// <summary>The orthographic main camera: one unit per normal-screen pixel, the origin in the middle.</summary>
+  static void MakeCamera()
+  {
+    GameObject go = new GameObject("Main Camera");
+    go.tag = "MainCamera";
+    go.transform.position = new Vector3(0f, 0f, -10f);
+    Camera camera = go.AddComponent<Camera>();
+    camera.orthographicSize = Screenx.NormalScreen.height / 2.0f;
+    go.AddComponent<AudioListener>();
+  }
+
+  // Engine title-init prefabs -------------------------------------------------------
+
+  static GameObject Persistent(string name)
+  {
+    GameObject go = new GameObject(name);
+    go.AddComponent<DontDestroyOnLoad>();
+    return go;
+  }
+
+  static GameObject Child(GameObject parent, string name)
+  {
+    GameObject go = new GameObject(name);
+    go.transform.parent = parent.transform;
+    return go;
+  }
+
+  static GameObject BuildStateManager()
+  {
+    GameObject go = Persistent("StateManager");
+    StateManager state = go.AddComponent<StateManager>();
+    state.m_allVars = AllVars();
+    state.m_profileLocationVar = LocationVar;
+    state.m_profileHOSeedVar = HOSeedVar;
+    state.m_trueVar = TrueVar;
+    return go;
+  }
+
+  static GameObject BuildAudioManager()
+  {
+    GameObject go = Persistent("AudioManager");
+    AudioManager audio = go.AddComponent<AudioManager>();
+    audio.m_BGMAudioSource = Source(go, "BGM", true);
+    audio.m_AmbAudioSource = Source(go, "Ambience", true);
+    audio.m_voiceAudioSource = Source(go, "Voice", false);
+    return go;
+  }
+
+  static AudioSource Source(GameObject parent, string name, bool loop)
+  {
+    AudioSource source = Child(parent, name).AddComponent<AudioSource>();
+    source.loop = loop;
+    return source;
+  }
+
+  static GameObject BuildDifficultyManager()
+  {
+    GameObject go = Persistent("DifficultyManager");
+    DifficultyManager difficulty = go.AddComponent<DifficultyManager>();
+    difficulty.m_glintMin = 5f;
+    difficulty.m_glintMax = 60f;
+    difficulty.m_glintDefault = 15f;
+    difficulty.m_glintAdvanced = 30f;
+    difficulty.m_hintMin = 10f;
+    difficulty.m_hintMax = 120f;
+    difficulty.m_hintDefault = 60f;
+    difficulty.m_hintAdvanced = 120f;
+    difficulty.m_minigameMin = 30f;
+    difficulty.m_minigameMax = 300f;
+    difficulty.m_minigameDefault = 120f;
+    difficulty.m_minigameAdvanced = 240f;
+    difficulty.m_textCluesDefault = true;
+    difficulty.m_textCluesAdvanced = false;
+    difficulty.m_customCursorDefault = true;
+    difficulty.m_customCursorAdvanced = true;
+    difficulty.m_tutorialsEnabledDefault = true;
+    difficulty.m_tutorialsEnabledAdvanced = false;
+    difficulty.m_altSubtitles = new SubtitledAudio[0];
+    return go;
+  }
+
+  static GameObject BuildCursorController()
+  {
+    GameObject go = Persistent("CursorController");
+    CursorController cursor = go.AddComponent<CursorController>();
+    HardCursor hard = new HardCursor();
+    hard.m_name = "Default";
+    hard.m_filename = "Default";
+    SoftCursor soft = new SoftCursor();
+    soft.m_name = "Default";
+    soft.m_graphic = new Texture2D(32, 32);
+    soft.m_dimensions = new Vector2(32f, 32f);
+    cursor.m_hardCursors = new HardCursor[] { hard };
+    cursor.m_softCursors = new SoftCursor[] { soft };
+    return go;
+  }
+
+  static GameObject BuildHybridInput()
+  {
+    GameObject go = Persistent("HybridInput");
+    go.AddComponent<HybridInput>();
+    return go;
+  }
+
+  static GameObject BuildFullscreenFader()
+  {
+    GameObject go = Persistent("FullscreenFader");
+    go.AddComponent<MeshFilter>();
+    go.AddComponent<FullscreenFader>();
+    go.transform.position = new Vector3(0f, 0f, -9f);
+    go.transform.localScale = new Vector3(Screenx.NormalScreen.width, Screenx.NormalScreen.height, 1f);
+    return go;
+  }
+
+  static GameObject BuildSkippableLockout()
+  {
+    GameObject go = Persistent("SkippableLockout");
+    go.AddComponent<SkippableLockout>();
+    return go;
+  }
+
+  static GameObject BuildTransitionSounds()
+  {
+    GameObject go = Persistent("TransitionSounds");
+    TransitionSoundGroup group = new TransitionSoundGroup();
+    group.m_sfx = new AudioClip[] { TransitionSound };
+    go.AddComponent<TransitionSounds>().m_soundGroups = new TransitionSoundGroup[] { group };
+    return go;
+  }
+
+  /// <summary>
+  /// The popup: a full-screen collider (clicked to dismiss; the display moves itself between layers 0 and 2),
+  /// the backdrop sprite, the continue text and the text + image shown over it.
+  /// </summary>
+  static GameObject BuildPopupMessageDisplay()
+  {
+    GameObject go = Persistent("PopupMessageDisplay");
+    go.transform.position = new Vector3(0f, 0f, -1f);
+    BoxCollider blocker = go.AddComponent<BoxCollider>();
+    blocker.size = new Vector3(Screenx.NormalScreen.width, Screenx.NormalScreen.height, 1f);
+    PopupMessageDisplay popup = go.AddComponent<PopupMessageDisplay>();
+
+    popup.m_backdropSprite = Child(go, "Backdrop").AddComponent<Sprite>();
+
+    GameObject continueText = Child(go, "Continue");
+    continueText.AddComponent<MeshRenderer>();
+    popup.m_continueText = continueText.AddComponent<TextMesh>();
+    continueText.transform.localPosition = new Vector3(0f, -200f, 0f);
+
+    OnGUITextImage text = go.AddComponent<OnGUITextImage>();
+    text.m_rect = new Rect(340f, 200f, 600f, 400f);
+    text.m_skin = Skin;
+    text.m_styleInSkin = "InGame_Text_32";
+    popup.text = text;
+
+    popup.m_emitters = new ParticleEmitter[0];
+    return go;
+  }
+
+  static GameObject BuildSaveGameSettingsOnExit()
+  {
+    GameObject go = Persistent("SaveGameSettingsOnExit");
+    go.AddComponent<SaveGameSettingsOnExit>();
+    return go;
+  }
+
+  static GameObject BuildErrorDisplay()
+  {
+    GameObject go = Persistent("ErrorDisplay");
+    ErrorDisplay errors = go.AddComponent<ErrorDisplay>();
+    Host.SetField(errors, "m_boxRect", new Rect(340f, 250f, 600f, 300f));
+    Host.SetField(errors, "m_messageRect", new Rect(360f, 270f, 560f, 200f));
+    Host.SetField(errors, "m_buttonRect", new Rect(590f, 480f, 100f, 50f));
+    Host.SetField(errors, "m_backStyle", "Window");
+    Host.SetField(errors, "m_errorStyle", "BusinessLabel");
+    Host.SetField(errors, "m_skin", Skin);
+    return go;
+  }
+
+  // Platform title-init prefab ---------------------------------------------------------
+
+  /// <summary>The publisher SDK's bridges (named as their native callbacks address them) and the focus watch.</summary>
+  static GameObject BuildPlatform()
+  {
+    GameObject go = Persistent("Platform");
+    go.AddComponent<FocusWatch>();
+    Child(go, "GALDEVEX_Bridge").AddComponent<GALDEVEX_Bridge>();
+    Child(go, "galdevex_lorvoza").AddComponent<galdevex_lorvoza>();
+    Child(go, "GALDEVEXFuseboxx").AddComponent<GALDEVEXFuseboxx>();
+    return go;
+  }
+
+  // Title-init prefab: SystemGUI with its modules and menu buttons ------------------------------
+
+  static ScriptableRect Area(float x, float y, float width, float height)
+  {
+    ScriptableRect r = ScriptableObject.CreateInstance<ScriptableRect>();
+    r.m_rect = new Rect(x, y, width, height);
+    return r;
+  }
+
+  static T Module<T>(GameObject root, string name) where T : Component
+  {
+    return Child(root, name).AddComponent<T>();
+  }
+
+  static SystemGUIMenuSignup Signup(SystemGUIMenu menu, float drawOrder)
+  {
+    SystemGUIMenuSignup signup = new SystemGUIMenuSignup();
+    signup.menu = menu;
+    signup.drawOrder = drawOrder;
+    return signup;
+  }
+
+  static T MenuButton<T>(GameObject root, string name, SystemGUIMenu menu, float drawOrder) where T : Component
+  {
+    T button = Child(root, name).AddComponent<T>();
+    Host.SetField(button, "m_menu", Signup(menu, drawOrder));
+    return button;
+  }
+
+  static GameObject BuildSystemGUI()
+  {
+    GameObject root = Persistent("SystemGUI");
+    SystemGUI gui = root.AddComponent<SystemGUI>();
+    gui.m_guiSkin = Skin;
+    gui.m_guiTransitionDuration = GuiTransition;
+    gui.m_titleSceneName = TitleScene;
+    gui.m_adModes = new string[] { "main", "extras" };
+
+    // World clicks hit this while a menu is open (SystemGUI switches it on and off).
+    GameObject blocker = Child(root, "Input Blocker");
+    blocker.transform.position = new Vector3(0f, 0f, -5f);
+    BoxCollider blockerCollider = blocker.AddComponent<BoxCollider>();
+    blockerCollider.size = new Vector3(Screenx.NormalScreen.width, Screenx.NormalScreen.height, 1f);
+    gui.m_inputBlocker = blockerCollider;
+
+    // Menus.
+    SystemGUIMenu main = Module<SystemGUIMenu>(root, "Main Menu");
+    Host.SetField(main, "m_menuName", "main");
+    Host.SetField(main, "m_area", Area(490f, 260f, 300f, 520f));
+
+    SystemGUIMenu ingame = Module<SystemGUIFlexBoxMenu>(root, "In-Game Menu");
+    Host.SetField(ingame, "m_menuName", "ingame");
+    Host.SetField(ingame, "m_area", Area(490f, 200f, 300f, 400f));
+
+    ExtrasMenu extras = Module<ExtrasMenu>(root, "Extras Menu");
+    Host.SetField(extras, "m_menuName", "extras");
+    Host.SetField(extras, "m_area", Area(40f, 200f, 300f, 560f));
+
+    // Windows.
+    SettingsMenu settings = Module<SettingsMenu>(root, "Settings");
+    Host.SetField(settings, "m_width", 500f);
+    Host.SetField(settings, "m_versionRect", Area(10f, 10f, 300f, 60f));
+    Host.SetField(settings, "m_menus", new SystemGUIMenuSignup[] { Signup(main, 2f), Signup(ingame, 2f) });
+    Host.SetField(settings, "m_voiceVolumeFeedback", new AudioClip[0]);
+    Host.SetField(settings, "m_SFXVolumeFeedback", new AudioClip[0]);
+    settings.m_adjustVolumeNoise = AdjustVolumeNoise;
+
+    ProfileMenu profiles = Module<ProfileMenu>(root, "Profiles");
+    Host.SetField(profiles, "m_profilesWidth", 400f);
+    Host.SetField(profiles, "m_maxProfiles", 5);
+
+    ProfileCreateWindow create = Module<ProfileCreateWindow>(root, "New Profile");
+    Host.SetField(create, "m_newProfileWidth", 400f);
+    Host.SetField(create, "m_maxNameLength", 11);
+
+    Host.SetField(Module<ProfileDeleteWindow>(root, "Delete Profile"), "m_width", 400f);
+    Host.SetField(Module<CorruptProfileWindow>(root, "Corrupt Profile"), "m_width", 400f);
+    Host.SetField(Module<ConfirmNewGameWindow>(root, "Confirm New Game"), "m_width", 400f);
+    Host.SetField(Module<ConfirmQuitWindow>(root, "Confirm Quit"), "m_width", 400f);
+    Host.SetField(Module<AcknowledgeMessageWindow>(root, "Acknowledge Message"), "m_width", 400);
+    Host.SetField(Module<ConfirmMessageWindow>(root, "Confirm Message"), "m_width", 400f);
+    Host.SetField(Module<UnavailableContentWindow>(root, "Unavailable Content"), "m_width", 400f);
+    Host.SetField(Module<NoWindowedMode>(root, "No Windowed Mode"), "m_width", 400f);
+
+    WelcomeBox welcome = Module<WelcomeBox>(root, "Welcome");
+    Host.SetField(welcome, "m_welcomeWindowStyle", "Window");
+    Host.SetField(welcome, "m_area", Area(40f, 40f, 260f, 140f));
+
+    GameObject pauseObject = Child(root, "Pause");
+    pauseObject.AddComponent<MeshFilter>();
+    pauseObject.AddComponent<MeshRenderer>();
+    Pause pause = pauseObject.AddComponent<Pause>();
+    Host.SetField(pause, "m_welcomeWindowStyle", "Window");
+    Host.SetField(pause, "m_area", Area(0f, 0f, Screenx.NormalScreen.width, Screenx.NormalScreen.height));
+
+    Host.SetField(Module<PurchaseButton>(root, "Purchase"), "m_activeModes", new string[] { "main", "ingame" });
+
+    GameObject upsellObject = Child(root, "Strategy Guide Upsell");
+    upsellObject.AddComponent<OptionControlled>();
+    StratGuideUpsellButton upsell = upsellObject.AddComponent<StratGuideUpsellButton>();
+    Host.SetField(upsell, "m_activeModes", new string[] { "main" });
+    Host.SetField(upsell, "m_area", Area(1000f, 620f, 240f, 140f));
+    Host.SetField(upsell, "m_externalURLFilename", "BuyStratGuideURL.txt");
+
+    NewsletterButton newsletter = Module<NewsletterButton>(root, "Newsletter");
+    Host.SetField(newsletter, "m_activeModes", new string[] { "main" });
+    Host.SetField(newsletter, "m_area", Area(1000f, 40f, 240f, 80f));
+
+    RatingTeaserButton rating = Module<RatingTeaserButton>(root, "Rating Teaser");
+    Host.SetField(rating, "m_activeModes", new string[] { "main" });
+    Host.SetField(rating, "m_area", Area(1000f, 140f, 240f, 80f));
+
+    // Buttons signed up to the menus.
+    PlayButton play = MenuButton<PlayButton>(root, "Play Button", main, 1f);
+    Host.SetField(play, "m_startScene", StartScene);
+    Host.SetField(play, "m_creditsScene", CreditsScene);
+    Host.SetField(play, "m_profileLocationVar", LocationVar);
+    Host.SetField(play, "m_SECompleteVar", SECompleteVar);
+
+    GameObject extrasButtonObject = Child(root, "Extras Button");
+    OptionControlled extrasOption = extrasButtonObject.AddComponent<OptionControlled>();
+    extrasOption.m_checkers = new OptionChecker[] { new OptionChecker(CollectorsEditionOption) };
+    ExtrasButton extrasButton = extrasButtonObject.AddComponent<ExtrasButton>();
+    Host.SetField(extrasButton, "m_menu", Signup(main, 3f));
+    Host.SetField(extrasButton, "m_extrasScene", ExtrasScene);
+
+    Host.SetField(MenuButton<CreditsButton>(root, "Credits Button", main, 4f), "m_creditsScene", CreditsScene);
+    MenuButton<SupportButton>(root, "Support Button", main, 5f);
+    MenuButton<PrivacyPolicyButton>(root, "Privacy Policy Button", main, 6f);
+    MenuButton<TermsOfUseButton>(root, "Terms Of Use Button", main, 7f);
+    MenuButton<FreeGamesButton>(root, "Free Games Button", main, 8f);
+    MenuButton<TellFriendButton>(root, "Tell A Friend Button", main, 9f);
+    MenuButton<QuitButton>(root, "Quit Button", main, 10f);
+
+    MenuButton<ResumeButton>(root, "Resume Button", ingame, 1f);
+    MenuButton<ToTitleButton>(root, "To Title Button", ingame, 3f);
+
+    MainMenuButton toMain = Child(root, "Main Menu Button").AddComponent<MainMenuButton>();
+    ExtrasSignup extrasSignup = new ExtrasSignup();
+    extrasSignup.menu = extras;
+    extrasSignup.drawOrder = 100f;
+    Host.SetField(toMain, "m_extras", extrasSignup);
+    Host.SetField(toMain, "m_titleScene", TitleScene);
+
+    if (s_extendSystemGUI != null)
+    {
+      s_extendSystemGUI(root);
+    }
+    return root;
+  }
+
+  // Game-init prefab ------------------------------------------------------------------
+
+  /// <summary>Subtitles with the caption overlay they draw through (HintOverlay: its text and its two poses).</summary>
+  static GameObject BuildSubtitles()
+  {
+    GameObject go = Persistent("Subtitles");
+    Subtitles subtitles = go.AddComponent<Subtitles>();
+    subtitles.ShowDialog = ShowDialogVar;
+    subtitles.m_characters = new SubtitleCharacter[0];
+    subtitles.guiskin = Skin;
+    subtitles.m_subtitleTransitionTime = 0.25f;
+    subtitles.m_subtitleTextRect = new Rect(140f, 680f, 1000f, 100f);
+    subtitles.CharacterSprites = new List<GameObject>();
+
+    GameObject overlayObject = Child(go, "Subtitle Overlay");
+    Animation poses = overlayObject.AddComponent<Animation>();
+    poses.AddClip(new AnimationClip("Subtitle Down", 1f), "Subtitle Down");
+    poses.AddClip(new AnimationClip("Subtitle Up", 1f), "Subtitle Up");
+    HintOverlay overlay = overlayObject.AddComponent<HintOverlay>();
+    GameObject text = Child(overlayObject, "Subtitle Text");
+    text.AddComponent<MeshRenderer>();
+    overlay.HintText = text.AddComponent<TextMesh>();
+    subtitles.m_subtitleBacking = overlayObject;
+    return go;
+  }
+}
