@@ -105,7 +105,7 @@ public class InteractTip : MonoBehaviour, IMetaStateControlled
 		{
 			m_touchTimer = 0.0f;
 		}
-		else if ( m_touchTimer > 0.1f )
+		if ( m_touchTimer > 0.1f )
 		{
 			Activate();
 		}

@@ -1283,9 +1283,10 @@ public class InventoryItemTabManager : MonoBehaviour, IProfileDependent, IStateL
 	
 	void MouseDownOnSlot_Instance( int slotNumber )
 	{
-		// The bound check adds the inventory scroll offset in collection mode too. Collection slot
-		// indices below also include that offset.
-		if ( slotNumber + m_scrollOffset >= ( GetInventoryMode() == MANAGER_MODE.Inventory ? m_inventoryDisplayList.Count : m_itemCollectionDisplayList.Count ) )
+		// The scroll offset moves the inventory slots only; collection slots show the collection
+		// from its start, as RebuildItemDisplay lays it out.
+		int offset = GetInventoryMode() == MANAGER_MODE.Inventory ? Mathf.FloorToInt( m_scrollOffset ) : 0;
+		if ( slotNumber + offset >= ( GetInventoryMode() == MANAGER_MODE.Inventory ? m_inventoryDisplayList.Count : m_itemCollectionDisplayList.Count ) )
 		{
 			return;
 		}
@@ -1294,7 +1295,7 @@ public class InventoryItemTabManager : MonoBehaviour, IProfileDependent, IStateL
 		{
 			case MANAGER_MODE.Collection:
 			{
-				InventoryTab.SetTooltip( m_itemCollectionDisplayList[ slotNumber + Mathf.FloorToInt( m_scrollOffset ) ] );
+				InventoryTab.SetTooltip( m_itemCollectionDisplayList[ slotNumber ] );
 				break;
 			}
 			case MANAGER_MODE.Inventory:
@@ -1304,7 +1305,7 @@ public class InventoryItemTabManager : MonoBehaviour, IProfileDependent, IStateL
 			}
 		}
 		
-		InventoryItem tempItem = GetInventoryMode() == MANAGER_MODE.Inventory ? m_inventoryDisplayList[ slotNumber + Mathf.FloorToInt( m_scrollOffset ) ].Item : m_itemCollectionDisplayList[ slotNumber + Mathf.FloorToInt( m_scrollOffset ) ].Item;
+		InventoryItem tempItem = GetInventoryMode() == MANAGER_MODE.Inventory ? m_inventoryDisplayList[ slotNumber + Mathf.FloorToInt( m_scrollOffset ) ].Item : m_itemCollectionDisplayList[ slotNumber ].Item;
 		
 		if(GetInventoryMode() == MANAGER_MODE.Collection)
 		{

@@ -199,9 +199,9 @@ public class SFXController : MonoBehaviour,
                                 yield break;
                         }
                         
-                        m_currentSource = AudioManager.PlaySFX(sfxci.m_clips[sfxci.TotalClips - 1], 
+                        m_currentSource = AudioManager.PlaySFX(sfxci.m_clips[i], 
                                                                false, 
-                                                               sfxci.m_loop[sfxci.TotalClips - 1]);
+                                                               sfxci.m_loop[i]);
                         break;
                     case AudioType.AMB:
                         if(AudioManager.AmbClip != sfxci.m_clips[sfxci.TotalClips - 1])

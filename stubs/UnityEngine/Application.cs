@@ -25,8 +25,10 @@ namespace UnityEngine
     public static int targetFrameRate { get; set; } = -1;
     public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
-    /// <summary>No network here: the stand-in reports none.</summary>
-    public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+    internal static NetworkReachability s_internetReachability;
+
+    /// <summary>No network here: the stand-in reports none, unless the host says otherwise (Host.InternetReachability).</summary>
+    public static NetworkReachability internetReachability { get { return s_internetReachability; } }
 
     public static string dataPath { get { return Host.AssetsPath; } }
     public static string streamingAssetsPath { get { return Path.Combine(Host.AssetsPath, "StreamingAssets"); } }

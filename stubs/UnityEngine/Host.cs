@@ -39,6 +39,13 @@ namespace UnityStandIn
     /// <summary>Print the log to the console.</summary>
     public static bool Echo = true;
 
+    /// <summary>What Application.internetReachability answers (a device with or without a connection); NotReachable after Reset.</summary>
+    public static NetworkReachability InternetReachability
+    {
+      get { return Application.s_internetReachability; }
+      set { Application.s_internetReachability = value; }
+    }
+
     public static string PendingLevel { get; private set; }
     public static bool HasQuit { get; private set; }
 
@@ -89,6 +96,7 @@ namespace UnityStandIn
       Application.s_loadedLevel = 0;
       Application.s_logCallback = null;
       Application.s_persistentDataPath = persistentDataPath;
+      Application.s_internetReachability = NetworkReachability.NotReachable;
       PlayerPrefs.Reset();
       AudioListener.ResetStatics();
     }

@@ -14,10 +14,11 @@ namespace UnityEngine
     internal bool m_destroyQueued;
     internal bool m_dontDestroyOnLoad;
 
+    /// <summary>A component's name is its GameObject's name (Unity), so it follows a rename such as "(Clone)".</summary>
     public string name
     {
-      get { return m_name; }
-      set { m_name = value ?? string.Empty; }
+      get { Component c = this as Component; return c != null && c.m_gameObject != null ? c.m_gameObject.name : m_name; }
+      set { Component c = this as Component; if (c != null && c.m_gameObject != null) c.m_gameObject.name = value; else m_name = value ?? string.Empty; }
     }
 
     public HideFlags hideFlags { get; set; }
@@ -193,6 +194,9 @@ namespace UnityEngine
 
     internal static object CreateInstance(Type type)
     {
+      // Unity's serializer also copies serialized classes that have no parameterless constructor (without calling one).
+      if (!type.IsValueType && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+        return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
       return Activator.CreateInstance(type, true);
     }
 
