@@ -1,8 +1,9 @@
 // The start of the game as Unity's scenes and assets would hold it: the scenes the Player loads (boot,
-// title, the first level, extras), the Resources prefabs Node.Awake instantiates (EngineTitleInitPrefabs,
-// PlatformTitleInitPrefabs, TitleInitPrefabs, GameInitPrefabs) and the build-settings assets the game
-// loads from Resources. Objects and field values only, set the way a scene load sets serialized fields;
-// the game's own classes do everything else. Public, so the tests build the same start.
+// title, the first level, extras, credits, the paywall and upsell placeholders), the Resources prefabs
+// Node.Awake instantiates (EngineTitleInitPrefabs, PlatformTitleInitPrefabs, TitleInitPrefabs,
+// GameInitPrefabs) and the build-settings assets the game loads from Resources. Objects and field values
+// only, set the way a scene load sets serialized fields; the game's own classes do everything else.
+// Public, so the tests build the same start.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,10 +19,13 @@ public static class GameSetup
   public const string TitleScene = "title";
   /// <summary>PlayButton.m_startScene: the first level, a scene with only its Node and camera here.</summary>
   public const string StartScene = "Intro";
-  /// <summary>PlayButton/CreditsButton.m_creditsScene (not registered here: an empty scene).</summary>
+  /// <summary>PlayButton/CreditsButton.m_creditsScene: the credits roll with its Credits component.</summary>
   public const string CreditsScene = "credits";
   /// <summary>ExtrasButton.m_extrasScene: the extras scene with its ExtrasController.</summary>
   public const string ExtrasScene = "extras";
+  /// <summary>BonusChapterButton.m_firstCEScene / m_lastCEScene: the collector's-edition chapter (not registered here).</summary>
+  public const string FirstCEScene = "Bonus Arrival";
+  public const string LastCEScene = "Bonus Finale";
 
   /// <summary>Title delay before the main menu (TitleScreenLauncher.m_delayBeforeMenuAppears).</summary>
   public const float MenuDelay = 0.5f;
@@ -45,6 +49,12 @@ public static class GameSetup
 
   /// <summary>The collector's-edition option: given true by the build layer's option set (BuildLayerOptions).</summary>
   public static OptionBool CollectorsEditionOption { get; private set; }
+  /// <summary>
+  /// The demo option the extras viewers check (m_isCEDemo), given true by the build layer's option set
+  /// (BuildLayerOptions): true: this start is the collector's edition demo (wallpaper Set/Save and track
+  /// Save answer "not available in demo"); a test sets it false by its own call to see the full edition's copies.
+  /// </summary>
+  public static OptionBool CEDemoOption { get; private set; }
 
   public static GUISkin Skin { get; private set; }
 
@@ -54,23 +64,14 @@ public static class GameSetup
   /// <summary>SettingsMenu.m_adjustVolumeNoise.</summary>
   public static AudioClip AdjustVolumeNoise { get; private set; }
   public static AudioClip TransitionSound { get; private set; }
-
-  /// <summary>
-  /// Called with the SystemGUI prefab's root before the prefab is finished, so other parts (e.g. the
-  /// extras modules) can add their menu modules and buttons where SystemGUI.Start collects them. Used by
-  /// the next Register only (it clears it).
-  /// </summary>
-  public static Action<GameObject> ExtendSystemGUI;
-
-  static Action<GameObject> s_extendSystemGUI;
+  /// <summary>The soundtrack's one track; its file is Assets/StreamingAssets/Music/Main Theme.mp3 (the name must match).</summary>
+  public static AudioClip SoundtrackTrack { get; private set; }
 
   // Registration --------------------------------------------------------------
 
   /// <summary>Registers everything with the stand-in (after Host.Reset): assets, prefabs and scenes.</summary>
   public static void Register()
   {
-    s_extendSystemGUI = ExtendSystemGUI;
-    ExtendSystemGUI = null;
     MakeAssets();
 
     RegisterBuildSetting(MakeLocalizationSettings(LocalizationMode.Development, true, "English", "English", "French"));
@@ -97,6 +98,9 @@ public static class GameSetup
     Host.RegisterScene(TitleScene, BuildTitleScene);
     Host.RegisterScene(StartScene, BuildStartScene);
     Host.RegisterScene(ExtrasScene, BuildExtrasScene);
+    Host.RegisterScene(CreditsScene, BuildCreditsScene);
+    Host.RegisterScene(GALDEVEXPaywall.SceneName, BuildPlaceholderScene);
+    Host.RegisterScene(UpsellScreen.SceneName, BuildPlaceholderScene);
   }
 
   /// <summary>Loads the first scene, as the player starts scene 0.</summary>
@@ -135,11 +139,14 @@ public static class GameSetup
     BuildLayerOptions options = ScriptableObject.CreateInstance<BuildLayerOptions>();
     options.name = "BuildLayerOptions";
     OptionSet build = new OptionSet();
-    build.m_name = "Collector's Edition";
+    build.m_name = "Collector's Edition Demo";
     OptionSetter collectorsEdition = new OptionSetter();
     collectorsEdition.m_option = CollectorsEditionOption;
     collectorsEdition.m_value = true;
-    build.m_setters = new OptionSetter[] { collectorsEdition };
+    OptionSetter demo = new OptionSetter();
+    demo.m_option = CEDemoOption;
+    demo.m_value = true;
+    build.m_setters = new OptionSetter[] { collectorsEdition, demo };
     Host.SetField(options, "m_sets", new OptionSet[] { build });
     return options;
   }
@@ -163,12 +170,15 @@ public static class GameSetup
 
     CollectorsEditionOption = ScriptableObject.CreateInstance<OptionBool>();
     CollectorsEditionOption.name = "Collector's Edition";
+    CEDemoOption = ScriptableObject.CreateInstance<OptionBool>();
+    CEDemoOption.name = "CE Demo";
 
     TitleMusic = new AudioClip("Title Music", 120f);
     IntroMusic = new AudioClip("Intro Music", 120f);
     IntroAmbience = new AudioClip("Intro Ambience", 60f);
     AdjustVolumeNoise = new AudioClip("Adjust Volume", 0.3f);
     TransitionSound = new AudioClip("Transition", 0.5f);
+    SoundtrackTrack = new AudioClip("Main Theme", 180f);
 
     Skin = ScriptableObject.CreateInstance<GUISkin>();
     Skin.name = "SystemGUISkin";
@@ -235,6 +245,29 @@ public static class GameSetup
     MakeNode(false, false);
     GameObject controller = new GameObject("ExtrasController");
     Host.SetField(controller.AddComponent<ExtrasController>(), "m_delayBeforeMenuAppears", MenuDelay);
+    MakeCamera();
+  }
+
+  /// <summary>The credits roll (Credits reads its entries from Credits.m_credits) and the way back to the title.</summary>
+  static void BuildCreditsScene()
+  {
+    MakeNode(false, false);
+    Credits credits = new GameObject("Credits").AddComponent<Credits>();
+    credits.m_exitToLevel = TitleScene;
+    credits.m_fadeTime = 0.5f;
+    credits.m_baseDelay = 1.5f;
+    credits.m_perNameDelay = 0.5f;
+    credits.m_skin = Skin;
+    credits.m_headingStyle = "MenuHeader";
+    credits.m_nameStyle = "BusinessLabel";
+    credits.m_returnButton = new Rect(1000f, 740f, 260f, 40f);
+    MakeCamera();
+  }
+
+  /// <summary>A scene whose content the publisher SDK owns (paywall, upsell): its Node and camera only.</summary>
+  static void BuildPlaceholderScene()
+  {
+    MakeNode(false, false);
     MakeCamera();
   }
 
@@ -578,17 +611,129 @@ public static class GameSetup
     MenuButton<ToTitleButton>(root, "To Title Button", ingame, 3f);
 
     MainMenuButton toMain = Child(root, "Main Menu Button").AddComponent<MainMenuButton>();
-    ExtrasSignup extrasSignup = new ExtrasSignup();
-    extrasSignup.menu = extras;
-    extrasSignup.drawOrder = 100f;
-    Host.SetField(toMain, "m_extras", extrasSignup);
+    Host.SetField(toMain, "m_extras", ExtrasSignupOf(extras, 100f));
     Host.SetField(toMain, "m_titleScene", TitleScene);
 
-    if (s_extendSystemGUI != null)
-    {
-      s_extendSystemGUI(root);
-    }
+    ExtrasModule(root, extras, 1f, "Wallpapers", BuildWallpaperViewer(), null);
+    ExtrasModule(root, extras, 2f, "Soundtrack", BuildMusicPlayer(), null);
+    ExtrasModule(root, extras, 3f, "Movies", BuildMoviePlayer(), CECompleteVar);
+
+    BonusChapterButton bonus = Child(root, "Bonus Chapter Button").AddComponent<BonusChapterButton>();
+    Host.SetField(bonus, "m_extras", ExtrasSignupOf(extras, 4f));
+    Host.SetField(bonus, "m_profileLocationVar", LocationVar);
+    Host.SetField(bonus, "m_SECompleteVar", SECompleteVar);
+    Host.SetField(bonus, "m_CECompleteVar", CECompleteVar);
+    Host.SetField(bonus, "m_CEChapterBegunVar", CEChapterBegunVar);
+    Host.SetField(bonus, "m_firstCEScene", FirstCEScene);
+    Host.SetField(bonus, "m_lastCEScene", LastCEScene);
+
+    Host.SetField(Child(root, "Strategy Guide Button").AddComponent<ExtrasStrategyGuideButton>(), "m_extras", ExtrasSignupOf(extras, 5f));
+
     return root;
+  }
+
+  // Extras modules: buttons signed up to the extras menu, each opening its module prefab in the extras scene -----
+
+  static ExtrasSignup ExtrasSignupOf(ExtrasMenu menu, float drawOrder)
+  {
+    ExtrasSignup signup = new ExtrasSignup();
+    signup.menu = menu;
+    signup.drawOrder = drawOrder;
+    return signup;
+  }
+
+  static TaggedText Text(string text)
+  {
+    TaggedText t = ScriptableObject.CreateInstance<TaggedText>();
+    t.text = text;
+    return t;
+  }
+
+  /// <summary>An extras button opening its module prefab in the extras scene (locked by the var when given).</summary>
+  static void ExtrasModule(GameObject root, ExtrasMenu menu, float drawOrder, string label, GameObject prefab, StateBool unlock)
+  {
+    ExtrasModuleButton button = Child(root, label + " Button").AddComponent<ExtrasModuleButton>();
+    Host.SetField(button, "m_buttonText", Text(label));
+    Host.SetField(button, "m_extras", ExtrasSignupOf(menu, drawOrder));
+    Host.SetField(button, "m_modulePrefab", prefab);
+    Host.SetField(button, "m_CECompletedVar", unlock);
+  }
+
+  /// <summary>
+  /// The wallpapers of StreamingAssets/Wallpapers on a quad, the "i / N" counter, Set/Save, and Back/Next
+  /// (colliders at local z -7: in front of SystemGUI's input blocker at z -5, which is up while the extras menu shows).
+  /// </summary>
+  static GameObject BuildWallpaperViewer()
+  {
+    return Host.MakePrefab(() =>
+    {
+      GameObject root = new GameObject("Wallpaper Viewer");
+      root.AddComponent<MeshFilter>();
+      ExtrasWallpaperViewer viewer = root.AddComponent<ExtrasWallpaperViewer>();
+      Host.SetField(viewer, "m_renderer", root.AddComponent<MeshRenderer>());
+      Host.SetField(viewer, "m_folderName", "Wallpapers");
+      Host.SetField(viewer, "m_guiSkin", Skin);
+      Host.SetField(viewer, "m_numImagesRect", Area(600f, 700f, 100f, 30f));
+      Host.SetField(viewer, "m_setWallpaperButtonRect", Area(500f, 740f, 300f, 40f));
+      Host.SetField(viewer, "m_isCEDemo", CEDemoOption);
+      foreach (ExtrasNavButton.NavType type in new ExtrasNavButton.NavType[] { ExtrasNavButton.NavType.Back, ExtrasNavButton.NavType.Next })
+      {
+        GameObject nav = Child(root, type.ToString());
+        nav.transform.localPosition = new Vector3(type == ExtrasNavButton.NavType.Back ? -450f : 450f, -300f, -7f);
+        nav.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+        ExtrasNavButton button = nav.AddComponent<ExtrasNavButton>();
+        button.m_navType = type;
+        Host.SetField(button, "m_target", root);
+      }
+      return root;
+    });
+  }
+
+  static GameObject BuildMusicPlayer()
+  {
+    return Host.MakePrefab(() =>
+    {
+      GameObject root = new GameObject("Music Player");
+      ExtrasMusicPlayer player = root.AddComponent<ExtrasMusicPlayer>();
+      ExtrasMusicPlayerEntry entry = new ExtrasMusicPlayerEntry();
+      entry.m_songTitle = Text("Main Theme");
+      entry.m_songToPlay = SoundtrackTrack;
+      Host.SetField(player, "m_playerEntries", new ExtrasMusicPlayerEntry[] { entry });
+      Host.SetField(player, "m_guiSkin", Skin);
+      Host.SetField(player, "m_musicPlayerRect", Area(400f, 200f, 480f, 300f));
+      Host.SetField(player, "m_isCEDemo", CEDemoOption);
+      Host.SetField(player, "m_folderName", "Music");
+      return root;
+    });
+  }
+
+  /// <summary>One movie: its thumbnail and the action queue that plays it (a one-second wait stands in for the film).</summary>
+  static GameObject BuildMoviePlayer()
+  {
+    return Host.MakePrefab(() =>
+    {
+      GameObject root = new GameObject("Movie Player");
+      root.AddComponent<MeshFilter>();
+      MeshRenderer screen = root.AddComponent<MeshRenderer>();
+      GameObject film = Child(root, "Opening Movie");
+      WaitForSecondsAction play = film.AddComponent<WaitForSecondsAction>();
+      play.m_seconds = 1f;
+      ActionQueue queue = film.AddComponent<ActionQueue>();
+      queue.m_actions.Add(play);
+      Texture2D thumbnail = new Texture2D(16, 10);
+      thumbnail.name = "Opening Movie";
+      ExtrasMoviePlayerEntry entry = new ExtrasMoviePlayerEntry();
+      entry.m_texture = thumbnail;
+      entry.m_actionQueue = queue;
+      ExtrasMoviePlayer player = root.AddComponent<ExtrasMoviePlayer>();
+      Host.SetField(player, "m_entries", new ExtrasMoviePlayerEntry[] { entry });
+      Host.SetField(player, "m_renderer", screen);
+      Host.SetField(player, "m_guiSkin", Skin);
+      Host.SetField(player, "m_numMoviesLabelRect", Area(600f, 700f, 100f, 30f));
+      Host.SetField(player, "m_playMovieButtonRect", Area(540f, 740f, 200f, 40f));
+      player.m_CEComplete = CECompleteVar;
+      return root;
+    });
   }
 
   // Game-init prefab ------------------------------------------------------------------

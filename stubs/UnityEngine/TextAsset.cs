@@ -38,8 +38,8 @@ namespace UnityEngine
 
     public static Object Load(string path, Type systemTypeInstance)
     {
-      Object asset = Host.FindAsset(path);
-      if (asset != null && systemTypeInstance.IsInstanceOfType(asset)) return asset;
+      Object asset = AsType(Host.FindAsset(path), systemTypeInstance);
+      if (asset != null) return asset;
       if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
         foreach (string ext in kTextExtensions)
         {
@@ -57,7 +57,7 @@ namespace UnityEngine
     {
       List<Object> found = new List<Object>();
       foreach (Object asset in Host.FindAssets(path))
-        if (systemTypeInstance.IsInstanceOfType(asset)) found.Add(asset);
+        if (AsType(asset, systemTypeInstance) != null) found.Add(AsType(asset, systemTypeInstance));
       string dir = Path.Combine(Folder, path);
       if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(dir))
       {
@@ -73,5 +73,12 @@ namespace UnityEngine
     }
 
     public static void UnloadUnusedAssets() { }
+
+    /// <summary>The asset as the type asked for: a prefab answers a component type by its component.</summary>
+    static Object AsType(Object asset, Type type)
+    {
+      if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+      return asset != null && type.IsInstanceOfType(asset) ? asset : null;
+    }
   }
 }

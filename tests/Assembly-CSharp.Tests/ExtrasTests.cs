@@ -55,6 +55,7 @@ namespace GameTests
     public void S14_Wallpapers()
     {
       World.ToExtrasModule("Wallpapers");
+      GameSetup.CEDemoOption.Value = false;
       ExtrasWallpaperViewer viewer = UnityEngine.Object.FindObjectOfType(typeof(ExtrasWallpaperViewer)) as ExtrasWallpaperViewer;
       Assert.Contains("1 / 2", HostGui.Texts);
       Assert.Equal(16, viewer.renderer.material.mainTexture.width);
@@ -82,12 +83,12 @@ namespace GameTests
       Assert.Empty(Host.Exceptions);
     }
 
-    /// <summary>The demo build answers every copy from the extras (wallpaper set and save, music save) with its notice.</summary>
+    /// <summary>The start is the demo build: it answers every copy from the extras (wallpaper set and save, music save) with its notice.</summary>
     [Fact]
     public void S14_S15_DemoRefusesWallpaperAndMusicCopies()
     {
       World.ToExtrasModule("Wallpapers");
-      World.DemoOption.Value = true;
+      Assert.True(GameSetup.CEDemoOption.Value);
       int count = Wallpaper.Count;
       foreach (string button in new[] { "Set", "Save" })
       {
@@ -112,16 +113,17 @@ namespace GameTests
     public void S15_SoundtrackPlayer()
     {
       World.ToExtrasModule("Soundtrack");
+      GameSetup.CEDemoOption.Value = false;
       AudioManager audio = UnityEngine.Object.FindObjectOfType(typeof(AudioManager)) as AudioManager;
       Assert.Contains("Main Theme", HostGui.Texts);
 
       World.Press("Play");
-      Assert.Same(World.Track, audio.m_BGMAudioSource.clip);
+      Assert.Same(GameSetup.SoundtrackTrack, audio.m_BGMAudioSource.clip);
       Assert.True(audio.m_BGMAudioSource.isPlaying);
       Assert.Contains("Stop", HostGui.Texts);
 
       World.Press("Stop");
-      Assert.NotSame(World.Track, audio.m_BGMAudioSource.clip);
+      Assert.NotSame(GameSetup.SoundtrackTrack, audio.m_BGMAudioSource.clip);
       Assert.Contains("Play", HostGui.Texts);
 
       World.Press("Save");
@@ -170,7 +172,7 @@ namespace GameTests
       GameSetup.SECompleteVar.Value = true;
       World.Press("Bonus Chapter");
       Assert.True(GameSetup.CEChapterBegunVar.Value);
-      Assert.Equal(World.FirstCEScene, Application.loadedLevelName);
+      Assert.Equal(GameSetup.FirstCEScene, Application.loadedLevelName);
       Assert.Empty(SystemGUI.ReturnStateStack());
     }
 
@@ -182,13 +184,15 @@ namespace GameTests
       World.Boot();
       HostGui.Press("Credits");
       World.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
+      Credits credits = World.Roll();
+      string heading = credits.m_headingStyle, name = credits.m_nameStyle;
       Host.RunSeconds(0.25f);
-      Assert.Contains(HostGui.Drawn, c => c.Kind == "Label" && c.Text == "Veltalia Games" && c.Style == World.NameStyle);
+      Assert.Contains(HostGui.Drawn, c => c.Kind == "Label" && c.Text == "Veltalia Games" && c.Style == name);
       Assert.DoesNotContain("President", HostGui.Texts);
 
-      Host.RunSeconds(0.5f);
-      Assert.Contains(HostGui.Drawn, c => c.Kind == "Label" && c.Text == "President" && c.Style == World.HeadingStyle);
-      Assert.Contains(HostGui.Drawn, c => c.Kind == "Label" && c.Text == "Henry Walsh" && c.Style == World.NameStyle);
+      Host.RunSeconds(World.ScreenSeconds(credits, 1));
+      Assert.Contains(HostGui.Drawn, c => c.Kind == "Label" && c.Text == "President" && c.Style == heading);
+      Assert.Contains(HostGui.Drawn, c => c.Kind == "Label" && c.Text == "Henry Walsh" && c.Style == name);
       Assert.DoesNotContain("Veltalia Games", HostGui.Texts);
 
       World.Press(Credits.kReturnKey);
@@ -197,7 +201,7 @@ namespace GameTests
       Assert.Empty(Host.Exceptions);
     }
 
-    /// <summary>Left alone, the roll goes through every screen (0.5 s each here) and then back to the title by itself.</summary>
+    /// <summary>Left alone, the roll goes through every screen (each for its fades, delay and names) and then back to the title by itself.</summary>
     [Fact]
     public void S17_CreditsRollEndsAtTheTitle()
     {
@@ -205,9 +209,11 @@ namespace GameTests
       HostGui.Press("Credits");
       World.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
       float start = Time.time;
-      World.RunUntil(() => Application.loadedLevelName == GameSetup.TitleScene, 30f);
+      Credits credits = World.Roll();
       int screens = Credits.m_credits.Count(e => e.StartsWith("b\t"));
-      Assert.InRange(Time.time - start, screens * 0.5f, screens * 0.5f + 2f);
+      float roll = screens * World.ScreenSeconds(credits, 0) + credits.m_perNameDelay * (Credits.m_credits.Length - screens);
+      World.RunUntil(() => Application.loadedLevelName == GameSetup.TitleScene, roll + 5f);
+      Assert.InRange(Time.time - start, roll, roll + 2f);
       Host.RunSeconds(1f);
       Assert.Equal("main", SystemGUI.GetCurrentMode());
     }
@@ -287,7 +293,7 @@ namespace GameTests
       Assert.Equal(GuideRoom.Scene, GALDEVEXPaywall.ReturnSceneName);
     }
 
-    /// <summary>The extras way into the guide meets the same paywall; the extras menu comes back over it.</summary>
+    /// <summary>The extras way into the guide meets the same paywall; the extras menu comes back over it and leads back to the title.</summary>
     [Fact]
     public void S18_ExtrasGuideButtonMeetsThePaywall()
     {
@@ -296,6 +302,8 @@ namespace GameTests
       Assert.False(StrategyGuide.Open);
       Assert.Equal(GALDEVEXPaywall.SceneName, Application.loadedLevelName);
       Assert.Equal("extras", SystemGUI.GetCurrentMode());
+      World.Press("Main Menu");
+      Assert.Equal("main", SystemGUI.GetCurrentMode());
     }
 
     [Fact]
@@ -564,26 +572,14 @@ namespace GameTests
       }
     }
 
-    /// <summary>Builds the start (GameSetup with the extras modules) and drives it as a player does.</summary>
+    /// <summary>Starts the game as the start does (GameSetup, with its extras modules and scenes) and drives it as a player does.</summary>
     static class World
     {
-      public const string FirstCEScene = "Bonus Arrival";
-      public const string LastCEScene = "Bonus Finale";
-      public const string HeadingStyle = "MenuHeader";
-      public const string NameStyle = "BusinessLabel";
-
-      /// <summary>The demo-build option the extras viewers check (false: the full collector's edition).</summary>
-      public static OptionBool DemoOption;
-      public static AudioClip Track;
-
       /// <summary>Starts the game and creates the first profile: the main menu is up.</summary>
       public static void Boot(System.Action settings = null)
       {
-        GameSetup.ExtendSystemGUI = AddExtras;
-        try { GameSetup.Register(); }
-        finally { GameSetup.ExtendSystemGUI = null; }
+        GameSetup.Register();
         if (settings != null) settings();
-        Host.RegisterScene(GameSetup.CreditsScene, CreditsScene);
         GameSetup.Start();
         Host.RunSeconds(GameSetup.MenuDelay + 1f);
         HostInput.SetKeyboardText("Ann");
@@ -663,13 +659,6 @@ namespace GameTests
         return t;
       }
 
-      static ScriptableRect Area(float x, float y, float width, float height)
-      {
-        ScriptableRect r = ScriptableObject.CreateInstance<ScriptableRect>();
-        r.m_rect = new Rect(x, y, width, height);
-        return r;
-      }
-
       /// <summary>A menu-less scene's Node and main camera (camera at z -10 looking +z, one unit per normal pixel).</summary>
       public static Node Room()
       {
@@ -684,17 +673,16 @@ namespace GameTests
         return node;
       }
 
-      static void CreditsScene()
+      /// <summary>The credits scene's roll.</summary>
+      public static Credits Roll()
       {
-        Room();
-        Credits credits = new GameObject("Credits").AddComponent<Credits>();
-        credits.m_exitToLevel = GameSetup.TitleScene;
-        credits.m_fadeTime = 0.1f;
-        credits.m_baseDelay = 0.3f;
-        credits.m_skin = GameSetup.Skin;
-        credits.m_headingStyle = HeadingStyle;
-        credits.m_nameStyle = NameStyle;
-        credits.m_returnButton = new Rect(1000f, 740f, 260f, 40f);
+        return (Credits)UnityEngine.Object.FindObjectOfType(typeof(Credits));
+      }
+
+      /// <summary>How long a credits screen of that many entries stays: fade in, delay, fade out and gap.</summary>
+      public static float ScreenSeconds(Credits c, int entries)
+      {
+        return 2f * c.m_fadeTime + c.m_baseDelay + c.m_perNameDelay * entries + c.m_betweenEntryDelay;
       }
 
       public static RatingTeaser Teaser()
@@ -715,126 +703,6 @@ namespace GameTests
         ActionQueue queue = go.AddComponent<ActionQueue>();
         queue.m_actions.Add(go.AddComponent<RatingPromptAction>());
         return queue;
-      }
-
-      // The extras modules: buttons signed up to SystemGUI's extras menu, each opening its prefab ------------
-
-      /// <summary>Adds the modules unless GameSetup ships them already; either way the tests use their demo option and track.</summary>
-      static void AddExtras(GameObject systemGUI)
-      {
-        if (systemGUI.GetComponentInChildren<ExtrasModuleButton>() == null) AddModules(systemGUI);
-        DemoOption = (OptionBool)Host.GetField(ModulePrefab<ExtrasWallpaperViewer>(systemGUI), "m_isCEDemo");
-        Track = ((ExtrasMusicPlayerEntry[])Host.GetField(ModulePrefab<ExtrasMusicPlayer>(systemGUI), "m_playerEntries"))[0].m_songToPlay;
-      }
-
-      static T ModulePrefab<T>(GameObject systemGUI) where T : Component
-      {
-        return systemGUI.GetComponentsInChildren<ExtrasModuleButton>()
-          .Select(b => ((GameObject)Host.GetField(b, "m_modulePrefab")).GetComponent<T>()).First(c => c != null);
-      }
-
-      static void AddModules(GameObject systemGUI)
-      {
-        ExtrasMenu menu = systemGUI.GetComponentInChildren<ExtrasMenu>();
-        DemoOption = ScriptableObject.CreateInstance<OptionBool>();
-        DemoOption.name = "CE Demo";
-        Track = new AudioClip("Main Theme", 180f);
-
-        Module(systemGUI, menu, 1f, "Wallpapers", WallpaperViewer(), null);
-        Module(systemGUI, menu, 2f, "Soundtrack", MusicPlayer(), null);
-        Module(systemGUI, menu, 3f, "Movies", MoviePlayer(), GameSetup.CECompleteVar);
-
-        BonusChapterButton bonus = Child(systemGUI, "Bonus Chapter Button").AddComponent<BonusChapterButton>();
-        Host.SetField(bonus, "m_extras", Signup(menu, 4f));
-        Host.SetField(bonus, "m_profileLocationVar", GameSetup.LocationVar);
-        Host.SetField(bonus, "m_SECompleteVar", GameSetup.SECompleteVar);
-        Host.SetField(bonus, "m_CECompleteVar", GameSetup.CECompleteVar);
-        Host.SetField(bonus, "m_CEChapterBegunVar", GameSetup.CEChapterBegunVar);
-        Host.SetField(bonus, "m_firstCEScene", FirstCEScene);
-        Host.SetField(bonus, "m_lastCEScene", LastCEScene);
-
-        Host.SetField(Child(systemGUI, "Strategy Guide Button").AddComponent<ExtrasStrategyGuideButton>(), "m_extras", Signup(menu, 5f));
-      }
-
-      static ExtrasSignup Signup(ExtrasMenu menu, float order)
-      {
-        return new ExtrasSignup { menu = menu, drawOrder = order };
-      }
-
-      static void Module(GameObject systemGUI, ExtrasMenu menu, float order, string label, GameObject prefab, StateBool unlock)
-      {
-        ExtrasModuleButton button = Child(systemGUI, label + " Button").AddComponent<ExtrasModuleButton>();
-        Host.SetField(button, "m_buttonText", Text(label));
-        Host.SetField(button, "m_extras", Signup(menu, order));
-        Host.SetField(button, "m_modulePrefab", prefab);
-        Host.SetField(button, "m_CECompletedVar", unlock);
-      }
-
-      /// <summary>The image on a quad, the counter and Set/Save; Back/Next in front of SystemGUI's input blocker.</summary>
-      static GameObject WallpaperViewer()
-      {
-        return Host.MakePrefab(() =>
-        {
-          GameObject root = new GameObject("Wallpaper Viewer");
-          root.AddComponent<MeshFilter>();
-          ExtrasWallpaperViewer viewer = root.AddComponent<ExtrasWallpaperViewer>();
-          Host.SetField(viewer, "m_renderer", root.AddComponent<MeshRenderer>());
-          Host.SetField(viewer, "m_folderName", "Wallpapers");
-          Host.SetField(viewer, "m_guiSkin", GameSetup.Skin);
-          Host.SetField(viewer, "m_numImagesRect", Area(600f, 700f, 100f, 30f));
-          Host.SetField(viewer, "m_setWallpaperButtonRect", Area(500f, 740f, 300f, 40f));
-          Host.SetField(viewer, "m_isCEDemo", DemoOption);
-          foreach (ExtrasNavButton.NavType type in new[] { ExtrasNavButton.NavType.Back, ExtrasNavButton.NavType.Next })
-          {
-            GameObject nav = Make(type.ToString(), Vector3.zero, typeof(ExtrasNavButton));
-            nav.transform.parent = root.transform;
-            nav.transform.localPosition = new Vector3(type == ExtrasNavButton.NavType.Back ? -450f : 450f, -300f, -7f);
-            nav.GetComponent<ExtrasNavButton>().m_navType = type;
-            Host.SetField(nav.GetComponent<ExtrasNavButton>(), "m_target", root);
-          }
-          return root;
-        });
-      }
-
-      static GameObject MusicPlayer()
-      {
-        return Host.MakePrefab(() =>
-        {
-          GameObject root = new GameObject("Music Player");
-          ExtrasMusicPlayer player = root.AddComponent<ExtrasMusicPlayer>();
-          Host.SetField(player, "m_playerEntries", new[] { new ExtrasMusicPlayerEntry { m_songTitle = Text("Main Theme"), m_songToPlay = Track } });
-          Host.SetField(player, "m_guiSkin", GameSetup.Skin);
-          Host.SetField(player, "m_musicPlayerRect", Area(400f, 200f, 480f, 300f));
-          Host.SetField(player, "m_isCEDemo", DemoOption);
-          Host.SetField(player, "m_folderName", "Music");
-          return root;
-        });
-      }
-
-      /// <summary>One movie: its thumbnail and the action queue that plays it (a one-second stand-in for the film).</summary>
-      static GameObject MoviePlayer()
-      {
-        return Host.MakePrefab(() =>
-        {
-          GameObject root = new GameObject("Movie Player");
-          root.AddComponent<MeshFilter>();
-          MeshRenderer screen = root.AddComponent<MeshRenderer>();
-          GameObject film = Child(root, "Opening Movie");
-          WaitForSecondsAction play = film.AddComponent<WaitForSecondsAction>();
-          play.m_seconds = 1f;
-          ActionQueue queue = film.AddComponent<ActionQueue>();
-          queue.m_actions.Add(play);
-          ExtrasMoviePlayer player = root.AddComponent<ExtrasMoviePlayer>();
-          Texture2D thumbnail = new Texture2D(16, 10);
-          thumbnail.name = "Opening Movie";
-          Host.SetField(player, "m_entries", new[] { new ExtrasMoviePlayerEntry { m_texture = thumbnail, m_actionQueue = queue } });
-          Host.SetField(player, "m_renderer", screen);
-          Host.SetField(player, "m_guiSkin", GameSetup.Skin);
-          Host.SetField(player, "m_numMoviesLabelRect", Area(600f, 700f, 100f, 30f));
-          Host.SetField(player, "m_playMovieButtonRect", Area(540f, 740f, 200f, 40f));
-          player.m_CEComplete = GameSetup.CECompleteVar;
-          return root;
-        });
       }
     }
   }
