@@ -20,7 +20,6 @@ namespace UnityEngine
     public static bool isEditor { get { return false; } }
     public static bool isLoadingLevel { get { return Host.PendingLevel != null; } }
     public static string loadedLevelName { get { return s_loadedLevelName; } }
-    public static int loadedLevel { get { return s_loadedLevel; } }
     public static bool runInBackground { get; set; }
     public static int targetFrameRate { get; set; } = -1;
     public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
@@ -81,18 +80,9 @@ namespace UnityEngine
 
     internal static void Reset() { s_values = null; }
 
-    public static bool HasKey(string key) { return Values.ContainsKey(key); }
-    public static int GetInt(string key) { return GetInt(key, 0); }
-    public static int GetInt(string key, int defaultValue) { string v; return Values.TryGetValue(key, out v) && int.TryParse(v, out int i) ? i : defaultValue; }
-    public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-    public static string GetString(string key) { return GetString(key, string.Empty); }
-    public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
-    public static void SetString(string key, string value) { Set(key, value); }
-    public static float GetFloat(string key) { string v; return Values.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : 0f; }
-    public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-    public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+    public static int GetInt(string key) { string v; return Values.TryGetValue(key, out v) && int.TryParse(v, out int i) ? i : 0; }
 
-    static void Set(string key, string value) { Values[key] = value; Save(); }
+    public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
 
     public static void Save()
     {

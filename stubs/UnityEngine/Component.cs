@@ -12,7 +12,6 @@ namespace UnityEngine
 
     public GameObject gameObject { get { return m_gameObject; } }
     public Transform transform { get { return m_gameObject != null ? m_gameObject.transform : null; } }
-    public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
     public Renderer renderer { get { return GetComponent<Renderer>(); } }
     public Animation animation { get { return GetComponent<Animation>(); } }
@@ -29,17 +28,11 @@ namespace UnityEngine
     public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
     public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
     public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
-    public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-    public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
 
     public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
     public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
     public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-    public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-    public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-    public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
     public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
-    public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
 
     /// <summary>Engine components (animation, audio, particles) advance here once a frame.</summary>
     internal virtual void EngineUpdate() { }
@@ -85,8 +78,6 @@ namespace UnityEngine
     internal bool m_enabledCalled;
     internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 
-    public bool useGUILayout { get; set; } = true;
-
     public Coroutine StartCoroutine(IEnumerator routine)
     {
       return Host.StartCoroutine(this, routine, null);
@@ -97,7 +88,7 @@ namespace UnityEngine
       return StartCoroutine(methodName, null);
     }
 
-    public Coroutine StartCoroutine(string methodName, object value)
+    Coroutine StartCoroutine(string methodName, object value)
     {
       System.Reflection.MethodInfo m = Host.FindMethod(GetType(), methodName, value != null);
       if (m == null)
@@ -115,23 +106,10 @@ namespace UnityEngine
         if (c.m_methodName == methodName) c.Stop();
     }
 
-    public void StopCoroutine(IEnumerator routine)
-    {
-      foreach (Coroutine c in m_coroutines.ToArray())
-        if (c.m_routine == routine) c.Stop();
-    }
-
-    public void StopCoroutine(Coroutine routine)
-    {
-      if (routine != null) routine.Stop();
-    }
-
     public void StopAllCoroutines()
     {
       foreach (Coroutine c in m_coroutines.ToArray()) c.Stop();
     }
-
-    public static void print(object message) { Debug.Log(message); }
   }
 
   public class ScriptableObject : Object

@@ -34,6 +34,4 @@ namespace UnityEngine
   }
 
   public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-  public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

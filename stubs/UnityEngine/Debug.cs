@@ -14,8 +14,5 @@ namespace UnityEngine
     public static void LogWarning(object message, Object context) { Host.Write(LogType.Warning, message); }
     public static void LogError(object message) { Host.Write(LogType.Error, message); }
     public static void LogError(object message, Object context) { Host.Write(LogType.Error, message); }
-    public static void LogException(Exception exception) { Host.Write(LogType.Exception, exception); }
-    public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-    public static void Break() { }
   }
 }

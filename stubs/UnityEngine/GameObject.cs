@@ -14,8 +14,6 @@ namespace UnityEngine
     Transform m_transform;
     string m_tag = "Untagged";
 
-    public GameObject() : this("New Game Object") { }
-
     public GameObject(string name) : this(name, false) { }
 
     public GameObject(string name, params Type[] components) : this(name, false)
@@ -37,7 +35,6 @@ namespace UnityEngine
     public GameObject gameObject { get { return this; } }
     public int layer { get; set; }
     public string tag { get { return m_tag; } set { m_tag = value; } }
-    public bool CompareTag(string tag) { return m_tag == tag; }
 
     public Renderer renderer { get { return GetComponent<Renderer>(); } }
     public Animation animation { get { return GetComponent<Animation>(); } }
@@ -72,7 +69,7 @@ namespace UnityEngine
       set { SetActive(value); }
     }
 
-    public void SetActive(bool value)
+    void SetActive(bool value)
     {
       if (m_activeSelf == value) return;
       List<GameObject> affected = new List<GameObject>();
@@ -133,13 +130,6 @@ namespace UnityEngine
       return null;
     }
 
-    public Component GetComponent(string type)
-    {
-      foreach (Component c in m_components)
-        if (c.IsAlive && c.GetType().Name == type) return c;
-      return null;
-    }
-
     public T[] GetComponents<T>()
     {
       List<T> list = new List<T>();
@@ -175,21 +165,10 @@ namespace UnityEngine
       return list.ToArray();
     }
 
-    public T GetComponentInParent<T>()
-    {
-      for (Transform t = m_transform; t != null; t = t.m_parent)
-      {
-        T c = t.gameObject.GetComponent<T>();
-        if (c != null) return c;
-      }
-      return default(T);
-    }
-
     // Messages ------------------------------------------------------------------------
 
     public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
     public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-    public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
     public void SendMessage(string methodName, object value, SendMessageOptions options)
     {
@@ -197,8 +176,6 @@ namespace UnityEngine
         Debug.LogError("SendMessage " + methodName + " has no receiver!");
     }
 
-    public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-    public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
     public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
     public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
@@ -242,12 +219,6 @@ namespace UnityEngine
         if (t != null) return t.gameObject;
       }
       return null;
-    }
-
-    public static GameObject FindWithTag(string tag)
-    {
-      GameObject[] all = FindGameObjectsWithTag(tag);
-      return all.Length > 0 ? all[0] : null;
     }
 
     public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -43,8 +43,6 @@ namespace UnityEngine
 
     public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-    public int GetInstanceID() { return GetHashCode(); }
-
     // Destruction ------------------------------------------------------------------
 
     public static void Destroy(Object obj) { Destroy(obj, 0f); }

@@ -49,10 +49,6 @@ namespace UnityEngine
       return null;
     }
 
-    public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-    public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
     public static Object[] LoadAll(string path, Type systemTypeInstance)
     {
       List<Object> found = new List<Object>();
@@ -71,8 +67,6 @@ namespace UnityEngine
       for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
       return (Object[])arr;
     }
-
-    public static void UnloadUnusedAssets() { }
 
     /// <summary>The asset as the type asked for: a prefab answers a component type by its component.</summary>
     static Object AsType(Object asset, Type type)

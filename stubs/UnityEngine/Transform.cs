@@ -61,8 +61,6 @@ namespace UnityEngine
       return null;
     }
 
-    public Transform FindChild(string name) { return Find(name); }
-
     public bool IsChildOf(Transform parent)
     {
       for (Transform t = this; t != null; t = t.m_parent)
@@ -109,8 +107,6 @@ namespace UnityEngine
     }
 
     public Vector3 forward { get { return rotation * Vector3.forward; } }
-    public Vector3 right { get { return rotation * Vector3.right; } }
-    public Vector3 up { get { return rotation * Vector3.up; } }
 
     public Vector3 TransformPoint(Vector3 p)
     {
@@ -127,17 +123,13 @@ namespace UnityEngine
       return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
     }
 
-    public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-    public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
     public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
     public void Translate(Vector3 translation, Space relativeTo)
     {
-      position = relativeTo == Space.World ? position + translation : position + TransformDirection(translation);
+      position = relativeTo == Space.World ? position + translation : position + rotation * translation;
     }
-
-    public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
     public void Rotate(float x, float y, float z) { Rotate(x, y, z, Space.Self); }
 
@@ -147,7 +139,5 @@ namespace UnityEngine
       if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
       else rotation = q * rotation;
     }
-
-    public void Rotate(Vector3 euler) { Rotate(euler.x, euler.y, euler.z, Space.Self); }
   }
 }
