@@ -1,4 +1,4 @@
-// For tests that start the game more than once in one process: the game's static fields (Node's once-per-process
+// Test helper: for tests that start the game more than once in one process: the game's static fields (Node's once-per-process
 // init flags, singletons, registered profile data, listener lists ...) are put back to the values a fresh
 // process starts with. Capture must run before any game code (e.g. from a module initializer of the test
 // assembly); Restore then gives each static field of Assembly-CSharp its captured start value again.
