@@ -11,7 +11,6 @@ public static class UpsellScreen
 
 	private static string s_targetNode;
 	private static string s_returnNode;
-	private static OptionBool s_fullVersionOption;
 
 	// Properties ---
 
@@ -36,21 +35,12 @@ public static class UpsellScreen
 		get { return s_returnNode; }
 	}
 
-	/// <summary>
-	/// The option that says whether the full version is owned.
-	/// </summary>
-	public static OptionBool FullVersionOption
-	{
-		get { return s_fullVersionOption; }
-	}
-
 	// Methods ---
 
 	public static void Configure(string targetNode, string returnNode, OptionBool fullVersionOption)
 	{
 		s_targetNode = targetNode;
 		s_returnNode = returnNode;
-		s_fullVersionOption = fullVersionOption;
 		Debug.Log("UpsellScreen.Configure: target " + targetNode + ", return " + returnNode);
 	}
 }

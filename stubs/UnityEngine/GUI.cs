@@ -117,8 +117,6 @@ namespace UnityEngine
     public GUIStyle textField { get { return m_textField; } set { m_textField = value; } }
     public GUIStyle toggle { get { return m_toggle; } set { m_toggle = value; } }
     public GUIStyle window { get { return m_window; } set { m_window = value; } }
-    public GUIStyle horizontalSlider { get { return m_horizontalSlider; } set { m_horizontalSlider = value; } }
-    public GUIStyle verticalScrollbar { get { return m_verticalScrollbar; } set { m_verticalScrollbar = value; } }
     public GUIStyle[] customStyles { get { return m_customStyles; } set { m_customStyles = value ?? new GUIStyle[0]; } }
 
     /// <summary>The style of that name; an unknown name gives a blank style of that name (never null).</summary>

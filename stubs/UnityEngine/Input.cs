@@ -169,9 +169,6 @@ namespace UnityStandIn
     /// </summary>
     public static void SetTouches(params Touch[] touches) { s_nextTouches = touches != null ? (Touch[])touches.Clone() : new Touch[0]; }
 
-    /// <summary>No touches from the next frame on.</summary>
-    public static void ClearTouches() { s_nextTouches = new Touch[0]; }
-
     /// <summary>The screen size from the next frame on (as a window resize).</summary>
     public static void SetScreenSize(int width, int height) { Screen.SetPendingSize(width, height); }
 

@@ -287,21 +287,6 @@ namespace UnityEngine
       return r;
     }
 
-    public Vector3 MultiplyPoint(Vector3 p)
-    {
-      float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-      Vector3 r = MultiplyPoint3x4(p);
-      return w != 0f ? r / w : r;
-    }
-
-    public Vector3 MultiplyPoint3x4(Vector3 p)
-    {
-      return new Vector3(
-        m00 * p.x + m01 * p.y + m02 * p.z + m03,
-        m10 * p.x + m11 * p.y + m12 * p.z + m13,
-        m20 * p.x + m21 * p.y + m22 * p.z + m23);
-    }
-
     /// <summary>The inverse (Gauss-Jordan); a singular matrix gives all zeros, as Unity.</summary>
     public Matrix4x4 inverse
     {
@@ -357,7 +342,6 @@ namespace UnityEngine
     public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
     public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
     public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-    public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
     public static Color Lerp(Color a, Color b, float t)
     {
@@ -429,7 +413,6 @@ namespace UnityEngine
 
     public Vector3 center { get { return m_center; } set { m_center = value; } }
     public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-    public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
     public Vector3 min { get { return m_center - m_extents; } }
     public Vector3 max { get { return m_center + m_extents; } }
 

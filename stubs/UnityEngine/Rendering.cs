@@ -85,7 +85,6 @@ namespace UnityEngine
     public void SetColor(string propertyName, Color color) { m_colors[propertyName] = color; }
     public Color GetColor(string propertyName) { Color c; return m_colors.TryGetValue(propertyName, out c) ? c : new Color(1f, 1f, 1f, 1f); }
     public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
-    public float GetFloat(string propertyName) { float f; return m_floats.TryGetValue(propertyName, out f) ? f : 0f; }
     public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
     public Texture GetTexture(string propertyName) { Texture t; return m_textures.TryGetValue(propertyName, out t) ? t : null; }
     public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[propertyName] = offset; }
@@ -133,22 +132,6 @@ namespace UnityEngine
     public void SetPixel(int x, int y, Color color)
     {
       if (x >= 0 && y >= 0 && x < m_width && y < m_height) m_pixels[y * m_width + x] = color;
-    }
-
-    public Color GetPixel(int x, int y)
-    {
-      if (m_width == 0 || m_height == 0) return new Color(0f, 0f, 0f, 0f);
-      if (wrapMode == TextureWrapMode.Clamp)
-      {
-        x = Math.Min(Math.Max(x, 0), m_width - 1);
-        y = Math.Min(Math.Max(y, 0), m_height - 1);
-      }
-      else
-      {
-        x = ((x % m_width) + m_width) % m_width;
-        y = ((y % m_height) + m_height) % m_height;
-      }
-      return m_pixels[y * m_width + x];
     }
 
     /// <summary>No GPU: the pixels stay where SetPixel put them.</summary>
