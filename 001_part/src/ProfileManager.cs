@@ -20,7 +20,6 @@ public static class ProfileManager
 	private const string kLastProfileFile = "lastprofile.txt";
 
 	private static List<UserProfile> s_profiles;
-	private static string s_profilesPath;
 	private static UserProfile s_currentProfile;
 	private static List<IProfileDependent> s_dependents = new List<IProfileDependent>();
 
@@ -30,10 +29,6 @@ public static class ProfileManager
 	{
 		get
 		{
-			if ( s_profilesPath != null && s_profilesPath != ProfilesPath )
-			{
-				RefreshProfiles();
-			}
 			return s_currentProfile;
 		}
 		set
@@ -74,14 +69,13 @@ public static class ProfileManager
 	}
 
 	/// <summary>
-	/// The list is read on first use, and again if the data folder moved (it then has no current
-	/// profile, which belonged to the old folder).
+	/// The list is read on first use.
 	/// </summary>
 	private static List<UserProfile> ProfileList
 	{
 		get
 		{
-			if ( s_profiles == null || s_profilesPath != ProfilesPath )
+			if ( s_profiles == null )
 			{
 				RefreshProfiles();
 			}
@@ -114,13 +108,6 @@ public static class ProfileManager
 	public static void RefreshProfiles()
 	{
 		string root = ProfilesPath;
-		if ( s_profilesPath != null && s_profilesPath != root )
-		{
-			s_profiles = null;
-			s_currentProfile = null;
-		}
-		s_profilesPath = root;
-
 		List<UserProfile> found = new List<UserProfile>();
 		try
 		{
@@ -351,10 +338,6 @@ public static class ProfileManager
 					return profile;
 				}
 			}
-		}
-		if ( s_currentProfile != null && s_currentProfile.Folder == folder )
-		{
-			return s_currentProfile;
 		}
 		return null;
 	}

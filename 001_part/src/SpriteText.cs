@@ -94,8 +94,10 @@ public class SpriteText : MonoBehaviour
         }
 
         float blockHeight = lines.Length * m_lineHeight;
-        float alongX = AnchorFractionX(m_anchor);
-        float downY = AnchorFractionY(m_anchor);
+        // TextAnchor runs Upper/Middle/Lower x Left/Center/Right, so its column and row say how far
+        // along the text (from the left) and down it (from the top) the anchor lies: 0, 0.5 or 1.
+        float alongX = (int)m_anchor % 3 * 0.5f;
+        float downY = (int)m_anchor / 3 * 0.5f;
 
         Vector3[] vertices = new Vector3[glyphCount * 4];
         Vector2[] uvs = new Vector2[glyphCount * 4];
@@ -160,45 +162,5 @@ public class SpriteText : MonoBehaviour
     protected bool HasGlyph(char c)
     {
         return !char.IsWhiteSpace(c) && c < m_glyphColumns * m_glyphRows;
-    }
-
-    /// <summary>
-    /// How far along the text the anchor lies, from the left: 0, 0.5 or 1.
-    /// </summary>
-    protected static float AnchorFractionX(TextAnchor anchor)
-    {
-        switch (anchor)
-        {
-            case TextAnchor.UpperLeft:
-            case TextAnchor.MiddleLeft:
-            case TextAnchor.LowerLeft:
-                return 0.0f;
-            case TextAnchor.UpperRight:
-            case TextAnchor.MiddleRight:
-            case TextAnchor.LowerRight:
-                return 1.0f;
-            default:
-                return 0.5f;
-        }
-    }
-
-    /// <summary>
-    /// How far down the text the anchor lies, from the top: 0, 0.5 or 1.
-    /// </summary>
-    protected static float AnchorFractionY(TextAnchor anchor)
-    {
-        switch (anchor)
-        {
-            case TextAnchor.UpperLeft:
-            case TextAnchor.UpperCenter:
-            case TextAnchor.UpperRight:
-                return 0.0f;
-            case TextAnchor.LowerLeft:
-            case TextAnchor.LowerCenter:
-            case TextAnchor.LowerRight:
-                return 1.0f;
-            default:
-                return 0.5f;
-        }
     }
 }

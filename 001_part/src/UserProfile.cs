@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>
@@ -11,10 +10,9 @@ using System.Text;
 /// file per IProfileData the game registered (StateManager "vars", Book "journal",
 /// DifficultyManager "difficulty"), each holding that data's lines.
 ///
-/// Every file ends with a line "#end &lt;line count&gt; &lt;checksum&gt;", so a file that was cut
-/// short or changed outside the game is found out; a profile whose files cannot be read back, or
-/// whose save could not be read back, is Corrupted. A save writes each file beside the old one
-/// and then replaces it, so a save that breaks off leaves the previous file whole.
+/// Every file ends with a line "#end &lt;line count&gt;", so a file that was cut short or lost
+/// lines is found out; a profile whose files cannot be read back, or that could not be written,
+/// is Corrupted.
 /// </summary>
 public class UserProfile
 {
@@ -22,10 +20,7 @@ public class UserProfile
 
 	protected const string kNameFile = "profile";
 	protected const string kExtension = ".txt";
-	protected const string kTemporaryExtension = ".tmp";
 	protected const string kTrailerTag = "#end";
-
-	protected static readonly Encoding s_encoding = new UTF8Encoding( false );
 
 	/// <summary>
 	/// The game's savers, in the order they registered.
@@ -81,43 +76,11 @@ public class UserProfile
 	}
 
 	/// <summary>
-	/// Writes every registered saver's lines to this profile's folder, then reads them back.
+	/// Writes every registered saver's lines to this profile's folder.
 	/// </summary>
 	public void Save()
 	{
-		bool readBack = true;
-		try
-		{
-			Directory.CreateDirectory( m_folder );
-			readBack &= WriteFile( kNameFile, new string[] { Name } );
-
-			// A second live saver with the same file name (a duplicate singleton) does not
-			// overwrite the first one's file.
-			HashSet<string> written = new HashSet<string>();
-			foreach ( IProfileData data in RegisteredData() )
-			{
-				if ( written.Add( data.FileName ) )
-				{
-					readBack &= WriteFile( data.FileName, data.SaveToStrings() ?? new string[ 0 ] );
-				}
-			}
-		}
-		catch ( IOException e )
-		{
-			Debug.LogError( "Could not save the profile " + Name + ": " + e.Message );
-			readBack = false;
-		}
-		catch ( UnauthorizedAccessException e )
-		{
-			Debug.LogError( "Could not save the profile " + Name + ": " + e.Message );
-			readBack = false;
-		}
-
-		if ( !readBack )
-		{
-			Debug.LogError( "The profile " + Name + " could not be read back after saving." );
-			Corrupted = true;
-		}
+		Write( true );
 	}
 
 	/// <summary>
@@ -130,12 +93,6 @@ public class UserProfile
 		{
 			string[] lines = new string[ 0 ];
 			string path = PathOf( data.FileName );
-			// A save broken off between removing the old file and moving the new one in leaves
-			// only the new one.
-			if ( !File.Exists( path ) && File.Exists( path + kTemporaryExtension ) )
-			{
-				path += kTemporaryExtension;
-			}
 			if ( File.Exists( path ) )
 			{
 				string[] stored = ReadFile( path );
@@ -187,31 +144,11 @@ public class UserProfile
 	}
 
 	/// <summary>
-	/// Writes a new profile: its folder and its name file, read back at once.
+	/// Writes a new profile: its folder and its name file.
 	/// </summary>
 	internal void Create()
 	{
-		bool readBack;
-		try
-		{
-			Directory.CreateDirectory( m_folder );
-			readBack = WriteFile( kNameFile, new string[] { Name } );
-		}
-		catch ( IOException e )
-		{
-			Debug.LogError( "Could not create the profile " + Name + ": " + e.Message );
-			readBack = false;
-		}
-		catch ( UnauthorizedAccessException e )
-		{
-			Debug.LogError( "Could not create the profile " + Name + ": " + e.Message );
-			readBack = false;
-		}
-
-		if ( !readBack )
-		{
-			Corrupted = true;
-		}
+		Write( false );
 	}
 
 	/// <summary>
@@ -275,34 +212,44 @@ public class UserProfile
 	}
 
 	/// <summary>
-	/// Writes the lines beside the file, replaces the file with it, and tells whether the file
-	/// reads back as the same lines.
+	/// Writes the folder and the name file and, with withData, every registered saver's lines; a
+	/// profile that cannot be written is Corrupted.
 	/// </summary>
-	protected bool WriteFile( string fileName, string[] lines )
+	protected void Write( bool withData )
 	{
-		string path = PathOf( fileName );
-		string temporary = path + kTemporaryExtension;
-
-		File.WriteAllText( temporary, Pack( lines ), s_encoding );
-		if ( File.Exists( path ) )
+		try
 		{
-			File.Delete( path );
-		}
-		File.Move( temporary, path );
-
-		string[] stored = ReadFile( path );
-		if ( stored == null || stored.Length != lines.Length )
-		{
-			return false;
-		}
-		for ( int i = 0; i < lines.Length; ++i )
-		{
-			if ( stored[ i ] != ( lines[ i ] ?? string.Empty ) )
+			Directory.CreateDirectory( m_folder );
+			WriteFile( kNameFile, new string[] { Name } );
+			if ( withData )
 			{
-				return false;
+				// A second live saver with the same file name (a duplicate singleton) does not
+				// overwrite the first one's file.
+				HashSet<string> written = new HashSet<string>();
+				foreach ( IProfileData data in RegisteredData() )
+				{
+					if ( written.Add( data.FileName ) )
+					{
+						WriteFile( data.FileName, data.SaveToStrings() ?? new string[ 0 ] );
+					}
+				}
 			}
+			return;
 		}
-		return true;
+		catch ( IOException e )
+		{
+			Debug.LogError( "Could not write the profile " + Name + ": " + e.Message );
+		}
+		catch ( UnauthorizedAccessException e )
+		{
+			Debug.LogError( "Could not write the profile " + Name + ": " + e.Message );
+		}
+		Corrupted = true;
+	}
+
+	protected void WriteFile( string fileName, string[] lines )
+	{
+		File.WriteAllText( PathOf( fileName ), Pack( lines ) );
 	}
 
 	/// <summary>
@@ -312,7 +259,7 @@ public class UserProfile
 	{
 		try
 		{
-			return Unpack( File.ReadAllText( path, s_encoding ) );
+			return Unpack( File.ReadAllText( path ) );
 		}
 		catch ( IOException )
 		{
@@ -330,58 +277,35 @@ public class UserProfile
 	protected static string Pack( string[] lines )
 	{
 		StringBuilder text = new StringBuilder();
-		string[] stored = new string[ lines.Length ];
-		for ( int i = 0; i < lines.Length; ++i )
+		foreach ( string line in lines )
 		{
-			stored[ i ] = lines[ i ] ?? string.Empty;
-			text.Append( stored[ i ] ).Append( '\n' );
+			text.Append( line ).Append( '\n' );
 		}
-		text.Append( kTrailerTag ).Append( ' ' ).Append( lines.Length.ToString( CultureInfo.InvariantCulture ) );
-		text.Append( ' ' ).Append( Checksum( stored ) ).Append( '\n' );
-		return text.ToString();
+		return text.Append( Trailer( lines.Length ) ).Append( '\n' ).ToString();
 	}
 
+	/// <summary>
+	/// The lines before the trailer, or null when the text does not end with the trailer of its
+	/// line count.
+	/// </summary>
 	protected static string[] Unpack( string text )
 	{
-		if ( !text.EndsWith( "\n" ) )
-		{
-			return null;
-		}
-
 		// The text ends with a newline, so the last part is empty and the one before it is the
 		// trailer.
 		string[] parts = text.Split( '\n' );
-		int trailerIndex = parts.Length - 2;
-		if ( trailerIndex < 0 )
+		int count = parts.Length - 2;
+		if ( count < 0 || parts[ count + 1 ].Length != 0 || parts[ count ] != Trailer( count ) )
 		{
 			return null;
 		}
 
-		string[] trailer = parts[ trailerIndex ].Split( ' ' );
-		string[] lines = new string[ trailerIndex ];
-		Array.Copy( parts, lines, trailerIndex );
-
-		int count;
-		if ( trailer.Length != 3 || trailer[ 0 ] != kTrailerTag ||
-		     !int.TryParse( trailer[ 1 ], NumberStyles.None, CultureInfo.InvariantCulture, out count ) ||
-		     count != lines.Length || trailer[ 2 ] != Checksum( lines ) )
-		{
-			return null;
-		}
+		string[] lines = new string[ count ];
+		Array.Copy( parts, lines, count );
 		return lines;
 	}
 
-	protected static string Checksum( string[] lines )
+	protected static string Trailer( int lineCount )
 	{
-		using ( MD5 md5 = MD5.Create() )
-		{
-			byte[] hash = md5.ComputeHash( s_encoding.GetBytes( string.Join( "\n", lines ) ) );
-			StringBuilder hex = new StringBuilder();
-			foreach ( byte b in hash )
-			{
-				hex.Append( b.ToString( "x2", CultureInfo.InvariantCulture ) );
-			}
-			return hex.ToString();
-		}
+		return kTrailerTag + " " + lineCount.ToString( CultureInfo.InvariantCulture );
 	}
 }

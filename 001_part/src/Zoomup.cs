@@ -26,11 +26,6 @@ public class Zoomup : MonoBehaviour
 
 	protected static Zoomup s_current;
 
-	/// <summary>
-	/// The meta state of the hotspot that opened this zoomup, handed over by OpenZoomup.
-	/// </summary>
-	protected MetaState m_openerState;
-
 	protected bool m_transitioning;
 	protected int m_currentCoroutineId;
 
@@ -62,9 +57,12 @@ public class Zoomup : MonoBehaviour
 
 	// Methods -------------------------------------------------------------------
 
+	/// <summary>
+	/// OpenZoomup hands over the meta state of the hotspot that opened this zoomup; nothing here
+	/// needs it.
+	/// </summary>
 	public void SetMetaStateForQuabefen(MetaState state)
 	{
-		m_openerState = state;
 	}
 
 	/// <summary>
@@ -105,16 +103,6 @@ public class Zoomup : MonoBehaviour
 		StartCoroutine(_Fade(0.0f));
 	}
 
-	protected int GetNewCoroutineID()
-	{
-		return ++m_currentCoroutineId;
-	}
-
-	protected int CurrentCoroutineID
-	{
-		get { return m_currentCoroutineId; }
-	}
-
 	// Messages ------------------------------------------------------------------
 
 	/// <summary>
@@ -144,7 +132,7 @@ public class Zoomup : MonoBehaviour
 	/// </summary>
 	protected IEnumerator _Fade(float target)
 	{
-		int id = GetNewCoroutineID();
+		int id = ++m_currentCoroutineId;
 		m_transitioning = true;
 
 		CollectColours();
@@ -154,7 +142,7 @@ public class Zoomup : MonoBehaviour
 		{
 			yield return null;
 
-			if (id != CurrentCoroutineID)
+			if (id != m_currentCoroutineId)
 			{
 				yield break;
 			}

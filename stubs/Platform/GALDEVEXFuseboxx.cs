@@ -1,7 +1,6 @@
 // Stand-in for the publisher SDK's ad service (GALDEVEXFuseboxx): a component whose live instance is
-// Instance. There is no ad server here: ad requests are printed and no ad is shown. The game
-// configuration counts as received only when the service's message OnGameConfigurationReceived
-// reaches the component (sent by a test, as the native side would).
+// Instance. There is no ad server here: ad requests are printed, no ad is shown and no game
+// configuration ever arrives.
 using UnityEngine;
 
 public class GALDEVEXFuseboxx : MonoBehaviour
@@ -9,8 +8,6 @@ public class GALDEVEXFuseboxx : MonoBehaviour
 	// Data ---
 
 	private static GALDEVEXFuseboxx s_instance;
-
-	private bool m_receivedGameConfiguration = false;
 
 	// Properties ---
 
@@ -32,9 +29,12 @@ public class GALDEVEXFuseboxx : MonoBehaviour
 
 	// Methods ---
 
+	/// <summary>
+	/// False: no ad server sends the game configuration here.
+	/// </summary>
 	public bool DidReceivedGameConfiguration()
 	{
-		return m_receivedGameConfiguration;
+		return false;
 	}
 
 	public void ShowStartupAd()
@@ -60,14 +60,5 @@ public class GALDEVEXFuseboxx : MonoBehaviour
 		{
 			s_instance = null;
 		}
-	}
-
-	/// <summary>
-	/// The ad service's answer with the game configuration.
-	/// </summary>
-	private void OnGameConfigurationReceived(string message)
-	{
-		Debug.Log("GALDEVEXFuseboxx.OnGameConfigurationReceived(" + message + ")");
-		m_receivedGameConfiguration = true;
 	}
 }

@@ -5,18 +5,13 @@
 // unconditionally. The flag unlocks no content.
 public static class LORVOZALibSettings
 {
-	// Data ---
-
-	private static bool s_enableLORVOZALib = true;
-
 	// Properties ---
 
 	/// <summary>
-	/// True in this build. The setter is for tests only: no game code, setting or start sets it.
+	/// True in this build.
 	/// </summary>
 	public static bool EnableLORVOZALib
 	{
-		get { return s_enableLORVOZALib; }
-		set { s_enableLORVOZALib = value; }
+		get { return true; }
 	}
 }

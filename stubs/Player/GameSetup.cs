@@ -83,12 +83,12 @@ public static class GameSetup
     RegisterPrefab("EngineTitleInitPrefabs/AudioManager", BuildAudioManager);
     RegisterPrefab("EngineTitleInitPrefabs/DifficultyManager", BuildDifficultyManager);
     RegisterPrefab("EngineTitleInitPrefabs/CursorController", BuildCursorController);
-    RegisterPrefab("EngineTitleInitPrefabs/HybridInput", BuildHybridInput);
+    RegisterPrefab("EngineTitleInitPrefabs/HybridInput", () => Persistent("HybridInput", typeof(HybridInput)));
     RegisterPrefab("EngineTitleInitPrefabs/FullscreenFader", BuildFullscreenFader);
-    RegisterPrefab("EngineTitleInitPrefabs/SkippableLockout", BuildSkippableLockout);
+    RegisterPrefab("EngineTitleInitPrefabs/SkippableLockout", () => Persistent("SkippableLockout", typeof(SkippableLockout)));
     RegisterPrefab("EngineTitleInitPrefabs/TransitionSounds", BuildTransitionSounds);
     RegisterPrefab("EngineTitleInitPrefabs/PopupMessageDisplay", BuildPopupMessageDisplay);
-    RegisterPrefab("EngineTitleInitPrefabs/SaveGameSettingsOnExit", BuildSaveGameSettingsOnExit);
+    RegisterPrefab("EngineTitleInitPrefabs/SaveGameSettingsOnExit", () => Persistent("SaveGameSettingsOnExit", typeof(SaveGameSettingsOnExit)));
     RegisterPrefab("EngineTitleInitPrefabs/ErrorDisplay", BuildErrorDisplay);
     RegisterPrefab("PlatformTitleInitPrefabs/Platform", BuildPlatform);
     RegisterPrefab("TitleInitPrefabs/SystemGUI", BuildSystemGUI);
@@ -272,7 +272,7 @@ public static class GameSetup
   }
 
   /// <summary>A scene's Node; menu scenes do title init only, show no game GUI and are not saved as a location.</summary>
-  static Node MakeNode(bool sceneHasGUI, bool saveOnArrival)
+  public static Node MakeNode(bool sceneHasGUI, bool saveOnArrival)
   {
     Node node = new GameObject("Node").AddComponent<Node>();
     node.m_titleInitOnly = true;
@@ -282,7 +282,7 @@ public static class GameSetup
   }
 
   /// <summary>The orthographic main camera: one unit per normal-screen pixel, the origin in the middle.</summary>
-  static void MakeCamera()
+  public static void MakeCamera()
   {
     GameObject go = new GameObject("Main Camera");
     go.tag = "MainCamera";
@@ -294,10 +294,11 @@ public static class GameSetup
 
   // Engine title-init prefabs -------------------------------------------------------
 
-  static GameObject Persistent(string name)
+  static GameObject Persistent(string name, params Type[] components)
   {
     GameObject go = new GameObject(name);
     go.AddComponent<DontDestroyOnLoad>();
+    foreach (Type component in components) go.AddComponent(component);
     return go;
   }
 
@@ -378,27 +379,11 @@ public static class GameSetup
     return go;
   }
 
-  static GameObject BuildHybridInput()
-  {
-    GameObject go = Persistent("HybridInput");
-    go.AddComponent<HybridInput>();
-    return go;
-  }
-
   static GameObject BuildFullscreenFader()
   {
-    GameObject go = Persistent("FullscreenFader");
-    go.AddComponent<MeshFilter>();
-    go.AddComponent<FullscreenFader>();
+    GameObject go = Persistent("FullscreenFader", typeof(MeshFilter), typeof(FullscreenFader));
     go.transform.position = new Vector3(0f, 0f, -9f);
     go.transform.localScale = new Vector3(Screenx.NormalScreen.width, Screenx.NormalScreen.height, 1f);
-    return go;
-  }
-
-  static GameObject BuildSkippableLockout()
-  {
-    GameObject go = Persistent("SkippableLockout");
-    go.AddComponent<SkippableLockout>();
     return go;
   }
 
@@ -437,13 +422,6 @@ public static class GameSetup
     popup.text = text;
 
     popup.m_emitters = new ParticleEmitter[0];
-    return go;
-  }
-
-  static GameObject BuildSaveGameSettingsOnExit()
-  {
-    GameObject go = Persistent("SaveGameSettingsOnExit");
-    go.AddComponent<SaveGameSettingsOnExit>();
     return go;
   }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityStandIn;
 
 namespace UnityEngine
 {
@@ -35,11 +36,7 @@ namespace UnityEngine
     public float length { get { return m_length; } }
     public WrapMode wrapMode { get; set; }
 
-    public AnimationEvent[] events
-    {
-      get { return m_events.ToArray(); }
-      set { m_events.Clear(); if (value != null) foreach (AnimationEvent e in value) AddEvent(e); }
-    }
+    public AnimationEvent[] events { get { return m_events.ToArray(); } }
 
     public void AddEvent(AnimationEvent evt)
     {
@@ -282,21 +279,14 @@ namespace UnityEngine
     {
       foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
       {
-        for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-        {
-          foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-          {
-            if (m.Name != e.functionName) continue;
-            ParameterInfo[] ps = m.GetParameters();
-            if (ps.Length != 1) continue;
-            Type p = ps[0].ParameterType;
-            if (p == typeof(int)) return e.intParameter;
-            if (p == typeof(float)) return e.floatParameter;
-            if (p == typeof(string)) return e.stringParameter;
-            if (typeof(Object).IsAssignableFrom(p)) return e.objectReferenceParameter;
-            return e;
-          }
-        }
+        MethodInfo m = Host.FindMethod(mb.GetType(), e.functionName, true);
+        if (m == null) continue;
+        Type p = m.GetParameters()[0].ParameterType;
+        if (p == typeof(int)) return e.intParameter;
+        if (p == typeof(float)) return e.floatParameter;
+        if (p == typeof(string)) return e.stringParameter;
+        if (typeof(Object).IsAssignableFrom(p)) return e.objectReferenceParameter;
+        return e;
       }
       return e;
     }

@@ -18,8 +18,6 @@ namespace UnityEngine
 
     public float length { get { return m_length; } }
     public int frequency { get { return 44100; } }
-    public int samples { get { return (int)(m_length * frequency); } }
-    public int channels { get { return 2; } }
   }
 
   public class AudioSource : Behaviour
@@ -38,16 +36,10 @@ namespace UnityEngine
     /// <summary>Playing, and not paused by Pause.</summary>
     public bool isPlaying { get { return m_playing && !m_paused && m_clip != null; } }
 
-    public float time
-    {
-      get { return m_time; }
-      set { m_time = m_clip == null ? 0f : Mathf.Clamp(value, 0f, m_clip.length); }
-    }
-
     public int timeSamples
     {
       get { return m_clip == null ? 0 : (int)(m_time * m_clip.frequency); }
-      set { time = m_clip == null ? 0f : (float)value / m_clip.frequency; }
+      set { m_time = m_clip == null ? 0f : Mathf.Clamp((float)value / m_clip.frequency, 0f, m_clip.length); }
     }
 
     /// <summary>Starts the clip from its beginning (a source without a clip stays silent).</summary>
@@ -91,12 +83,9 @@ namespace UnityEngine
 
   public class AudioListener : Behaviour
   {
-    static float s_volume = 1f;
-
     public static bool pause { get; set; }
-    public static float volume { get { return s_volume; } set { s_volume = Mathf.Clamp01(value); } }
 
     /// <summary>Engine-internal: back to the start-up state (for Host.Reset).</summary>
-    internal static void ResetStatics() { pause = false; s_volume = 1f; }
+    internal static void ResetStatics() { pause = false; }
   }
 }

@@ -13,24 +13,22 @@ namespace UnityEngine
     public GameObject gameObject { get { return m_gameObject; } }
     public Transform transform { get { return m_gameObject != null ? m_gameObject.transform : null; } }
 
-    public Renderer renderer { get { return GetComponent<Renderer>(); } }
-    public Animation animation { get { return GetComponent<Animation>(); } }
-    public Collider collider { get { return GetComponent<Collider>(); } }
-    public Camera camera { get { return GetComponent<Camera>(); } }
-    public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-    public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-    public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-    public GUIText guiText { get { return GetComponent<GUIText>(); } }
+    // The shortcuts and the lookups below are the GameObject's.
+    public Renderer renderer { get { return m_gameObject.renderer; } }
+    public Animation animation { get { return m_gameObject.animation; } }
+    public Collider collider { get { return m_gameObject.collider; } }
+    public Camera camera { get { return m_gameObject.camera; } }
+    public AudioSource audio { get { return m_gameObject.audio; } }
+    public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
+    public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
+    public GUIText guiText { get { return m_gameObject.guiText; } }
 
     public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
     public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
     public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-    public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
-    public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
     public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 
     public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-    public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
     public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
     public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
 
@@ -75,7 +73,6 @@ namespace UnityEngine
   {
     internal bool m_awoken;
     internal bool m_started;
-    internal bool m_enabledCalled;
     internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 
     public Coroutine StartCoroutine(IEnumerator routine)
@@ -85,19 +82,13 @@ namespace UnityEngine
 
     public Coroutine StartCoroutine(string methodName)
     {
-      return StartCoroutine(methodName, null);
-    }
-
-    Coroutine StartCoroutine(string methodName, object value)
-    {
-      System.Reflection.MethodInfo m = Host.FindMethod(GetType(), methodName, value != null);
+      System.Reflection.MethodInfo m = Host.FindMethod(GetType(), methodName, false);
       if (m == null)
       {
         Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
         return null;
       }
-      IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { value } : null);
-      return Host.StartCoroutine(this, routine, methodName);
+      return Host.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
     }
 
     public void StopCoroutine(string methodName)

@@ -14,7 +14,6 @@ namespace UnityEngine
     internal bool m_done;
     internal int m_resumeFrame;
     internal float m_resumeTime = -1f;
-    internal bool m_endOfFrame;
     internal Coroutine m_waitingOn;
     internal readonly List<Coroutine> m_waiters = new List<Coroutine>();
 
@@ -32,6 +31,4 @@ namespace UnityEngine
     internal float m_seconds;
     public WaitForSeconds(float seconds) { m_seconds = seconds; }
   }
-
-  public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

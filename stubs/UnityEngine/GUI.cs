@@ -23,9 +23,6 @@ namespace UnityEngine
 
     public EventType type { get; set; }
     public KeyCode keyCode { get; set; }
-    public char character { get; set; }
-    public Vector2 mousePosition { get; set; }
-    public int button { get; set; }
 
     public void Use() { type = EventType.Used; }
   }
@@ -34,17 +31,15 @@ namespace UnityEngine
   public class GUIStyleState
   {
     public Color textColor = Color.black;
-    public Texture2D background;
 
-    internal GUIStyleState Copy() { return new GUIStyleState { textColor = textColor, background = background }; }
+    internal GUIStyleState Copy() { return new GUIStyleState { textColor = textColor }; }
   }
 
   [Serializable]
   public class GUIStyle
   {
     string m_name = string.Empty;
-    GUIStyleState m_normal = new GUIStyleState(), m_hover = new GUIStyleState(), m_active = new GUIStyleState();
-    RectOffset m_padding = new RectOffset(), m_margin = new RectOffset();
+    GUIStyleState m_normal = new GUIStyleState();
 
     public GUIStyle() { }
 
@@ -53,36 +48,12 @@ namespace UnityEngine
       if (other == null) return;
       m_name = other.m_name;
       m_normal = other.normal.Copy();
-      m_hover = other.hover.Copy();
-      m_active = other.active.Copy();
-      m_padding = CopyOffset(other.padding);
-      m_margin = CopyOffset(other.margin);
       alignment = other.alignment;
-      fontSize = other.fontSize;
-      wordWrap = other.wordWrap;
-      fixedWidth = other.fixedWidth;
-      fixedHeight = other.fixedHeight;
-    }
-
-    static RectOffset CopyOffset(RectOffset o)
-    {
-      return new RectOffset { left = o.left, right = o.right, top = o.top, bottom = o.bottom };
     }
 
     public string name { get { return m_name; } set { m_name = value ?? string.Empty; } }
-    public GUIStyleState normal { get { return m_normal ?? (m_normal = new GUIStyleState()); } set { m_normal = value; } }
-    public GUIStyleState hover { get { return m_hover ?? (m_hover = new GUIStyleState()); } set { m_hover = value; } }
-    public GUIStyleState active { get { return m_active ?? (m_active = new GUIStyleState()); } set { m_active = value; } }
-    public RectOffset padding { get { return m_padding ?? (m_padding = new RectOffset()); } set { m_padding = value; } }
-    public RectOffset margin { get { return m_margin ?? (m_margin = new RectOffset()); } set { m_margin = value; } }
+    public GUIStyleState normal { get { return m_normal ?? (m_normal = new GUIStyleState()); } }
     public TextAnchor alignment;
-    public int fontSize;
-    public bool wordWrap;
-    public float fixedWidth;
-    public float fixedHeight;
-
-    static GUIStyle s_none;
-    public static GUIStyle none { get { return s_none ?? (s_none = new GUIStyle()); } }
 
     /// <summary>A style named in code is looked up in the current skin.</summary>
     public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
@@ -111,12 +82,8 @@ namespace UnityEngine
       return s;
     }
 
-    public GUIStyle box { get { return m_box; } set { m_box = value; } }
-    public GUIStyle label { get { return m_label; } set { m_label = value; } }
-    public GUIStyle button { get { return m_button; } set { m_button = value; } }
-    public GUIStyle textField { get { return m_textField; } set { m_textField = value; } }
-    public GUIStyle toggle { get { return m_toggle; } set { m_toggle = value; } }
-    public GUIStyle window { get { return m_window; } set { m_window = value; } }
+    public GUIStyle box { get { return m_box; } }
+    public GUIStyle textField { get { return m_textField; } }
     public GUIStyle[] customStyles { get { return m_customStyles; } set { m_customStyles = value ?? new GUIStyle[0]; } }
 
     /// <summary>The style of that name; an unknown name gives a blank style of that name (never null).</summary>
@@ -153,7 +120,6 @@ namespace UnityEngine
     static GUISkin s_skin;
 
     public static Color color = Color.white;
-    public static Color backgroundColor = Color.white;
     public static Color contentColor = Color.white;
     public static Matrix4x4 matrix = Matrix4x4.identity;
     public static bool enabled = true;
@@ -322,11 +288,7 @@ namespace UnityStandIn
       {
         e.type = EventType.KeyDown;
         e.keyCode = keys[0];
-        int k = (int)keys[0];
-        if (k >= 32 && k < 127) e.character = (char)k;
       }
-      Vector3 mouse = Input.mousePosition;
-      e.mousePosition = new Vector2(mouse.x, Screen.height - mouse.y);
       Event.current = e;
     }
 
@@ -335,7 +297,7 @@ namespace UnityStandIn
     {
       GUI.skin = null;
       GUI.matrix = Matrix4x4.identity;
-      GUI.color = GUI.backgroundColor = GUI.contentColor = Color.white;
+      GUI.color = GUI.contentColor = Color.white;
       GUI.enabled = true;
       GUI.depth = 0;
       GUI.changed = false;

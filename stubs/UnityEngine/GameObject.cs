@@ -66,26 +66,19 @@ namespace UnityEngine
     public bool active
     {
       get { return ActiveInHierarchy; }
-      set { SetActive(value); }
+      set { if (m_activeSelf != value) SetActive(value, false); }
     }
 
-    void SetActive(bool value)
-    {
-      if (m_activeSelf == value) return;
-      List<GameObject> affected = new List<GameObject>();
-      CollectHierarchy(affected);
-      List<bool> before = affected.ConvertAll(g => g.ActiveInHierarchy);
-      m_activeSelf = value;
-      for (int i = 0; i < affected.Count; i++)
-        Host.ActiveChanged(affected[i], before[i]);
-    }
+    public void SetActiveRecursively(bool state) { SetActive(state, true); }
 
-    public void SetActiveRecursively(bool state)
+    /// <summary>Sets the active flag of this object (or of its whole hierarchy); the objects that change wake or sleep.</summary>
+    void SetActive(bool value, bool recursive)
     {
       List<GameObject> affected = new List<GameObject>();
       CollectHierarchy(affected);
       List<bool> before = affected.ConvertAll(g => g.ActiveInHierarchy);
-      foreach (GameObject g in affected) g.m_activeSelf = state;
+      if (recursive) foreach (GameObject g in affected) g.m_activeSelf = value;
+      else m_activeSelf = value;
       for (int i = 0; i < affected.Count; i++)
         Host.ActiveChanged(affected[i], before[i]);
     }
@@ -104,7 +97,7 @@ namespace UnityEngine
     public Component AddComponent(Type type)
     {
       foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-        foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+        foreach (Type needed in new[] { req.m_Type0, req.m_Type1 })
           if (needed != null && GetComponent(needed) == null)
             AddComponent(needed == typeof(Renderer) ? typeof(MeshRenderer) : needed == typeof(Collider) ? typeof(BoxCollider) : needed);
       if (type == typeof(Transform)) return m_transform;
@@ -130,13 +123,7 @@ namespace UnityEngine
       return null;
     }
 
-    public T[] GetComponents<T>()
-    {
-      List<T> list = new List<T>();
-      foreach (Component c in m_components)
-        if (c.IsAlive && c is T t) list.Add(t);
-      return list.ToArray();
-    }
+    public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 
     public Component[] GetComponents(Type type)
     {

@@ -22,7 +22,6 @@ namespace UnityStandIn
     static readonly List<KeyValuePair<Object, float>> s_timedDestroy = new List<KeyValuePair<Object, float>>();
     static readonly Dictionary<string, System.Action> s_scenes = new Dictionary<string, System.Action>();
     static readonly List<string> s_sceneOrder = new List<string>();
-    static readonly Dictionary<string, Func<GameObject>> s_prefabBuilders = new Dictionary<string, Func<GameObject>>();
     static readonly Dictionary<string, Object> s_assets = new Dictionary<string, Object>();
     static readonly List<MonoBehaviour> s_pendingAwake = new List<MonoBehaviour>();
     static readonly Dictionary<string, MethodInfo> s_methodCache = new Dictionary<string, MethodInfo>();
@@ -79,7 +78,6 @@ namespace UnityStandIn
       s_timedDestroy.Clear();
       s_scenes.Clear();
       s_sceneOrder.Clear();
-      s_prefabBuilders.Clear();
       s_assets.Clear();
       s_pendingAwake.Clear();
       s_deferDepth = 0;
@@ -115,9 +113,6 @@ namespace UnityStandIn
       s_scenes[name] = build;
     }
 
-    /// <summary>A prefab that Resources.Load gives under this path: built once, on first use, and never woken itself.</summary>
-    public static void RegisterPrefab(string path, Func<GameObject> build) { s_prefabBuilders[path] = build; }
-
     /// <summary>An asset (ScriptableObject, clip, texture, prefab ...) that Resources.Load gives under this path.</summary>
     public static void RegisterAsset(string path, Object asset) { s_assets[path] = asset; }
 
@@ -140,27 +135,30 @@ namespace UnityStandIn
     /// <summary>Sets a field or property by name (any access level), as a scene load sets serialized fields.</summary>
     public static void SetField(object target, string field, object value)
     {
-      for (Type t = target.GetType(); t != null; t = t.BaseType)
-      {
-        FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-        if (f != null) { f.SetValue(target, value); return; }
-        PropertyInfo p = t.GetProperty(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-        if (p != null && p.CanWrite) { p.SetValue(target, value); return; }
-      }
-      throw new MissingFieldException(target.GetType().Name, field);
+      MemberInfo m = FindMember(target.GetType(), field, true);
+      if (m is FieldInfo f) f.SetValue(target, value);
+      else ((PropertyInfo)m).SetValue(target, value);
     }
 
     /// <summary>Reads a field or property by name (any access level).</summary>
     public static object GetField(object target, string field)
     {
-      for (Type t = target.GetType(); t != null; t = t.BaseType)
+      MemberInfo m = FindMember(target.GetType(), field, false);
+      return m is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)m).GetValue(target);
+    }
+
+    /// <summary>The field, or the writable (readable) property, of that name on the type or its nearest base.</summary>
+    static MemberInfo FindMember(Type type, string name, bool write)
+    {
+      const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+      for (Type t = type; t != null; t = t.BaseType)
       {
-        FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-        if (f != null) return f.GetValue(target);
-        PropertyInfo p = t.GetProperty(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-        if (p != null && p.CanRead) return p.GetValue(target);
+        FieldInfo f = t.GetField(name, any);
+        if (f != null) return f;
+        PropertyInfo p = t.GetProperty(name, any);
+        if (p != null && (write ? p.CanWrite : p.CanRead)) return p;
       }
-      throw new MissingFieldException(target.GetType().Name, field);
+      throw new MissingFieldException(type.Name, name);
     }
 
     /// <summary>Loads a registered scene now, as the first scene of the player.</summary>
@@ -206,7 +204,7 @@ namespace UnityStandIn
         if (mb.m_started && mb.IsRunning) Invoke(mb, "Update");
 
       foreach (Coroutine c in s_coroutines.ToArray())
-        if (!c.m_done && !c.m_endOfFrame && c.m_waitingOn == null && Ready(c)) Step(c);
+        if (!c.m_done && c.m_waitingOn == null && Ready(c)) Step(c);
 
       foreach (GameObject go in s_objects.ToArray())
         foreach (Component c in go.m_components.ToArray())
@@ -223,9 +221,6 @@ namespace UnityStandIn
           Invoke(mb, "OnGUI");
         }
       HostGui.EndFrame();
-
-      foreach (Coroutine c in s_coroutines.ToArray())
-        if (!c.m_done && c.m_endOfFrame) Step(c);
 
       ProcessDestroyQueue();
       if (PendingLevel != null) ProcessLevelLoad();
@@ -276,22 +271,12 @@ namespace UnityStandIn
     internal static Object FindAsset(string path)
     {
       Object asset;
-      if (s_assets.TryGetValue(path, out asset)) return asset;
-      Func<GameObject> build;
-      if (s_prefabBuilders.TryGetValue(path, out build))
-      {
-        GameObject prefab = MakePrefab(build);
-        s_assets[path] = prefab;
-        return prefab;
-      }
-      return null;
+      return s_assets.TryGetValue(path, out asset) ? asset : null;
     }
 
     internal static IEnumerable<Object> FindAssets(string folder)
     {
       string prefix = folder.TrimEnd('/') + "/";
-      foreach (string path in new List<string>(s_prefabBuilders.Keys))
-        if (folder == "" || path.StartsWith(prefix)) FindAsset(path);
       List<Object> list = new List<Object>();
       foreach (KeyValuePair<string, Object> pair in s_assets)
         if (folder == "" || pair.Key.StartsWith(prefix) || pair.Key == folder) list.Add(pair.Value);
@@ -317,7 +302,11 @@ namespace UnityStandIn
     internal static void ComponentAdded(Component c)
     {
       MonoBehaviour mb = c as MonoBehaviour;
-      if (mb == null || !c.gameObject.ActiveInHierarchy) return;
+      if (mb != null && c.gameObject.ActiveInHierarchy) WakeOrDefer(mb);
+    }
+
+    static void WakeOrDefer(MonoBehaviour mb)
+    {
       if (s_deferDepth > 0) s_pendingAwake.Add(mb);
       else Wake(mb);
     }
@@ -326,11 +315,7 @@ namespace UnityStandIn
     {
       mb.m_awoken = true;
       Invoke(mb, "Awake");
-      if (mb.IsAlive && mb.m_enabled && mb.gameObject.ActiveInHierarchy && !mb.m_enabledCalled)
-      {
-        mb.m_enabledCalled = true;
-        Invoke(mb, "OnEnable");
-      }
+      if (mb.IsAlive && mb.m_enabled && mb.gameObject.ActiveInHierarchy) Invoke(mb, "OnEnable");
     }
 
     internal static void ActiveChanged(GameObject go, bool wasActive)
@@ -343,11 +328,7 @@ namespace UnityStandIn
         if (mb == null || !mb.IsAlive) continue;
         if (now)
         {
-          if (!mb.m_awoken)
-          {
-            if (s_deferDepth > 0) s_pendingAwake.Add(mb);
-            else Wake(mb);
-          }
+          if (!mb.m_awoken) WakeOrDefer(mb);
           else if (mb.m_enabled) Invoke(mb, "OnEnable");
         }
         else
@@ -392,24 +373,14 @@ namespace UnityStandIn
         bool active = go.ActiveInHierarchy;
         foreach (GameObject g in all)
           foreach (Component c in g.m_components.ToArray())
-            if (c is MonoBehaviour mb && mb.m_awoken && mb.IsAlive)
-            {
-              mb.StopAllCoroutines();
-              if (active && g.ActiveInHierarchy && mb.m_enabled) Invoke(mb, "OnDisable");
-              Invoke(mb, "OnDestroy");
-            }
+            if (c is MonoBehaviour mb && mb.m_awoken && mb.IsAlive) Teardown(mb, active && g.ActiveInHierarchy && mb.m_enabled);
         go.transform.SetParentInternal(null);
         foreach (GameObject g in all) MarkDestroyed(g);
       }
       else if (obj is Component comp)
       {
         if (comp is Transform) { Debug.LogError("Can't destroy Transform component of '" + comp.name + "'."); return; }
-        if (comp is MonoBehaviour mb && mb.m_awoken)
-        {
-          mb.StopAllCoroutines();
-          if (mb.IsRunning) Invoke(mb, "OnDisable");
-          Invoke(mb, "OnDestroy");
-        }
+        if (comp is MonoBehaviour mb && mb.m_awoken) Teardown(mb, mb.IsRunning);
         comp.m_destroyed = true;
         if (comp.gameObject != null) comp.gameObject.m_components.Remove(comp);
       }
@@ -418,6 +389,14 @@ namespace UnityStandIn
         if (obj is ScriptableObject so) { Invoke(so, "OnDestroy"); s_scriptables.Remove(so); }
         obj.m_destroyed = true;
       }
+    }
+
+    /// <summary>A woken behaviour being destroyed: its coroutines stop, then OnDisable (if it was running) and OnDestroy.</summary>
+    static void Teardown(MonoBehaviour mb, bool disable)
+    {
+      mb.StopAllCoroutines();
+      if (disable) Invoke(mb, "OnDisable");
+      Invoke(mb, "OnDestroy");
     }
 
     static void MarkDestroyed(GameObject g)
@@ -548,7 +527,6 @@ namespace UnityStandIn
     static void Step(Coroutine c)
     {
       c.m_waitingOn = null;
-      c.m_endOfFrame = false;
       c.m_resumeTime = -1f;
       bool more = false;
       Call(c.m_owner, c.m_methodName ?? "coroutine", () => more = c.m_routine.MoveNext());
@@ -560,7 +538,6 @@ namespace UnityStandIn
       }
       object y = c.m_routine.Current;
       if (y is WaitForSeconds w) c.m_resumeTime = Time.time + w.m_seconds;
-      else if (y is WaitForEndOfFrame) c.m_endOfFrame = true;
       else if (y is Coroutine other && !other.m_done && other != c)
       {
         c.m_waitingOn = other;

@@ -117,7 +117,7 @@ namespace UnityStandIn
 
   /// <summary>
   /// The host's input. Everything set here is pending and becomes the input of the NEXT frame (BeginFrame,
-  /// called by the frame loop); mouse, buttons and held keys stay as set until changed.
+  /// called by the frame loop); mouse and buttons stay as set until changed.
   /// </summary>
   public static class HostInput
   {
@@ -132,7 +132,6 @@ namespace UnityStandIn
     // Pending (next frame) -----------------------------------------------------------
     static Vector3 s_nextMouse;
     static readonly bool[] s_nextButtons = new bool[3];
-    static readonly List<KeyCode> s_nextKeys = new List<KeyCode>();
     static readonly List<KeyCode> s_nextPressed = new List<KeyCode>();
     static Touch[] s_nextTouches;
     static string s_nextKeyboardText;
@@ -150,13 +149,6 @@ namespace UnityStandIn
       s_nextButtons[button] = down;
     }
 
-    /// <summary>Holds a key down (or releases it) from the next frame on.</summary>
-    public static void SetKey(KeyCode key, bool down)
-    {
-      s_nextKeys.Remove(key);
-      if (down) s_nextKeys.Add(key);
-    }
-
     /// <summary>The key is down in the next frame only (GetKeyDown there, GetKeyUp in the frame after).</summary>
     public static void PressKey(KeyCode key)
     {
@@ -168,9 +160,6 @@ namespace UnityStandIn
     /// would: Began and Moved become Stationary, Ended and Canceled are gone.
     /// </summary>
     public static void SetTouches(params Touch[] touches) { s_nextTouches = touches != null ? (Touch[])touches.Clone() : new Touch[0]; }
-
-    /// <summary>The screen size from the next frame on (as a window resize).</summary>
-    public static void SetScreenSize(int width, int height) { Screen.SetPendingSize(width, height); }
 
     /// <summary>In the next frame, the text of the last opened TouchScreenKeyboard becomes this (as if typed).</summary>
     public static void SetKeyboardText(string text) { s_nextKeyboardText = text ?? string.Empty; }
@@ -190,9 +179,7 @@ namespace UnityStandIn
       s_buttons = (bool[])s_nextButtons.Clone();
 
       s_prevKeys = s_keys;
-      s_keys = new List<KeyCode>(s_nextKeys);
-      foreach (KeyCode k in s_nextPressed)
-        if (!s_keys.Contains(k)) s_keys.Add(k);
+      s_keys = new List<KeyCode>(s_nextPressed);
       s_nextPressed.Clear();
 
       if (s_nextTouches != null)
@@ -240,7 +227,6 @@ namespace UnityStandIn
       Array.Clear(s_nextButtons, 0, s_nextButtons.Length);
       s_keys = new List<KeyCode>();
       s_prevKeys = new List<KeyCode>();
-      s_nextKeys.Clear();
       s_nextPressed.Clear();
       s_touches = new Touch[0];
       s_nextTouches = null;

@@ -286,44 +286,6 @@ namespace UnityEngine
       }
       return r;
     }
-
-    /// <summary>The inverse (Gauss-Jordan); a singular matrix gives all zeros, as Unity.</summary>
-    public Matrix4x4 inverse
-    {
-      get
-      {
-        double[,] a = new double[4, 8];
-        for (int r = 0; r < 4; r++)
-        {
-          for (int c = 0; c < 4; c++) a[r, c] = this[r, c];
-          a[r, 4 + r] = 1.0;
-        }
-        for (int c = 0; c < 4; c++)
-        {
-          int pivot = c;
-          for (int r = c + 1; r < 4; r++)
-          {
-            if (Math.Abs(a[r, c]) > Math.Abs(a[pivot, c])) pivot = r;
-          }
-          if (Math.Abs(a[pivot, c]) < 1e-12) return new Matrix4x4();
-          for (int k = 0; k < 8; k++) { double t = a[c, k]; a[c, k] = a[pivot, k]; a[pivot, k] = t; }
-          double d = a[c, c];
-          for (int k = 0; k < 8; k++) a[c, k] /= d;
-          for (int r = 0; r < 4; r++)
-          {
-            if (r == c || a[r, c] == 0.0) continue;
-            double f = a[r, c];
-            for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
-          }
-        }
-        Matrix4x4 m = new Matrix4x4();
-        for (int r = 0; r < 4; r++)
-        {
-          for (int c = 0; c < 4; c++) m[r, c] = (float)a[r, 4 + c];
-        }
-        return m;
-      }
-    }
   }
 
   public struct Color
@@ -349,10 +311,7 @@ namespace UnityEngine
       return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
     }
 
-    public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-    public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
     public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-    public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
     // Unity compares colours approximately, as 4-vectors (squared distance below 1e-9).
     public static bool operator ==(Color a, Color b)
     {
@@ -380,28 +339,14 @@ namespace UnityEngine
     public float width { get { return m_width; } set { m_width = value; } }
     public float height { get { return m_height; } set { m_height = value; } }
 
-    // Setting a min or max edge keeps the opposite edge where it was, as Unity.
-    public float xMin { get { return m_x; } set { float max = xMax; m_x = value; m_width = max - m_x; } }
-    public float yMin { get { return m_y; } set { float max = yMax; m_y = value; m_height = max - m_y; } }
-    public float xMax { get { return m_x + m_width; } set { m_width = value - m_x; } }
-    public float yMax { get { return m_y + m_height; } set { m_height = value - m_y; } }
-
-    /// <summary>Min edges inclusive, max edges exclusive, as Unity.</summary>
-    public bool Contains(Vector2 point)
-    {
-      return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-    }
+    public float xMax { get { return m_x + m_width; } }
+    public float yMax { get { return m_y + m_height; } }
 
     public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
   }
 
-  public class RectOffset
-  {
-    public int left { get; set; }
-    public int right { get; set; }
-    public int top { get; set; }
-    public int bottom { get; set; }
-  }
+  /// <summary>Only a field type of the game's scripts here (no GUI layout uses it).</summary>
+  public class RectOffset { }
 
   /// <summary>Axis-aligned box.</summary>
   public struct Bounds
@@ -411,8 +356,8 @@ namespace UnityEngine
 
     public Bounds(Vector3 center, Vector3 size) { m_center = center; m_extents = size * 0.5f; }
 
-    public Vector3 center { get { return m_center; } set { m_center = value; } }
-    public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
+    public Vector3 center { get { return m_center; } }
+    public Vector3 size { get { return m_extents * 2f; } }
     public Vector3 min { get { return m_center - m_extents; } }
     public Vector3 max { get { return m_center + m_extents; } }
 
@@ -453,9 +398,7 @@ namespace UnityEngine
     public Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
 
     public Vector3 origin { get { return m_origin; } set { m_origin = value; } }
-    public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
-
-    public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
+    public Vector3 direction { get { return m_direction; } }
 
     public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_origin, m_direction); }
   }

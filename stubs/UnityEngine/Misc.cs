@@ -61,11 +61,6 @@ namespace UnityEngine
       }
     }
 
-    internal byte[] bytes { get { return m_bytes; } }
-
-    /// <summary>Always true: the answer is there as soon as the object is made.</summary>
-    internal bool isDone { get { return true; } }
-
     public void Dispose() { }
   }
 
@@ -74,13 +69,7 @@ namespace UnityEngine
   {
     internal readonly string m_className;
 
-    public AndroidJavaObject(string className, params object[] args)
-    {
-      m_className = className;
-      Print("<init>", args);
-    }
-
-    internal AndroidJavaObject(string className, bool isClass) { m_className = className; }
+    internal AndroidJavaObject(string className) { m_className = className; }
 
     public void CallStatic(string methodName, params object[] args) { Print(methodName, args); }
 
@@ -129,6 +118,6 @@ namespace UnityEngine
 
   public class AndroidJavaClass : AndroidJavaObject
   {
-    public AndroidJavaClass(string className) : base(className, true) { }
+    public AndroidJavaClass(string className) : base(className) { }
   }
 }

@@ -90,6 +90,12 @@ namespace UnityEngine
       }
       foreach (Object asset in Host.LiveScriptableObjects())
         if (type.IsInstanceOfType(asset)) found.Add(asset);
+      return TypedArray(found, type);
+    }
+
+    /// <summary>The objects in an array of the type asked for (as Unity, so the caller may cast it to T[]).</summary>
+    internal static Object[] TypedArray(List<Object> found, Type type)
+    {
       Array arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
       for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
       return (Object[])arr;

@@ -13,8 +13,6 @@ namespace UnityEngine
     public bool enabled { get; set; } = true;
 
     /// <summary>The world-space axis-aligned box around the collider.</summary>
-    public Bounds bounds { get { return WorldBounds(); } }
-
     internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
 
     /// <summary>Distance along the ray to the shape's surface; false when missed or when the ray starts inside.</summary>
@@ -97,9 +95,6 @@ namespace UnityEngine
   public struct RaycastHit
   {
     public Collider collider { get; internal set; }
-    public Vector3 point { get; internal set; }
-    public float distance { get; internal set; }
-    public Transform transform { get { return collider != null ? collider.transform : null; } }
   }
 
   public static class Physics
@@ -123,8 +118,6 @@ namespace UnityEngine
         found = true;
         best = d;
         hitInfo.collider = c;
-        hitInfo.distance = d;
-        hitInfo.point = ray.GetPoint(d);
       }
       return found;
     }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
   /// <summary>
   /// The game window: 1024x768 windowed unless changed. As in Unity, SetResolution and fullScreen take effect
-  /// at the start of the next frame; so does the host's UnityStandIn.HostInput.SetScreenSize.
+  /// at the start of the next frame.
   /// </summary>
   public static class Screen
   {
@@ -25,7 +25,9 @@ namespace UnityEngine
 
     public static void SetResolution(int width, int height, bool fullscreen)
     {
-      SetPendingSize(width, height);
+      if (width <= 0 || height <= 0) throw new System.ArgumentException("Screen size must be positive.");
+      s_nextWidth = width;
+      s_nextHeight = height;
       s_nextFullScreen = fullscreen;
     }
 
@@ -48,13 +50,6 @@ namespace UnityEngine
     }
 
     public static bool showCursor { get; set; } = true;
-
-    internal static void SetPendingSize(int width, int height)
-    {
-      if (width <= 0 || height <= 0) throw new System.ArgumentException("Screen size must be positive.");
-      s_nextWidth = width;
-      s_nextHeight = height;
-    }
 
     internal static void ApplyPending()
     {

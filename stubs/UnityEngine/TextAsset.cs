@@ -24,8 +24,6 @@ namespace UnityEngine
         return System.Text.Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
       }
     }
-
-    public byte[] bytes { get { return m_bytes; } }
   }
 
   public static class Resources
@@ -53,7 +51,10 @@ namespace UnityEngine
     {
       List<Object> found = new List<Object>();
       foreach (Object asset in Host.FindAssets(path))
-        if (AsType(asset, systemTypeInstance) != null) found.Add(AsType(asset, systemTypeInstance));
+      {
+        Object typed = AsType(asset, systemTypeInstance);
+        if (typed != null) found.Add(typed);
+      }
       string dir = Path.Combine(Folder, path);
       if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(dir))
       {
@@ -63,9 +64,7 @@ namespace UnityEngine
           if (Array.IndexOf(kTextExtensions, Path.GetExtension(file)) >= 0)
             found.Add(new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file)));
       }
-      Array arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(systemTypeInstance) ? systemTypeInstance : typeof(Object), found.Count);
-      for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
-      return (Object[])arr;
+      return Object.TypedArray(found, systemTypeInstance);
     }
 
     /// <summary>The asset as the type asked for: a prefab answers a component type by its component.</summary>

@@ -106,15 +106,11 @@ namespace UnityEngine
       get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
     }
 
-    public Vector3 forward { get { return rotation * Vector3.forward; } }
-
     public Vector3 TransformPoint(Vector3 p)
     {
       Vector3 local = m_localRotation * Vector3.Scale(m_localScale, p) + m_localPosition;
       return m_parent == null ? local : m_parent.TransformPoint(local);
     }
-
-    public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
     public Vector3 InverseTransformPoint(Vector3 p)
     {
@@ -124,12 +120,8 @@ namespace UnityEngine
     }
 
 
-    public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-    public void Translate(Vector3 translation, Space relativeTo)
-    {
-      position = relativeTo == Space.World ? position + translation : position + rotation * translation;
-    }
+    /// <summary>Moves along the object's own axes (Space.Self).</summary>
+    public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
     public void Rotate(float x, float y, float z) { Rotate(x, y, z, Space.Self); }
 

@@ -662,14 +662,8 @@ namespace GameTests
       /// <summary>A menu-less scene's Node and main camera (camera at z -10 looking +z, one unit per normal pixel).</summary>
       public static Node Room()
       {
-        Node node = new GameObject("Node").AddComponent<Node>();
-        node.m_titleInitOnly = true;
-        node.m_sceneHasGUI = false;
-        node.m_saveOnArrival = false;
-        GameObject cam = new GameObject("Main Camera");
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0f, 0f, -10f);
-        cam.AddComponent<Camera>().orthographicSize = 400f;
+        Node node = GameSetup.MakeNode(false, false);
+        GameSetup.MakeCamera();
         return node;
       }
 

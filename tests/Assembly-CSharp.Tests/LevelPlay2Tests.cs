@@ -30,17 +30,6 @@ namespace GameTests
       return sm;
     }
 
-    /// <summary>The main camera at z=-10 looking +z, so clicks hit colliders near z=0.</summary>
-    public static Camera Camera()
-    {
-      GameObject go = new GameObject("Main Camera");
-      go.tag = "MainCamera";
-      Camera cam = go.AddComponent<Camera>();
-      cam.orthographicSize = 384f;
-      go.transform.position = new Vector3(0f, 0f, -10f);
-      return cam;
-    }
-
     public static GameObject Box(string name, Vector3 position, float size = 40f, Transform parent = null)
     {
       GameObject go = new GameObject(name);
@@ -53,7 +42,7 @@ namespace GameTests
     /// <summary>A press and release of the mouse at the screen point of a world position.</summary>
     public static void Click(Vector3 world)
     {
-      HostInput.SetMousePosition(UnityEngine.Camera.main.WorldToScreenPoint(world));
+      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(world));
       HostInput.SetMouseButton(0, true);
       Host.Frame();
       HostInput.SetMouseButton(0, false);
@@ -62,12 +51,12 @@ namespace GameTests
 
     public static void Drag(Vector3 from, Vector3 to)
     {
-      HostInput.SetMousePosition(UnityEngine.Camera.main.WorldToScreenPoint(from));
+      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(from));
       HostInput.SetMouseButton(0, true);
       Host.Frame();
-      HostInput.SetMousePosition(UnityEngine.Camera.main.WorldToScreenPoint(Vector3.Lerp(from, to, 0.5f)));
+      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(Vector3.Lerp(from, to, 0.5f)));
       Host.Frame();
-      HostInput.SetMousePosition(UnityEngine.Camera.main.WorldToScreenPoint(to));
+      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(to));
       Host.Frame();
       HostInput.SetMouseButton(0, false);
       Host.Frame();
@@ -359,7 +348,7 @@ namespace GameTests
         Host.SetField(scroller, "m_moveThreshold", 5f);
         Host.SetField(scroller, "m_minimum", -60f);
         Play2.State(found, reward, done);
-        Play2.Camera();
+        SceneBase.MainCamera();
         new GameObject("Input", typeof(HybridInput));
         new GameObject("Fader", typeof(FullscreenFader), typeof(SkippableLockout));
         new GameObject("Hints", typeof(HintController));
@@ -414,7 +403,7 @@ namespace GameTests
       Host.Build(() => { state = Play2.State(found); Object.DontDestroyOnLoad(state.gameObject); });
       Host.RegisterScene("HO1", () =>
       {
-        Play2.Camera();
+        SceneBase.MainCamera();
         new GameObject("Input", typeof(HybridInput));
         new GameObject("Lockout", typeof(SkippableLockout));
         key = Play2.HiddenObject("Key", "HO_Key", new Vector3(-200f, 0f, 0f));
@@ -454,7 +443,7 @@ namespace GameTests
       {
         Play2.State(chestOpen, Play2.Var<StateBool>("room1 done"), Play2.Var<StateBool>("room1 explored"));
         new GameObject("StaticInit").AddComponent<StaticInit>().m_challengeGraph = Resources.Load("ChallengeGraph") as TextAsset;
-        Play2.Camera();
+        SceneBase.MainCamera();
         new GameObject("Input", typeof(HybridInput));
         Play2.Hints();
         Play2.Hintable("chest", chest);
@@ -465,7 +454,7 @@ namespace GameTests
       Host.RegisterScene("HO1", () =>
       {
         Play2.State(found);
-        Play2.Camera();
+        SceneBase.MainCamera();
         new GameObject("Input", typeof(HybridInput));
         new GameObject("Lockout", typeof(SkippableLockout));
         Play2.Hints();
@@ -522,7 +511,7 @@ namespace GameTests
       Host.Build(() =>
       {
         Play2.State(after);
-        Play2.Camera();
+        SceneBase.MainCamera();
         Play2.Audio();
         new GameObject("Input", typeof(HybridInput));
         new GameObject("Subtitles").AddComponent<Subtitles>().m_subtitleTransitionTime = 0.2f;
@@ -586,7 +575,7 @@ namespace GameTests
       Host.Build(() =>
       {
         Play2.State(letter);
-        Play2.Camera();
+        SceneBase.MainCamera();
         new GameObject("Input", typeof(HybridInput));
         Play2.Box("BookButton", new Vector3(450f, -330f, 0f), 60f).AddComponent<Button3D>().gameObject.AddComponent<BookButton>();
         journal = new GameObject("Journal");
@@ -653,7 +642,7 @@ namespace GameTests
       Host.Build(() =>
       {
         Play2.State(step1, step2, step3, skipped);
-        Play2.Camera();
+        SceneBase.MainCamera();
         Play2.Difficulty();
         new GameObject("Input", typeof(HybridInput));
         GameObject go = new GameObject("Tutorials");
@@ -706,7 +695,7 @@ namespace GameTests
         Object.DontDestroyOnLoad(Play2.State(egg1, egg2, se).gameObject);
         Object.DontDestroyOnLoad(new GameObject("Input", typeof(HybridInput)));
         Object.DontDestroyOnLoad(new GameObject("Fader", typeof(FullscreenFader), typeof(SkippableLockout)));
-        Object.DontDestroyOnLoad(Play2.Camera().gameObject);
+        Object.DontDestroyOnLoad(SceneBase.MainCamera().gameObject);
         GameObject go = new GameObject("Collectables");
         Object.DontDestroyOnLoad(go);
         cc = go.AddComponent<CollectableController>();
@@ -814,7 +803,7 @@ namespace GameTests
           mask.animation.clip = wipe;
           return mask;
         });
-        Camera cam = Play2.Camera();
+        Camera cam = SceneBase.MainCamera();
         cam.gameObject.AddComponent<NodeCamera>();
 
         lever = new GameObject("Lever");

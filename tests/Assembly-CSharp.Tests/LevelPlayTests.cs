@@ -744,7 +744,7 @@ namespace GameTests
     public void Scene(string name, System.Action build)
     {
       RegisterInit();
-      Host.RegisterScene(name, () => { build(); MakeCamera(); });
+      Host.RegisterScene(name, () => { build(); SceneBase.MainCamera(); });
     }
 
     public void Load(string name) { Host.LoadFirstScene(name); }
@@ -755,15 +755,6 @@ namespace GameTests
       Node node = new GameObject("Node").AddComponent<Node>();
       node.m_titleInitOnly = false;
       return node;
-    }
-
-    /// <summary>Orthographic, one world unit per screen pixel, the origin in the middle of the screen.</summary>
-    static void MakeCamera()
-    {
-      GameObject go = new GameObject("Main Camera");
-      go.tag = "MainCamera";
-      go.transform.position = new Vector3(0f, 0f, -10f);
-      go.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
     }
 
     /// <summary>The lines of a file of the current profile.</summary>

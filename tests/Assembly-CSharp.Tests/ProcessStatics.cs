@@ -18,8 +18,6 @@ public static class ProcessStatics
 
   static List<Start> s_starts;
 
-  public static bool Captured { get { return s_starts != null; } }
-
   /// <summary>Runs every static constructor of the game's assembly and records each static field's value.</summary>
   public static void Capture()
   {

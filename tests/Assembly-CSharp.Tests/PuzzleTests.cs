@@ -11,22 +11,7 @@ namespace GameTests
   /// </summary>
   static class PuzzleScene
   {
-    public static void Begin()
-    {
-      HybridInput.RegisterInterloper(null);
-      HybridInput.TouchscreenOffset = Vector2.zero;
-      Host.Build(() =>
-      {
-        new GameObject("StateManager", typeof(StateManager)).GetComponent<StateManager>().m_allVars = new StateVariable[0];
-        new GameObject("SkippableLockout", typeof(SkippableLockout));
-        new GameObject("Input", typeof(HybridInput));
-        GameObject cam = new GameObject("Camera", typeof(Camera));
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(512f, 384f, -1000f);
-        cam.GetComponent<Camera>().orthographicSize = 384f;
-        cam.GetComponent<Camera>().farClipPlane = 2000f;
-      });
-    }
+    public static void Begin() { Host.Build(() => SceneBase.Puzzle(512f, 384f)); }
 
     public static StateBool Bool(string name)
     {

@@ -26,13 +26,7 @@ namespace GameTests
 
       public Kit()
       {
-        Set(new GameObject("State", typeof(StateManager)).GetComponent<StateManager>(), "m_allVars", new StateVariable[0]);
-        GameObject cam = new GameObject("Main Camera", typeof(Camera));
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0f, 0f, -1000f);
-        cam.GetComponent<Camera>().orthographicSize = 384f;
-        new GameObject("Input", typeof(HybridInput));
-        new GameObject("Lockout", typeof(SkippableLockout));
+        SceneBase.Puzzle(0f, 0f);
         Done = Var<StateBool>("puzzle complete");
         Runs = Var<StateInt>("completion runs");
       }

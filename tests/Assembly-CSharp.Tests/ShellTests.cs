@@ -99,6 +99,9 @@ namespace GameTests
       return Path.Combine(ProfilesFolder, "Profile_" + profileName, file + ".txt");
     }
 
+    /// <summary>The build allows one profile only: it has no name and the title makes it itself.</summary>
+    static void OneNamelessProfile() { GameSetup.RegisterBuildSetting(GameSetup.MakeProfileSettings(false)); }
+
     /// <summary>From the first title with no profile: names the first profile.</summary>
     static void BootWithProfile(string name)
     {
@@ -244,7 +247,7 @@ namespace GameTests
     public void S4_PlayContinue()
     {
       // One nameless profile: the menu offers Play, then Continue and New Game once there is progress.
-      GameSetup.RegisterBuildSetting(GameSetup.MakeProfileSettings(false));
+      OneNamelessProfile();
       Boot();
       Assert.Equal("main", Stack);
       Assert.NotNull(ProfileManager.CurrentProfile);
@@ -259,7 +262,7 @@ namespace GameTests
       Assert.Contains("location\t" + GameSetup.StartScene, Lines(ProfileFile(string.Empty, "vars")));
 
       // The next start continues at the saved location.
-      Restart(() => GameSetup.RegisterBuildSetting(GameSetup.MakeProfileSettings(false)));
+      Restart(OneNamelessProfile);
       Assert.Equal(GameSetup.TitleScene, Application.loadedLevelName);
       AssertDrawn("Button", "Continue");
       AssertDrawn("Button", "New Game");
@@ -274,13 +277,13 @@ namespace GameTests
     [Fact]
     public void S5_NewGameOverSave()
     {
-      GameSetup.RegisterBuildSetting(GameSetup.MakeProfileSettings(false));
+      OneNamelessProfile();
       Boot();
       PlayFromNewProfile();
       string vars = ProfileFile(string.Empty, "vars");
       Assert.Contains("location\t" + GameSetup.StartScene, Lines(vars));
 
-      Restart(() => GameSetup.RegisterBuildSetting(GameSetup.MakeProfileSettings(false)));
+      Restart(OneNamelessProfile);
       Press("New Game");
       Assert.Equal("main>confirmNewGame", Stack);
       AssertDrawn("Label", "Are you sure you want to start a new game?\nThe current story progress will be lost.");
