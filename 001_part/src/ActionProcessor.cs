@@ -13,12 +13,13 @@ using System.Collections.Generic;
 ///
 /// Skipping: once the run has had to wait on an action that always waits (a presentation such as
 /// WaitForSecondsAction, not a state change's crossfade or a tab switch) it counts as a skippable
-/// sequence (SkipManager, SkipButton) until it ends. On a skip, the actions already started are told
+/// sequence (SkipManager, SkipButton) until it ends; a run that has to wait while a SkippableLockout
+/// is active becomes skippable when the lockout ends. On a skip, the actions already started are told
 /// SkipWhilePlaying or SkipPostPlay, and each action reached afterwards gets Skip instead of
 /// being played, until an action calls StopSkipping. A skipped save still saves, so the lock state
 /// after it does not depend on skipping.
 /// </summary>
-public class ActionProcessor
+public class ActionProcessor : ILockoutWatcher
 {
 	// Data ----------------------------------------------------------------------
 
@@ -107,6 +108,15 @@ public class ActionProcessor
 				action.SkipPostPlay( this );
 			}
 		}
+	}
+
+	public void OnLockoutEnable()
+	{
+	}
+
+	public void OnLockoutDisable()
+	{
+		BecomeSkippable();
 	}
 
 	/// <summary>
@@ -202,6 +212,7 @@ public class ActionProcessor
 		m_skipping = false;
 
 		DropProfileLock();
+		SkippableLockout.DeregisterWatcher( this );
 
 		if ( m_skippable )
 		{
@@ -212,7 +223,11 @@ public class ActionProcessor
 
 	protected void BecomeSkippable()
 	{
-		if ( !m_skippable && !SkippableLockout.Active )
+		if ( !m_skippable && SkippableLockout.Active )
+		{
+			SkippableLockout.RegisterWatcher( this );
+		}
+		else if ( !m_skippable )
 		{
 			m_skippable = true;
 			SkipManager.Register( this );

@@ -528,16 +528,32 @@ namespace GameTests
       Level lv = new Level();
       StateBool sawEnding = lv.Bool("saw ending");
       StateBool cutscenePlaying = lv.Bool("cutscene playing");
+      StateBool arrived = lv.Bool("arrived in Hall");
       ActionQueue cutscene = null;
       GameObject skip = null;
+      System.Action skipButton = () =>
+      {
+        skip = Level.Hotspot("Skip Button", new Vector3(450f, -330f, -5f), null);
+        skip.AddComponent<MeshRenderer>();
+        skip.AddComponent<SkipButton>();
+      };
       lv.Scene("Room1", () =>
       {
         Level.MakeNode();
         GameObject go = new GameObject("Cutscene");
         cutscene = Level.Queue(go, Level.Set(go, cutscenePlaying), Level.Wait(go, 10f), Level.Gui(go, false), Level.Set(go, sawEnding));
-        skip = Level.Hotspot("Skip Button", new Vector3(450f, -330f, -5f), null);
-        skip.AddComponent<MeshRenderer>();
-        skip.AddComponent<SkipButton>();
+        skipButton();
+        Level.Exit("Hall", new Vector3(300f, 0f, 0f));
+      });
+      // The Hall's arrival cutscene, started by its node: a long wait, then the state it sets, saved.
+      lv.Scene("Hall", () =>
+      {
+        GameObject go = new GameObject("Arrival");
+        Level.Meta(go);
+        PromptableLauncher prompt = go.AddComponent<PromptableLauncher>();
+        prompt.m_queues = new LaunchInfo[] { new LaunchInfo { actionQueue = Level.Queue(go, Level.Wait(go, 10f), Level.Set(go, arrived), go.AddComponent<SaveAction>()) } };
+        Level.MakeNode().m_firstResponder = prompt;
+        skipButton();
       });
       lv.Load("Room1");
       Host.Frame();
@@ -554,6 +570,18 @@ namespace GameTests
       Assert.False(GameGUIManager.Visible);
       Assert.Equal(2, skip.layer);
       Assert.True(Time.time < 2f);
+
+      // Walking to the Hall: its arrival cutscene becomes skippable once the fade has let go of the lockout.
+      Level.Click(new Vector3(300f, 0f, 0f));
+      Host.RunSeconds(FullscreenFader.s_blackFadingTime + 0.1f);
+      Assert.Equal("Hall", Application.loadedLevelName);
+      Assert.Equal(0, skip.layer);
+      Level.Click(new Vector3(450f, -330f, 0f));
+      Host.Frame();
+      Assert.True(arrived.Value);
+      Assert.Contains("arrived in Hall\tTrue", Level.SavedLines("vars"));
+      Assert.Equal(2, skip.layer);
+      Assert.True(Time.time < 4f);
       Assert.Empty(Host.Exceptions);
     }
 
