@@ -68,8 +68,8 @@ public class DragonPaintController : Puzzle, IStateListener
 
 
     /// <summary>
-    /// Completion is fired from outside; CompleteMiniGame itself only reports whether the win
-    /// condition holds.
+    /// A section's tap fires this once CompleteMiniGame holds; CompleteMiniGame itself only reports
+    /// whether the win condition holds.
     /// </summary>
     public void FireCompleteAction()
     {

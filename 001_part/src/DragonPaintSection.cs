@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One paintable region; its coloured scale sprite is drawn only while CurrentColor is non-zero.
+/// One paintable region; a tap paints it and its Connections with the brush colour. Its coloured
+/// scale sprite is drawn only while CurrentColor is non-zero.
 /// </summary>
 public class DragonPaintSection : MonoBehaviour
 {
@@ -22,6 +23,23 @@ public class DragonPaintSection : MonoBehaviour
     {
         // Every section starts unpainted on load, so the painting does not persist across scenes.
         CurrentColor = 0;
+    }
+
+    void OnInputDown()
+    {
+        if (!Controller.Active)
+        {
+            return;
+        }
+        CurrentColor = Controller.BrushColor;
+        foreach (DragonPaintSection section in Connections)
+        {
+            section.CurrentColor = Controller.BrushColor;
+        }
+        if (Controller.CompleteMiniGame())
+        {
+            Controller.FireCompleteAction();
+        }
     }
 
     // Update is called once per frame

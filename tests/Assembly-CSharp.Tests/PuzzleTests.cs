@@ -630,10 +630,7 @@ namespace GameTests
 
     // Z9: paint every section of the dragon. ------------------------------------------------------------------------
 
-    /// <summary>
-    /// The dragon has no input code (no brush; nothing calls CompleteMiniGame or FireCompleteAction), so the test
-    /// paints the sections and fires the completion as those missing parts would.
-    /// </summary>
+    /// <summary>Section0 also paints Section1 (its connection); Colour1 and Colour2 are the paint pots.</summary>
     [Fact]
     public void Z9_DragonPaint()
     {
@@ -642,25 +639,38 @@ namespace GameTests
         DragonPaintController d = new GameObject("Dragon").AddComponent<DragonPaintController>();
         DragonPaintSection[] sections = new DragonPaintSection[3];
         for (int i = 0; i < sections.Length; i++)
-          sections[i] = PuzzleScene.Add<DragonPaintSection>(new GameObject("Section" + i), "Controller", d,
-            "ScaleSection", PuzzleScene.Sprite("Scales" + i), "Connections", new DragonPaintSection[0]);
+        {
+          GameObject box = PuzzleScene.Box("Section" + i, 200f + 300f * i, 500f);
+          sections[i] = PuzzleScene.Add<DragonPaintSection>(box, "Controller", d, "ScaleSection", PuzzleScene.Sprite("Scales" + i, box.transform),
+            "Connections", new DragonPaintSection[0]);
+        }
+        sections[0].Connections = new[] { sections[1] };
+        for (int c = 1; c <= 2; c++)
+          PuzzleScene.Add<DragonPaintColor>(PuzzleScene.Box("Colour" + c, 300f * c, 150f), "m_controller", d, "m_color", c);
         PuzzleScene.Set(d, "AllSections", sections, "m_puzzleCompleteState", m_complete, "m_actionQueueOnCompleted", CompletionQueue());
         return d;
       });
-      Host.Frame();
+      DragonPaintSection[] s = dragon.AllSections;
       Assert.True(dragon.Active);
-      Assert.False(dragon.AllSections[0].ScaleSection.renderer.enabled);
 
-      dragon.AllSections[0].CurrentColor = 1;
-      dragon.AllSections[1].CurrentColor = 2;
-      Host.Frame();
-      Assert.True(dragon.AllSections[0].ScaleSection.renderer.enabled);
-      Assert.False(dragon.CompleteMiniGame());
-      dragon.AllSections[2].CurrentColor = 3;
-      Assert.True(dragon.CompleteMiniGame());
-      dragon.FireCompleteAction();
+      PuzzleScene.Click("Section0");
+      Assert.Equal(0, s[0].CurrentColor);
+      Assert.False(s[0].ScaleSection.renderer.enabled);
 
+      PuzzleScene.Click("Colour1");
+      PuzzleScene.Click("Section0");
+      Assert.Equal(new[] { 1, 1, 0 }, System.Array.ConvertAll(s, x => x.CurrentColor));
+      Assert.True(s[1].ScaleSection.renderer.enabled);
+      Assert.True(dragon.Active);
+
+      PuzzleScene.Click("Colour2");
+      PuzzleScene.Click("Section2");
+      Assert.Equal(new[] { 1, 1, 2 }, System.Array.ConvertAll(s, x => x.CurrentColor));
       AssertCompletedOnce(dragon);
+
+      // Once won, the sections take no more paint.
+      PuzzleScene.Click("Section0");
+      Assert.Equal(1, s[0].CurrentColor);
     }
 
     // Z10: put each key in its drawer slot and try them. ------------------------------------------------------------
