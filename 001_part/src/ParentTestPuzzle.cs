@@ -26,6 +26,8 @@ public class ParentTestPuzzle: Puzzle, IStateListener
 		
 		
 		base.Start();
+		if (Active)
+			m_completeButton.Enabled();
 	}
 	
 	public override bool CanBeActive 
@@ -68,7 +70,8 @@ public class ParentTestPuzzle: Puzzle, IStateListener
 	{
 		Active = false;
 		
-		StartCoroutine(OnCompleted());
+		if(m_actionQueueOnCompleted)
+			m_actionQueueOnCompleted.StartActionQueue();
 	}
 	#endregion	
 }
