@@ -353,13 +353,14 @@ namespace GameTests
       ParentTestPuzzle puzzle = null;
       TestCompleteButton button = null;
       StateBool missing = Var<StateBool>("test prerequisite");
-      Host.Build(() =>
+      Host.RegisterScene("Parent test", () =>
       {
         k = new Kit();
         puzzle = k.Completes(Make("Parent test", typeof(ParentTestPuzzle)).GetComponent<ParentTestPuzzle>());
         button = Kit.Set(Kit.Box<TestCompleteButton>("Complete", 0f, 0f), "m_parentPuzzle", puzzle);
         Kit.Set(puzzle, "m_missingStates", new[] { missing }, "m_completeButton", button);
       });
+      Host.LoadFirstScene("Parent test");
       Host.Frame();
       Assert.False(puzzle.Active);
 
@@ -370,8 +371,13 @@ namespace GameTests
       Kit.Click(button);
       Assert.True(k.Done.Value);
       Assert.False(puzzle.Active);
-      Kit.Click(button);
       Assert.Equal(1, k.Runs.Value);
+
+      Application.LoadLevel("Parent test"); // reloaded with the prerequisite met, as saved
+      Host.RunFrames(2);
+      Assert.True(puzzle.Active);
+      Kit.Click(button);
+      Assert.True(k.Done.Value);
     }
 
     // Z18 ---------------------------------------------------------------------------------------------------
