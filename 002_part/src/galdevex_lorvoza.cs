@@ -156,11 +156,9 @@ public class galdevex_lorvoza : MonoBehaviour {
 		jClass.CallStatic ("ShowMoreGames");
 	}
 
-	/// <summary>
-	/// Empty body: events logged through LogEvent go nowhere.
-	/// </summary>
 	private static void galdevex_lorvoza_unity_LogEvent(int type, string param)
 	{	
+		jClass.CallStatic ("LogEvent", type.ToString(), param);
 	}
 	
 	private static int galdevex_lorvoza_unity_HasRatedApp()
@@ -171,8 +169,8 @@ public class galdevex_lorvoza : MonoBehaviour {
 	
 	private static int galdevex_lorvoza_unity_CanRateApp()
 	{
-		// Returns the same value as HasRatedApp.
-		return galdevex_lorvoza_unity_HasRatedApp();
+		// The app can still be rated while it has not been rated.
+		return (galdevex_lorvoza_unity_HasRatedApp() == 0) ? 1 : 0;
 	}
 	
 	private static void galdevex_lorvoza_unity_RateApp()
@@ -191,8 +189,7 @@ public class galdevex_lorvoza : MonoBehaviour {
 											string	subject,
 											string	body )
 	{
-		// Always 0, so TellAfriend always returns false.
-		return 0;
+		return jClass.CallStatic<int>( "TellAfriend", game_title, ipad_image, iphone_image, subject, body );
 	}
 	
 	private static void galdevex_lorvoza_unity_ShowNewsLetter()
@@ -295,8 +292,6 @@ public class galdevex_lorvoza : MonoBehaviour {
 
 	public static bool RateApp ()
 	{
-		// CanRateApp equals HasRatedApp, so this condition is never true and false is always
-		// returned.
 		if (!HasRatedApp () && CanRateApp()) {
 			LogEvent (LogEventType.CustomEvent,"Opened Rate App");
 

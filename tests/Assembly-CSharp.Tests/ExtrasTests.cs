@@ -13,8 +13,13 @@ namespace GameTests
   /// The extras, credits, strategy guide and publisher jobs (S13-S21, S23): the game started through GameSetup,
   /// with the extras modules signed up to SystemGUI's extras menu and the scenes these jobs reach.
   /// </summary>
-  public class ExtrasTests : EngineTest
+  public class ExtrasTests : EngineTest, IDisposable
   {
+    /// <summary>The extras copy into the documents folder .NET gives, here a temporary one (XDG_DOCUMENTS_DIR) for each test.</summary>
+    readonly string m_documents, m_userDocuments = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
+    public ExtrasTests() { Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", m_documents = Path.Combine(m_dataPath, "Documents")); }
+    public void Dispose() { Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", m_userDocuments); }
+
     // S13 ---------------------------------------------------------------------------
 
     [Fact]
@@ -75,10 +80,12 @@ namespace GameTests
       Assert.Equal(Path.Combine(Application.streamingAssetsPath, "Wallpapers", "Wallpaper 2.png"), Wallpaper.Current);
       Assert.Equal("extras", SystemGUI.GetCurrentMode());
 
+      World.Click(viewer.transform.Find("Back").position);
       World.Press("Save");
       Assert.Contains(ExtrasWallpaperViewer.kSaveConfirmationMessageKey, HostGui.Texts);
       World.Press("Yes");
       Assert.Equal(count + 1, Wallpaper.Count);
+      Assert.Equal(new[] { "Wallpaper 1.png", "Wallpaper 2.png" }, Directory.GetFiles(Path.Combine(m_documents, "Wallpapers")).Select(Path.GetFileName).OrderBy(n => n));
       Assert.Equal("extras", SystemGUI.GetCurrentMode());
       Assert.Empty(Host.Exceptions);
     }
@@ -389,6 +396,8 @@ namespace GameTests
         World.Press(pair[0]);
         Assert.Contains(Host.Log, l => l.Contains(pair[1]));
       }
+      Assert.Contains(Host.Log, l => l.Contains("Manager.TellAfriend(null, null, null, null, null)"));
+      Assert.Contains(Host.Log, l => l.Contains("Manager.LogEvent(\"9\", null)"));
       Assert.DoesNotContain(Host.Log, l => l.Contains("ShowSupport"));
       Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
       World.Press("Support");
@@ -410,6 +419,7 @@ namespace GameTests
       ((ActionQueue)UnityEngine.Object.FindObjectOfType(typeof(ActionQueue))).StartActionQueue();
       Host.Frame();
       Assert.Contains(Host.Log, l => l.Contains("LORVOZALib.RatingOpportunity()"));
+      Assert.Contains(Host.Log, l => l.Contains("Manager.RateAppInGame()"));
 
       teaser.gameObject.SendMessage("AndroidShowTeaser", "");
       Host.RunSeconds(1.5f);
@@ -417,6 +427,7 @@ namespace GameTests
       Assert.Contains("Enjoying the game?", HostGui.Texts);
       World.Press("Rate");
       Assert.Contains(Host.Log, l => l.Contains("LORVOZALib.RateGameImmediately()"));
+      Assert.Contains(Host.Log, l => l.Contains("Manager.RateApp()"));
       Assert.Equal(GameSetup.TitleScene, Application.loadedLevelName);
       Assert.Equal("main", SystemGUI.GetCurrentMode());
     }
