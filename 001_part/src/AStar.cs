@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A* search over AStarNode states. FindPath leaves in Solution the cheapest route from the start
-/// to a goal, start and goal included, or an empty list when no goal can be reached. Open nodes
-/// are taken in TotalCost order, so a good estimate finds the goal early; the search then goes on
-/// only through nodes still cheaper than the route found, so the route is the cheapest one even
-/// when the estimate overshoots.
+/// A* search over AStarNode states. FindPath leaves in Solution a route from the start to a goal,
+/// start and goal included, or an empty list when no goal can be reached. Open nodes are taken in
+/// TotalCost order and the search stops at the first goal popped, so the route is the cheapest one
+/// only when the estimate never overshoots.
 /// </summary>
 public class AStar
 {
@@ -41,71 +40,62 @@ public class AStar
 
 	public virtual void FindPath(AStarNode AStartNode, AStarNode AGoalNode)
 	{
+		FStartNode = AStartNode;
+		FStartNode.GoalNode = AGoalNode;
+
 		FOpenList.Clear();
 		FClosedList.Clear();
 		FSuccessors.Clear();
 		FSolution.Clear();
 
-		FStartNode = AStartNode;
-		if (FStartNode == null) {
-			return;
-		}
-		FStartNode.GoalNode = AGoalNode;
-
-		AStarNode best = null;
 		FOpenList.Add(FStartNode);
 		while (FOpenList.Count > 0) {
+			// Pop the best node (the one with the lowest TotalCost)
 			AStarNode node = FOpenList.Pop();
 
-			// Costs only grow along a route, so a node that already costs as much as the route
-			// found cannot lead to a cheaper one.
-			if (best != null && node.Cost >= best.Cost) {
-				continue;
-			}
 			if (node.IsGoal()) {
-				best = node;
-				continue;
+				// Build the solution from the goal back to the start, then reverse it
+				while (!node.IsSameState(FStartNode)) {
+					FSolution.Add(node);
+					node = node.Parent;
+				}
+				FSolution.Add(FStartNode);
+				FSolution.Reverse();
+				break;
 			}
 
 			node.GetSuccessors(FSuccessors);
-			foreach (AStarNode successor in FSuccessors) {
-				if (best != null && successor.Cost >= best.Cost) {
+			foreach (AStarNode node2 in FSuccessors) {
+				// Successors are new objects, so the open and closed lists are searched by IsSameState.
+				AStarNode openNode = null;
+				foreach (AStarNode open in FOpenList) {
+					if (node2.IsSameState(open)) {
+						openNode = open;
+						break;
+					}
+				}
+				if (openNode != null && node2.TotalCost > openNode.TotalCost) {
 					continue;
 				}
-				// A state already reached at no greater cost is not worth another visit.
-				AStarNode openNode = Find(FOpenList, successor);
-				if (openNode != null && openNode.Cost <= successor.Cost) {
+
+				AStarNode closedNode = null;
+				foreach (AStarNode closed in FClosedList) {
+					if (node2.IsSameState(closed)) {
+						closedNode = closed;
+						break;
+					}
+				}
+				if (closedNode != null && node2.TotalCost > closedNode.TotalCost) {
 					continue;
 				}
-				AStarNode closedNode = Find(FClosedList, successor);
-				if (closedNode != null && closedNode.Cost <= successor.Cost) {
-					continue;
-				}
+
+				// Not in either list, or better than what is there
 				FOpenList.Remove(openNode);
 				FClosedList.Remove(closedNode);
-				FOpenList.Push(successor);
+				FOpenList.Push(node2);
 			}
+
 			FClosedList.Add(node);
 		}
-
-		if (best != null) {
-			AStarNode step = best;
-			while (step != null && !step.IsSameState(FStartNode)) {
-				FSolution.Add(step);
-				step = step.Parent;
-			}
-			FSolution.Add(FStartNode);
-			FSolution.Reverse();
-		}
-	}
-
-	private static AStarNode Find(Heap AList, AStarNode ANode)
-	{
-		foreach (AStarNode node in AList) {
-			if (ANode.IsSameState(node)) {
-				return node;
-			}
-		}
-		return null;
 	}
 }
