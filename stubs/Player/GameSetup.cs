@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityStandIn;
 
-public static class GameSetup
+public static partial class GameSetup
 {
   // Scene names ---------------------------------------------------------------
 
@@ -46,6 +46,15 @@ public static class GameSetup
   public static StateBool ShowDialogVar { get; private set; }
   /// <summary>The completers the shipped challenge graph (Resources/ChallengeGraph, read by StaticInit) names.</summary>
   public static StateBool[] ChallengeVars { get; private set; }
+  /// <summary>InventoryItemTabManager.m_inventoryTabManagerIdStateVar.</summary>
+  static StateInt InventoryTabIdsVar { get; set; }
+  /// <summary>StrategyGuide.m_pageIndex: the last page read.</summary>
+  static StateInt GuidePageVar { get; set; }
+  /// <summary>The first level's visited flag (Node sets it; the map's node for the level shows once it is set).</summary>
+  static StateBool VisitedStartVar { get; set; }
+  /// <summary>The game's inventory items and task tabs (InventoryItemTabManager.m_itemList, m_tabList): none in this build.</summary>
+  static InventoryItemList ItemList { get; set; }
+  static InventoryItemTabList TabList { get; set; }
 
   /// <summary>The collector's-edition option: given true by the build layer's option set (BuildLayerOptions).</summary>
   public static OptionBool CollectorsEditionOption { get; private set; }
@@ -92,7 +101,7 @@ public static class GameSetup
     RegisterPrefab("EngineTitleInitPrefabs/ErrorDisplay", BuildErrorDisplay);
     RegisterPrefab("PlatformTitleInitPrefabs/Platform", BuildPlatform);
     RegisterPrefab("TitleInitPrefabs/SystemGUI", BuildSystemGUI);
-    RegisterPrefab("GameInitPrefabs/Subtitles", BuildSubtitles);
+    RegisterGameInitPrefabs();
 
     Host.RegisterScene(BootScene, BuildBootScene);
     Host.RegisterScene(TitleScene, BuildTitleScene);
@@ -167,6 +176,13 @@ public static class GameSetup
     CEChapterBegunVar = Var<StateBool>("CE chapter begun");
     ShowDialogVar = Var<StateBool>("show dialog");
     ChallengeVars = new StateBool[] { Var<StateBool>("room1 explored"), Var<StateBool>("chest open") };
+    InventoryTabIdsVar = Var<StateInt>("inventory tab ids");
+    GuidePageVar = Var<StateInt>("strategy guide page");
+    VisitedStartVar = Var<StateBool>("visited " + StartScene);
+    ItemList = ScriptableObject.CreateInstance<InventoryItemList>();
+    ItemList.m_inventoryItems = new InventoryItem[0];
+    TabList = ScriptableObject.CreateInstance<InventoryItemTabList>();
+    TabList.m_inventoryItemTabs = new InventoryItemTabInfo[0];
 
     CollectorsEditionOption = ScriptableObject.CreateInstance<OptionBool>();
     CollectorsEditionOption.name = "Collector's Edition";
@@ -200,7 +216,8 @@ public static class GameSetup
 
   static StateVariable[] AllVars()
   {
-    List<StateVariable> vars = new List<StateVariable> { LocationVar, HOSeedVar, TrueVar, SECompleteVar, CECompleteVar, CEChapterBegunVar, ShowDialogVar };
+    List<StateVariable> vars = new List<StateVariable> { LocationVar, HOSeedVar, TrueVar, SECompleteVar, CECompleteVar, CEChapterBegunVar, ShowDialogVar,
+      InventoryTabIdsVar, GuidePageVar, VisitedStartVar };
     vars.AddRange(ChallengeVars);
     return vars.ToArray();
   }
@@ -233,8 +250,7 @@ public static class GameSetup
 
   static void BuildStartScene()
   {
-    Node node = MakeNode(true, true);
-    node.m_titleInitOnly = false;
+    Node node = MakeLevelNode();
     node.m_BGM = IntroMusic;
     node.m_ambient = IntroAmbience;
     MakeCamera();
@@ -281,14 +297,26 @@ public static class GameSetup
     return node;
   }
 
-  /// <summary>The orthographic main camera: one unit per normal-screen pixel, the origin in the middle.</summary>
+  /// <summary>A game level's Node: game init on the first one, the game GUI shown, the location saved on arrival.</summary>
+  public static Node MakeLevelNode()
+  {
+    Node node = MakeNode(true, true);
+    node.m_titleInitOnly = false;
+    return node;
+  }
+
+  /// <summary>
+  /// The orthographic main camera: one unit per normal-screen pixel, the origin in the middle, in front of
+  /// everything the game places (interact tip icons stand at z -2950).
+  /// </summary>
   public static void MakeCamera()
   {
     GameObject go = new GameObject("Main Camera");
     go.tag = "MainCamera";
-    go.transform.position = new Vector3(0f, 0f, -10f);
+    go.transform.position = new Vector3(0f, 0f, -5000f);
     Camera camera = go.AddComponent<Camera>();
     camera.orthographicSize = Screenx.NormalScreen.height / 2.0f;
+    camera.farClipPlane = 10000f;
     go.AddComponent<AudioListener>();
   }
 
@@ -382,7 +410,7 @@ public static class GameSetup
   static GameObject BuildFullscreenFader()
   {
     GameObject go = Persistent("FullscreenFader", typeof(MeshFilter), typeof(FullscreenFader));
-    go.transform.position = new Vector3(0f, 0f, -9f);
+    go.transform.position = new Vector3(0f, 0f, -4000f);
     go.transform.localScale = new Vector3(Screenx.NormalScreen.width, Screenx.NormalScreen.height, 1f);
     return go;
   }
@@ -403,7 +431,7 @@ public static class GameSetup
   static GameObject BuildPopupMessageDisplay()
   {
     GameObject go = Persistent("PopupMessageDisplay");
-    go.transform.position = new Vector3(0f, 0f, -1f);
+    go.transform.position = new Vector3(0f, 0f, -900f);
     BoxCollider blocker = go.AddComponent<BoxCollider>();
     blocker.size = new Vector3(Screenx.NormalScreen.width, Screenx.NormalScreen.height, 1f);
     PopupMessageDisplay popup = go.AddComponent<PopupMessageDisplay>();
@@ -489,9 +517,9 @@ public static class GameSetup
     gui.m_titleSceneName = TitleScene;
     gui.m_adModes = new string[] { "main", "extras" };
 
-    // World clicks hit this while a menu is open (SystemGUI switches it on and off).
+    // World clicks hit this while a menu is open (SystemGUI switches it on and off): in front of the HUD.
     GameObject blocker = Child(root, "Input Blocker");
-    blocker.transform.position = new Vector3(0f, 0f, -5f);
+    blocker.transform.position = new Vector3(0f, 0f, -1000f);
     BoxCollider blockerCollider = blocker.AddComponent<BoxCollider>();
     blockerCollider.size = new Vector3(Screenx.NormalScreen.width, Screenx.NormalScreen.height, 1f);
     gui.m_inputBlocker = blockerCollider;
@@ -639,7 +667,7 @@ public static class GameSetup
 
   /// <summary>
   /// The wallpapers of StreamingAssets/Wallpapers on a quad, the "i / N" counter, Set/Save, and Back/Next
-  /// (colliders at local z -7: in front of SystemGUI's input blocker at z -5, which is up while the extras menu shows).
+  /// (colliders at local z -1010: in front of SystemGUI's input blocker at z -1000, which is up while the extras menu shows).
   /// </summary>
   static GameObject BuildWallpaperViewer()
   {
@@ -657,7 +685,7 @@ public static class GameSetup
       foreach (ExtrasNavButton.NavType type in new ExtrasNavButton.NavType[] { ExtrasNavButton.NavType.Back, ExtrasNavButton.NavType.Next })
       {
         GameObject nav = Child(root, type.ToString());
-        nav.transform.localPosition = new Vector3(type == ExtrasNavButton.NavType.Back ? -450f : 450f, -300f, -7f);
+        nav.transform.localPosition = new Vector3(type == ExtrasNavButton.NavType.Back ? -450f : 450f, -300f, -1010f);
         nav.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
         ExtrasNavButton button = nav.AddComponent<ExtrasNavButton>();
         button.m_navType = type;
@@ -714,7 +742,7 @@ public static class GameSetup
     });
   }
 
-  // Game-init prefab ------------------------------------------------------------------
+  // Game-init prefab: the subtitles (the others are in GameSetup.GameInit.cs) ------------------------------------
 
   /// <summary>Subtitles with the caption overlay they draw through (HintOverlay: its text and its two poses).</summary>
   static GameObject BuildSubtitles()
