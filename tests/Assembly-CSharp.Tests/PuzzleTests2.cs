@@ -3,40 +3,30 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace GameTests
 {
   /// <summary>
-  /// Puzzles Z13-Z24: each scene is built as a level would hold it and solved through HybridInput clicks and drags.
+  /// Puzzles Z13-Z24: each puzzle is content of the first level, played on the start (Level.Play) and solved through
+  /// HybridInput clicks and drags at world positions seen through the start's camera, clear of the HUD.
   /// Every completion queue sets the puzzle's complete state and counts its runs, so a second run shows.
   /// </summary>
   public class PuzzleTests2 : EngineTest, IDisposable
   {
+    public PuzzleTests2() { GameSetup.Register(); }
+
     /// <summary>The stand-in logs exceptions of game code and goes on, as Unity does; none may have been thrown.</summary>
     public void Dispose() { Assert.Empty(Host.Exceptions); }
 
     /// <summary>
-    /// The scene basics (camera, input, state manager, skippable lockout) and the input. The camera sees one world
-    /// unit per screen pixel: x -512..512, y -384..384.
+    /// The puzzle's complete state and run count (level state variables: a Kit is made before Play), the scene
+    /// pieces and the input, given through the main camera (Level.Mouse).
     /// </summary>
     class Kit
     {
-      public readonly StateBool Done;
-      public readonly StateInt Runs;
-
-      public Kit()
-      {
-        SceneBase.Puzzle(0f, 0f);
-        Done = Var<StateBool>("puzzle complete");
-        Runs = Var<StateInt>("completion runs");
-      }
-
-      public static T Var<T>(string name) where T : StateVariable
-      {
-        T v = ScriptableObject.CreateInstance<T>();
-        v.name = name;
-        return v;
-      }
+      public readonly StateBool Done = Var<StateBool>("puzzle complete");
+      public readonly StateInt Runs = Var<StateInt>("completion runs");
 
       /// <summary>Sets serialized fields by name, as a scene load does.</summary>
       public static T Set<T>(T target, params object[] namesAndValues)
@@ -81,32 +71,22 @@ namespace GameTests
         return puzzle;
       }
 
-      static Vector3 Screen(Vector2 world) { return new Vector3(world.x + 512f, world.y + 384f, 0f); }
-
       public static Vector2 At(Component c) { return c.transform.position; }
-
-      public static void Press(Vector2 world, bool down)
-      {
-        HostInput.SetMousePosition(Screen(world));
-        HostInput.SetMouseButton(0, down);
-        Host.Frame();
-      }
 
       public static void Click(Component c, float seconds = 0.1f) { Click(At(c), seconds); }
 
       public static void Click(Vector2 world, float seconds = 0.1f)
       {
-        Press(world, true);
-        Press(world, false);
+        Level.Click(world);
         Host.RunSeconds(seconds);
       }
 
       /// <summary>Press at one point, move there in steps with the button held, release.</summary>
       public static void Drag(Vector2 from, Vector2 to)
       {
-        Press(from, true);
-        for (int i = 1; i <= 5; i++) Press(Vector2.Lerp(from, to, i / 5f), true);
-        Press(to, false);
+        Level.Press(from);
+        for (int i = 1; i <= 5; i++) Level.Press(Vector2.Lerp(from, to, i / 5f));
+        Level.Release(to);
         Host.RunFrames(3);
       }
 
@@ -119,7 +99,8 @@ namespace GameTests
       }
     }
 
-    static T Var<T>(string name) where T : StateVariable { return Kit.Var<T>(name); }
+    /// <summary>A state variable of the level (made before Play).</summary>
+    static T Var<T>(string name) where T : StateVariable { return Level.Var<T>(name); }
 
     // Z13 ---------------------------------------------------------------------------------------------------
 
@@ -130,36 +111,47 @@ namespace GameTests
       public GiantBattleHotspot Hand, Head;
     }
 
-    Giant BuildGiant(Kit k)
+    /// <summary>The giant's level variables, made now (before Play), and the content that builds its objects into g.</summary>
+    static Action<Node> GiantLevel(Kit k, Giant g)
     {
-      Giant g = new Giant();
-      g.Controller = k.Completes(Make("Giant", typeof(GiantBattleController)).GetComponent<GiantBattleController>());
-      for (int i = 0; i < 4; i++)
-      {
-        GiantBattleGuard guard = Kit.Box<GiantBattleGuard>("Guard" + i, -300f + 100f * i, -300f);
-        guard.gameObject.AddComponent<Animation>();
-        Transform sprite = new GameObject("Sprite").transform;
-        sprite.parent = guard.transform;
-        Kit.Set(guard, "Controller", g.Controller, "GuardValue", i, "SpriteTrans", sprite,
-          "ShowPower", Var<StateBool>("power" + i), "Animator", guard.GetComponent<Animation>());
-        g.Guards[i] = guard;
-      }
+      StateBool[] power = new StateBool[4];
+      for (int i = 0; i < 4; i++) power[i] = Var<StateBool>("power" + i);
       // The scene points the head's Defeat and the controller's Defeated at one asset.
-      StateBool headDefeated = Var<StateBool>("giant head defeated");
-      g.Hand = Hotspot("Hand", -200f, 100f, true, new List<StateBool>(), Var<StateBool>("hand defeated"), g.Controller);
-      g.Head = Hotspot("Head", 100f, 150f, false, new List<StateBool> { g.Hand.Defeat }, headDefeated, g.Controller);
-      Kit.Set(g.Controller, "m_puzzleCompleteState", k.Done, "Defeated", headDefeated, "Head", g.Head,
-        "Roar", Var<StateBool>("roar"), "Guardians", new List<GiantBattleGuard>(g.Guards));
-      return g;
+      StateBool handDefeated = Var<StateBool>("hand defeated"), headDefeated = Var<StateBool>("giant head defeated"), roar = Var<StateBool>("roar");
+      object[] handVars = PartVars("Hand"), headVars = PartVars("Head");
+      return node =>
+      {
+        g.Controller = k.Completes(Make("Giant", typeof(GiantBattleController)).GetComponent<GiantBattleController>());
+        for (int i = 0; i < 4; i++)
+        {
+          // Above the inventory bar.
+          GiantBattleGuard guard = Kit.Box<GiantBattleGuard>("Guard" + i, -300f + 100f * i, -200f);
+          guard.gameObject.AddComponent<Animation>();
+          Transform sprite = new GameObject("Sprite").transform;
+          sprite.parent = guard.transform;
+          Kit.Set(guard, "Controller", g.Controller, "GuardValue", i, "SpriteTrans", sprite,
+            "ShowPower", power[i], "Animator", guard.GetComponent<Animation>());
+          g.Guards[i] = guard;
+        }
+        g.Hand = Hotspot("Hand", -200f, 100f, true, new List<StateBool>(), handDefeated, g.Controller, handVars);
+        g.Head = Hotspot("Head", 100f, 150f, false, new List<StateBool> { g.Hand.Defeat }, headDefeated, g.Controller, headVars);
+        Kit.Set(g.Controller, "m_puzzleCompleteState", k.Done, "Defeated", headDefeated, "Head", g.Head,
+          "Roar", roar, "Guardians", new List<GiantBattleGuard>(g.Guards));
+      };
+    }
+
+    /// <summary>A giant part's own state variables, by field.</summary>
+    static object[] PartVars(string name)
+    {
+      return new object[] { "ColourState", Var<StateInt>(name + " colour"), "Open", Var<StateBool>(name + " open"), "Idle", Var<StateBool>(name + " idle"),
+        "Close", Var<StateBool>(name + " close"), "Complete", Var<StateBool>(name + " complete"), "Hurt", Var<StateBool>(name + " hurt") };
     }
 
     static GiantBattleHotspot Hotspot(string name, float x, float y, bool hands, List<StateBool> requirements, StateBool defeat,
-      GiantBattleController controller)
+      GiantBattleController controller, object[] vars)
     {
-      return Kit.Set(Kit.Box<GiantBattleHotspot>(name, x, y), "Controller", controller, "Requirements", requirements, "Hands", hands,
-        "ColourState", Var<StateInt>(name + " colour"), "Open", Var<StateBool>(name + " open"), "Idle", Var<StateBool>(name + " idle"),
-        "Close", Var<StateBool>(name + " close"), "Defeat", defeat, "Complete", Var<StateBool>(name + " complete"),
-        "Hurt", Var<StateBool>(name + " hurt"));
+      return Kit.Set(Kit.Set(Kit.Box<GiantBattleHotspot>(name, x, y), "Controller", controller, "Requirements", requirements, "Hands", hands,
+        "Defeat", defeat), vars);
     }
 
     /// <summary>Waits until the part shows a guardian colour (a hand opens), as its animation would let it.</summary>
@@ -180,10 +172,10 @@ namespace GameTests
     [Fact]
     public void Z13_GiantBattle()
     {
-      Kit k = null;
-      Giant g = null;
-      Host.Build(() => { k = new Kit(); g = BuildGiant(k); });
-      Host.Frame();
+      Kit k = new Kit();
+      Giant g = new Giant();
+      Level.FirstLevel(GiantLevel(k, g));
+      Level.Play();
       g.Hand.Idle.Value = true; // the hand's idle animation
 
       for (int hit = 0; hit < 3; hit++) Strike(g, g.Hand, ColourShown(g.Hand));
@@ -198,10 +190,10 @@ namespace GameTests
     [Fact]
     public void Z13_GiantBattleWrongGuardianMisses()
     {
-      Kit k = null;
-      Giant g = null;
-      Host.Build(() => { k = new Kit(); g = BuildGiant(k); });
-      Host.Frame();
+      Kit k = new Kit();
+      Giant g = new Giant();
+      Level.FirstLevel(GiantLevel(k, g));
+      Level.Play();
       g.Hand.Idle.Value = true;
 
       int colour = ColourShown(g.Hand);
@@ -218,14 +210,15 @@ namespace GameTests
     [Fact]
     public void Z14_Lighthouse()
     {
-      Kit k = null;
+      Kit k = new Kit();
       LighthousePuzzle puzzle = null;
       LighthousePuzzleShape[] shapes = new LighthousePuzzleShape[3];
       LighthousePuzzleRotator rotator = null;
       LighthousePuzzleResetButton reset = null;
-      Host.Build(() =>
+      StateInt[] shapeTypes = new StateInt[3];
+      for (int i = 0; i < 3; i++) shapeTypes[i] = Var<StateInt>("shape" + i);
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = k.Completes(Make("Lighthouse", typeof(LighthousePuzzle)).GetComponent<LighthousePuzzle>());
         Sprite type = Kit.Spr("Shape type");
         Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "m_shapeTypes", new[] { type, type, type, type, type, type, type, type, type, type });
@@ -233,14 +226,14 @@ namespace GameTests
         {
           shapes[i] = Kit.Spr("Shape" + i).gameObject.AddComponent<LighthousePuzzleShape>();
           shapes[i].transform.position = new Vector3(-100f + 100f * i, 100f, 0f);
-          Kit.Set(shapes[i], "m_puzzle", puzzle, "m_shapeType", Var<StateInt>("shape" + i),
+          Kit.Set(shapes[i], "m_puzzle", puzzle, "m_shapeType", shapeTypes[i],
             "m_defaultShapeType", (LighthousePuzzleShapeType)(i + 1), "m_victoryShapeType", (LighthousePuzzleShapeType)((i + 1) % 3 + 1));
         }
         puzzle.m_shapes = shapes;
         rotator = Kit.Set(Kit.Box<LighthousePuzzleRotator>("Rotator", 0f, 0f), "m_puzzle", puzzle, "m_shapes", shapes);
         reset = Kit.Set(Kit.Box<LighthousePuzzleResetButton>("Reset", 200f, -200f), "m_puzzle", puzzle);
       });
-      Host.Frame();
+      Level.Play();
 
       Kit.Click(rotator, 1.1f);
       Assert.Equal(new[] { 3, 1, 2 }, Array.ConvertAll(shapes, s => s.shapeType));
@@ -265,29 +258,32 @@ namespace GameTests
       public Renderer Gem;
     }
 
-    static Lockbox BuildLockbox(Kit k)
+    /// <summary>The lockbox's level variables, made now (before Play), and the content that builds its objects into b.</summary>
+    static Action<Node> LockboxLevel(Kit k, Lockbox b)
     {
-      Lockbox b = new Lockbox();
-      b.Puzzle = k.Completes(Make("Lockbox", typeof(LockboxParentPuzzle)).GetComponent<LockboxParentPuzzle>());
-      b.Dial = Kit.Box<LockboxDial>("Dial", -100f, 0f);
-      GameObject[] faces = new GameObject[3];
-      for (int i = 0; i < 3; i++) (faces[i] = Make("Face" + i, typeof(MeshRenderer))).transform.parent = b.Dial.transform;
-      b.Gem = Make("Gem", typeof(MeshRenderer)).GetComponent<Renderer>();
       b.DialState = Var<StateInt>("dial");
-      Kit.Set(b.Dial, "m_parentPuzzle", b.Puzzle, "m_dials", faces, "m_winObject", b.Gem.gameObject, "m_winIndex", 2, "m_dialStateInt", b.DialState);
-      b.Unlock = Kit.Set(Kit.Box<LockboxUnlock>("Unlock", 100f, 0f), "m_parentPuzzle", b.Puzzle, "m_renderer", new Renderer[0]);
-      Kit.Set(b.Puzzle, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done, "m_isInitted", Var<StateBool>("lockbox initted"),
-        "m_dials", new[] { b.Dial }, "m_unlockButton", b.Unlock);
-      return b;
+      StateBool initted = Var<StateBool>("lockbox initted");
+      return node =>
+      {
+        b.Puzzle = k.Completes(Make("Lockbox", typeof(LockboxParentPuzzle)).GetComponent<LockboxParentPuzzle>());
+        b.Dial = Kit.Box<LockboxDial>("Dial", -100f, 0f);
+        GameObject[] faces = new GameObject[3];
+        for (int i = 0; i < 3; i++) (faces[i] = Make("Face" + i, typeof(MeshRenderer))).transform.parent = b.Dial.transform;
+        b.Gem = Make("Gem", typeof(MeshRenderer)).GetComponent<Renderer>();
+        Kit.Set(b.Dial, "m_parentPuzzle", b.Puzzle, "m_dials", faces, "m_winObject", b.Gem.gameObject, "m_winIndex", 2, "m_dialStateInt", b.DialState);
+        b.Unlock = Kit.Set(Kit.Box<LockboxUnlock>("Unlock", 100f, 0f), "m_parentPuzzle", b.Puzzle, "m_renderer", new Renderer[0]);
+        Kit.Set(b.Puzzle, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done, "m_isInitted", initted,
+          "m_dials", new[] { b.Dial }, "m_unlockButton", b.Unlock);
+      };
     }
 
     [Fact]
     public void Z15_Lockbox()
     {
-      Kit k = null;
-      Lockbox b = null;
-      Host.Build(() => { k = new Kit(); b = BuildLockbox(k); });
-      Host.Frame();
+      Kit k = new Kit();
+      Lockbox b = new Lockbox();
+      Level.FirstLevel(LockboxLevel(k, b));
+      Level.Play();
 
       Kit.Click(b.Dial);
       Kit.Click(b.Dial);
@@ -302,10 +298,10 @@ namespace GameTests
     [Fact]
     public void Z15_LockboxRefusesAWrongCode()
     {
-      Kit k = null;
-      Lockbox b = null;
-      Host.Build(() => { k = new Kit(); b = BuildLockbox(k); });
-      Host.Frame();
+      Kit k = new Kit();
+      Lockbox b = new Lockbox();
+      Level.FirstLevel(LockboxLevel(k, b));
+      Level.Play();
 
       Kit.Click(b.Dial);
       Kit.Click(b.Unlock);
@@ -322,16 +318,16 @@ namespace GameTests
     [Fact]
     public void Z16_MirrorFlower()
     {
-      Kit k = null;
+      Kit k = new Kit();
       MirrorFlowerParentPuzzle puzzle = null;
       StateBool[] toWin = { Var<StateBool>("mirror 1 placed"), Var<StateBool>("mirror 2 placed") };
-      Host.Build(() =>
+      StateBool initted = Var<StateBool>("mirror initted");
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = Kit.Set(k.Completes(Make("Mirror flower", typeof(MirrorFlowerParentPuzzle)).GetComponent<MirrorFlowerParentPuzzle>()),
-          "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done, "m_isInitted", Var<StateBool>("mirror initted"), "m_toWin", toWin);
+          "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done, "m_isInitted", initted, "m_toWin", toWin);
       });
-      Host.Frame();
+      Level.Play();
       Assert.True(puzzle.Active);
 
       // No input of its own: other objects of the scene (action queues) set the win states.
@@ -349,19 +345,17 @@ namespace GameTests
     [Fact]
     public void Z17_ParentTest()
     {
-      Kit k = null;
+      Kit k = new Kit();
       ParentTestPuzzle puzzle = null;
       TestCompleteButton button = null;
       StateBool missing = Var<StateBool>("test prerequisite");
-      Host.RegisterScene("Parent test", () =>
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = k.Completes(Make("Parent test", typeof(ParentTestPuzzle)).GetComponent<ParentTestPuzzle>());
         button = Kit.Set(Kit.Box<TestCompleteButton>("Complete", 0f, 0f), "m_parentPuzzle", puzzle);
         Kit.Set(puzzle, "m_missingStates", new[] { missing }, "m_completeButton", button);
       });
-      Host.LoadFirstScene("Parent test");
-      Host.Frame();
+      Level.Play();
       Assert.False(puzzle.Active);
 
       Kit.Click(button);
@@ -373,11 +367,12 @@ namespace GameTests
       Assert.False(puzzle.Active);
       Assert.Equal(1, k.Runs.Value);
 
-      Application.LoadLevel("Parent test"); // reloaded with the prerequisite met, as saved
+      Node.LoadNode(GameSetup.StartScene); // reloaded with the prerequisite met, as saved
       Host.RunFrames(2);
       Assert.True(puzzle.Active);
       Kit.Click(button);
       Assert.True(k.Done.Value);
+      Assert.Equal(2, k.Runs.Value); // the reloaded puzzle's completion ran
     }
 
     // Z18 ---------------------------------------------------------------------------------------------------
@@ -401,15 +396,14 @@ namespace GameTests
     [Fact]
     public void Z18_Potions()
     {
-      Kit k = null;
+      Kit k = new Kit();
       PotionsPuzzle puzzle = null;
       PotionsBottle bottle = null, mixer = null;
       PotionsColorSelector red = null, blue = null;
       PotionsResetButton reset = null;
       Transform panel = null;
-      Host.Build(() =>
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = k.Completes(Make("Potions", typeof(PotionsPuzzle)).GetComponent<PotionsPuzzle>());
         bottle = Bottle("Bottle", -200f, 3, false);
         mixer = Bottle("Mixer", 0f, 0, true);
@@ -423,7 +417,7 @@ namespace GameTests
           "m_colorSelectors", new[] { red, blue }, "m_resetButton", reset, "m_pouringPaintSprite", Kit.Spr("Pour"), "m_panelDoor", panel,
           "m_bottleFluidSpriteUVs", new SpriteUV[4], "m_pouringPaintSpriteUVs", new SpriteUV[3]);
       });
-      Host.Frame();
+      Level.Play();
 
       Kit.Click(bottle, 0.7f); // onto the mixing tray
       Kit.Click(red, 0.9f);
@@ -444,13 +438,12 @@ namespace GameTests
     [Fact]
     public void Z19_SpotTheDifference()
     {
-      Kit k = null;
+      Kit k = new Kit();
       SpotTheDifferencePuzzle puzzle = null;
       SpotTheDifferenceHotspot[] spots = new SpotTheDifferenceHotspot[2];
       PixelCorrectSpriteText label = null;
-      Host.Build(() =>
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = k.Completes(Make("Differences", typeof(SpotTheDifferencePuzzle)).GetComponent<SpotTheDifferencePuzzle>());
         for (int i = 0; i < 2; i++)
         {
@@ -462,7 +455,7 @@ namespace GameTests
         label = Make("Count", typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>();
         Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "m_hotspots", spots, "m_differencesTextTag", tag, "m_differencesText", label);
       });
-      Host.Frame();
+      Level.Play();
       Assert.Equal("Differences left: 2", label.Text);
 
       Kit.Click(spots[0]);
@@ -480,21 +473,20 @@ namespace GameTests
     [Fact]
     public void Z20_SunMoon()
     {
-      Kit k = null;
+      Kit k = new Kit();
       SunMoonController puzzle = null;
       SunMoonInput turnRight = null, turnLeft = null;
-      StateBool sun = Var<StateBool>("sun lit"), moon = Var<StateBool>("moon lit");
-      Host.Build(() =>
+      StateBool sun = Var<StateBool>("sun lit"), moon = Var<StateBool>("moon lit"), sunsComplete = Var<StateBool>("suns complete");
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = k.Completes(Make("Sun and moon", typeof(SunMoonController)).GetComponent<SunMoonController>());
         Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "Suns", new List<StateBool> { sun }, "SunsPos", new List<int> { 5 },
-          "Moons", new List<StateBool> { moon }, "MoonsPos", new List<int> { 3 }, "SunComplete", Var<StateBool>("suns complete"));
+          "Moons", new List<StateBool> { moon }, "MoonsPos", new List<int> { 3 }, "SunComplete", sunsComplete);
         Transform crystal = Make("Crystal").transform;
         turnRight = Kit.Set(Kit.Box<SunMoonInput>("Turn right", 100f, 0f), "Controller", puzzle, "Crystal", crystal, "Clockwise", true);
         turnLeft = Kit.Set(Kit.Box<SunMoonInput>("Turn left", -100f, 0f), "Controller", puzzle, "Crystal", crystal, "Clockwise", false);
       });
-      Host.Frame();
+      Level.Play();
 
       Kit.Click(turnRight, 0.6f); // position 3: the moon's, but suns come first
       Assert.Equal(3, puzzle.CurrPos);
@@ -514,23 +506,23 @@ namespace GameTests
     [Fact]
     public void Z21_Terrarium()
     {
-      Kit k = null;
+      Kit k = new Kit();
       TerrariumController puzzle = null;
       TerrariumHotspot first = null, second = null;
       List<StateBool> closed = new List<StateBool>();
       for (int i = 0; i < 5; i++) closed.Add(Var<StateBool>("flap closed " + i));
-      Host.Build(() =>
+      StateBool lidRaised = Var<StateBool>("lid raised");
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = k.Completes(Make("Terrarium", typeof(TerrariumController)).GetComponent<TerrariumController>());
         first = Kit.Set(Kit.Box<TerrariumHotspot>("Flap 0", -100f, 0f), "Controller", puzzle, "EffectedBools", new List<StateBool> { closed[0] },
-          "ActiveState", Var<StateBool>("lid raised"), "RequiredState", false);
+          "ActiveState", lidRaised, "RequiredState", false);
         // Usable only once flap 0 is open.
         second = Kit.Set(Kit.Box<TerrariumHotspot>("Flap 4", 100f, 0f), "Controller", puzzle, "EffectedBools", new List<StateBool> { closed[4] },
           "ActiveState", closed[0], "RequiredState", false);
         Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "ClosedBools", closed, "Hotspots", new List<TerrariumHotspot> { first, second });
       });
-      Host.Frame();
+      Level.Play();
       Assert.True(closed[0].Value && closed[4].Value);
 
       Kit.Click(second);
@@ -547,14 +539,13 @@ namespace GameTests
     [Fact]
     public void Z22_Jigsaw()
     {
-      Kit k = null;
+      Kit k = new Kit();
       JigsawPuzzle puzzle = null;
       JigsawPiece[] pieces = new JigsawPiece[2];
       StateString saved = Var<StateString>("jigsaw pieces");
       Vector2[] goals = { new Vector2(-50f, 0f), new Vector2(10f, 0f) };
-      Host.Build(() =>
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         puzzle = k.Completes(Make("Jigsaw", typeof(JigsawPuzzle)).GetComponent<JigsawPuzzle>());
         JigsawPieceDragger dragger = Make("Dragger", typeof(JigsawPieceDragger)).GetComponent<JigsawPieceDragger>();
         dragger.GetComponent<Draggable>().m_clampTo = new Rect(-512f, -384f, 1024f, 768f);
@@ -563,7 +554,7 @@ namespace GameTests
         pieces[1].m_joinsWith = new[] { pieces[0] };
         Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "m_stateString", saved, "m_pieces", pieces, "m_dragger", dragger);
       });
-      Host.Frame();
+      Level.Play();
 
       Kit.Drag(Kit.At(pieces[0]), goals[0]);
       Assert.True(pieces[0].AbsoluteInPlace);
@@ -582,12 +573,11 @@ namespace GameTests
     [Fact]
     public void Z23_HiddenObjectCombo()
     {
-      Kit k = null;
+      Kit k = new Kit();
       HiddenObjectComboPart key = null, lid = null, stick = null;
       StateBool opened = Var<StateBool>("lid opened");
-      Host.Build(() =>
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
         HiddenObjectComboPuzzle combo = Make("Combo", typeof(HiddenObjectComboPuzzle)).GetComponent<HiddenObjectComboPuzzle>();
         key = Kit.Box<HiddenObjectComboPart>("Key", -200f, -100f);
         stick = Kit.Box<HiddenObjectComboPart>("Stick", -300f, -100f);
@@ -599,7 +589,7 @@ namespace GameTests
           m_activatedPart = lid, m_heldPart = key, m_requirements = new StateBool[0], m_effect = opened,
           m_actionLaunch = k.Queue("Open lid", k.Done) } };
       });
-      Host.Frame();
+      Level.Play();
 
       Kit.Drag(Kit.At(stick), Kit.At(lid)); // no reaction: the stick goes back
       Assert.False(opened.Value);
@@ -616,25 +606,13 @@ namespace GameTests
     [Fact]
     public void Z24_SkipThroughTheHintButton()
     {
-      Kit k = null;
-      Lockbox b = null;
-      SimpleHintButton hint = null;
-      Local3dText label = null;
-      TaggedText skipText = ScriptableObject.CreateInstance<TaggedText>();
-      skipText.text = "Skip";
-      Host.Build(() =>
-      {
-        k = new Kit();
-        Kit.Set(Make("Difficulty", typeof(DifficultyManager)).GetComponent<DifficultyManager>(),
-          "m_hintDefault", 2f, "m_minigameDefault", 1f, "m_glintDefault", 5f);
-        Kit.Set(Make("Hints", typeof(HintController)).GetComponent<HintController>(), "m_hintSounds", new AudioClip[0], "m_failedHintSounds", new AudioClip[0]);
-        b = BuildLockbox(k);
-        hint = Kit.Box<SimpleHintButton>("Hint button", 400f, -300f);
-        label = Make("Hint label", typeof(Local3dText)).GetComponent<Local3dText>();
-        label.m_textMesh = label.GetComponent<TextMesh>();
-        Kit.Set(hint, "m_label", label, "m_skipText", skipText, "m_emitter", new ParticleEmitter[0]);
-      });
-      Host.Frame();
+      Kit k = new Kit();
+      Lockbox b = new Lockbox();
+      Level.Prefab<DifficultyManager>("EngineTitleInitPrefabs/DifficultyManager").m_minigameDefault = 1f; // a puzzle's skip meter charges in a second
+      Level.FirstLevel(LockboxLevel(k, b));
+      Level.Play();
+      SimpleHintButton hint = GameObject.Find("Hint Button").GetComponent<SimpleHintButton>();
+      Local3dText label = (Local3dText)Host.GetField(hint, "m_label");
       Assert.Same(b.Puzzle, HintController.RegisteredHintUser);
       Assert.Equal(HintMode.SKIP, HintController.DetectCurrentHintMode());
 
@@ -653,34 +631,27 @@ namespace GameTests
     [Fact]
     public void Z24_AskThePuzzleForHelp()
     {
-      Kit k = null;
+      Kit k = new Kit();
       AssemblyPuzzle puzzle = null;
-      PuzzleHelp help = null;
-      HintOverlay overlay = null;
       SubtitledAudio hintLine = ScriptableObject.CreateInstance<SubtitledAudio>();
       hintLine.lines = new[] { new SubtitleLine { text = "The key might fit the lid.", startTime = 0f, endTime = 3f } };
-      Host.Build(() =>
+      StateBool opened = Var<StateBool>("lid opened");
+      Level.FirstLevel(node =>
       {
-        k = new Kit();
-        help = Kit.Box<PuzzleHelp>("Help button", 400f, 300f);
-        Kit.Set(Make("Subtitles", typeof(Subtitles)).GetComponent<Subtitles>(), "m_subtitleTransitionTime", 0.25f);
-        overlay = Make("Hint overlay", typeof(HintOverlay), typeof(Animation)).GetComponent<HintOverlay>();
-        overlay.HintText = Make("Hint text", typeof(TextMesh)).GetComponent<TextMesh>();
-        foreach (string clip in new[] { "Subtitle Down", "Subtitle Up" })
-          overlay.animation.AddClip(new AnimationClip(clip, 1f), clip);
         puzzle = k.Completes(Make("Assembly", typeof(AssemblyPuzzle)).GetComponent<AssemblyPuzzle>());
         AssemblyPart key = Kit.Box<AssemblyPart>("Key", -200f, -100f), lid = Kit.Box<AssemblyPart>("Lid", 100f, 100f);
         key.m_states = lid.m_states = new PartState[0];
         key.m_canLift = true;
         puzzle.m_parts = new[] { key, lid };
         puzzle.m_reactions = new[] { new AssemblyReaction {
-          m_activatedPart = lid, m_heldPart = key, m_requirements = new StateBool[0], m_effect = Var<StateBool>("lid opened"), m_hint = hintLine } };
+          m_activatedPart = lid, m_heldPart = key, m_requirements = new StateBool[0], m_effect = opened, m_hint = hintLine } };
         Kit.Set(puzzle, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done);
       });
-      Host.Frame();
+      Level.Play();
+      HintOverlay overlay = (HintOverlay)Object.FindObjectOfType(typeof(HintOverlay));
       Assert.Same(puzzle, PuzzleHelp.RegisteredPuzzle);
 
-      Kit.Click(new Vector2(400f, 300f), 0.5f); // where the scene put the button
+      Kit.Click(new Vector2(360f, 330f), 0.5f); // where the start put the help button
       Assert.Equal("The key might fit the lid.", overlay.HintText.text);
       Assert.False(k.Done.Value);
     }
