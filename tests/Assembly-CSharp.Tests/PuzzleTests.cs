@@ -6,26 +6,14 @@ using Xunit;
 namespace GameTests
 {
   /// <summary>
-  /// What every puzzle scene holds (state manager, skippable lockout, input, a main camera at z -1000 whose world
-  /// units are screen pixels), the parts the puzzle tests build, and the player's clicks and drags at world positions.
+  /// The parts the puzzle tests build as a level scene holds them, laid out for a screen of 1024 x 768 units from
+  /// (0, 0): a spot (x, y) of that layout stands at (x - 512, y - 384) before the start's camera, whose origin is the
+  /// middle of the screen. Input goes in through the kit (Level).
   /// </summary>
   static class PuzzleScene
   {
-    public static void Begin() { Host.Build(() => SceneBase.Puzzle(512f, 384f)); }
-
-    public static StateBool Bool(string name)
-    {
-      StateBool b = ScriptableObject.CreateInstance<StateBool>();
-      b.name = name;
-      return b;
-    }
-
-    public static StateInt Int(string name)
-    {
-      StateInt i = ScriptableObject.CreateInstance<StateInt>();
-      i.name = name;
-      return i;
-    }
+    /// <summary>Where the spot (x, y) of the puzzles' layout stands, at depth z.</summary>
+    public static Vector3 At(float x, float y, float z = 0f) { return new Vector3(x - 512f, y - 384f, z); }
 
     /// <summary>A queue as a scene gives one: it sets a state true, and counts its runs in another.</summary>
     public static ActionQueue Queue(StateBool sets, StateInt runs)
@@ -37,13 +25,13 @@ namespace GameTests
       return queue;
     }
 
-    /// <summary>A clickable object: a box collider of the given size at (x, y, z).</summary>
+    /// <summary>A clickable object: a box collider of the given size at the layout's spot (x, y), depth z.</summary>
     public static GameObject Box(string name, float x, float y, float size = 40f, Transform parent = null, float z = 0f)
     {
       GameObject go = new GameObject(name, typeof(BoxCollider));
       go.GetComponent<BoxCollider>().size = new Vector3(size, size, 1f);
       go.transform.parent = parent;
-      go.transform.position = new Vector3(x, y, z);
+      go.transform.position = At(x, y, z);
       return go;
     }
 
@@ -71,33 +59,18 @@ namespace GameTests
 
     public static GameObject Find(string name) { return GameObject.Find(name); }
 
-    /// <summary>One frame with the mouse at the world position, its button down or up.</summary>
-    public static void Mouse(Vector3 world, bool down)
+    /// <summary>Where the pointer put an object: the pointer's world position comes back from the screen's pixels, to a hundredth.</summary>
+    public static void AssertAt(Vector3 expected, Transform moved)
     {
-      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(world));
-      HostInput.SetMouseButton(0, down);
-      Host.Frame();
+      float off = (expected - moved.position).magnitude;
+      Assert.True(off < 0.01f, "expected " + expected + ", was " + off + " away");
     }
 
-    public static void Mouse(string name, bool down) { Mouse(Find(name).transform.position, down); }
-
-    public static void Click(Vector3 world)
-    {
-      Mouse(world, true);
-      Mouse(world, false);
-    }
-
-    public static void Click(string name) { Click(Find(name).transform.position); }
+    /// <summary>One frame with the mouse on the object, its button down or up.</summary>
+    public static void Mouse(string name, bool down) { Level.Mouse(Level.At(name), down); }
 
     /// <summary>Press on one object, move while held, release on the other.</summary>
-    public static void Drag(string from, string to)
-    {
-      Vector3 a = Find(from).transform.position, b = Find(to).transform.position;
-      Mouse(a, true);
-      Mouse((a + b) * 0.5f, true);
-      Mouse(b, true);
-      Mouse(b, false);
-    }
+    public static void Drag(string from, string to) { Level.Drag(Level.At(from), Level.At(to)); }
 
     /// <summary>Runs frames until the condition holds (at most the given seconds); says whether it did.</summary>
     public static bool RunUntil(System.Func<bool> done, float seconds)
@@ -112,19 +85,24 @@ namespace GameTests
 
   public class PuzzleTests : EngineTest
   {
-    readonly StateBool m_complete = PuzzleScene.Bool("Complete");
-    readonly StateInt m_runs = PuzzleScene.Int("CompletionRuns");
+    readonly StateBool m_complete;
+    readonly StateInt m_runs;
 
-    public PuzzleTests() { PuzzleScene.Begin(); }
+    public PuzzleTests()
+    {
+      GameSetup.Register();
+      m_complete = Level.Bool("Complete");
+      m_runs = Level.Int("CompletionRuns");
+    }
 
     ActionQueue CompletionQueue() { return PuzzleScene.Queue(m_complete, m_runs); }
 
-    /// <summary>Builds the puzzle as a scene load does, and runs its first frame (Start).</summary>
+    /// <summary>Builds the puzzle in the first level, as its scene load does, and plays into it.</summary>
     T Build<T>(System.Func<T> build) where T : Puzzle
     {
       T puzzle = null;
-      Host.Build(() => puzzle = build());
-      Host.Frame();
+      Level.FirstLevel(node => puzzle = build());
+      Level.Play();
       return puzzle;
     }
 
@@ -158,7 +136,7 @@ namespace GameTests
     [Fact]
     public void Z1_Assembly()
     {
-      StateBool lidOn = PuzzleScene.Bool("LidOn");
+      StateBool lidOn = Level.Bool("LidOn");
       AssemblyPuzzle puzzle = BuildAssembly(lidOn);
       Assert.True(puzzle.Active);
 
@@ -166,19 +144,19 @@ namespace GameTests
 
       Assert.True(lidOn.Value);
       Assert.Null(puzzle.Held);
-      Assert.Equal(new Vector3(200f, 200f, 0f), PuzzleScene.Find("Lid").transform.position);
+      Assert.Equal(PuzzleScene.At(200f, 200f), PuzzleScene.Find("Lid").transform.position);
       AssertCompletedOnce(puzzle);
     }
 
     [Fact]
     public void Z1_Assembly_AReactionWhoseRequirementIsUnmetRunsItsFailQueue()
     {
-      StateBool lidOn = PuzzleScene.Bool("LidOn"), jarEmpty = PuzzleScene.Bool("JarEmpty");
-      StateInt fails = PuzzleScene.Int("Fails");
+      StateBool lidOn = Level.Bool("LidOn"), jarEmpty = Level.Bool("JarEmpty"), failed = Level.Bool("Failed");
+      StateInt fails = Level.Int("Fails");
       AssemblyPuzzle puzzle = BuildAssembly(lidOn, r =>
       {
         r.m_requirements = new[] { jarEmpty };
-        r.m_failLaunch = PuzzleScene.Queue(PuzzleScene.Bool("Failed"), fails);
+        r.m_failLaunch = PuzzleScene.Queue(failed, fails);
       });
 
       PuzzleScene.Drag("Lid", "Jar");
@@ -198,7 +176,8 @@ namespace GameTests
     [Fact]
     public void Z2_Barrel()
     {
-      StateInt ballSpot = PuzzleScene.Int("BallSpot");
+      StateInt ballSpot = Level.Int("BallSpot"), lidAngle = Level.Int("LidAngle");
+      StateBool initted = Level.Bool("BarrelInitted");
       BarrelParentPuzzle puzzle = Build(() =>
       {
         GameObject go = new GameObject("Barrel");
@@ -206,27 +185,27 @@ namespace GameTests
         for (int i = 2; i >= 0; i--)
         {
           spots[i] = new GameObject("Spot" + (i + 1)).AddComponent<BarrelSpot>();
-          spots[i].transform.position = new Vector3(200f + 200f * i, 300f, 0f);
+          spots[i].transform.position = PuzzleScene.At(200f + 200f * i, 300f);
           PuzzleScene.Set(spots[i], "m_id", i + 1, "m_next0Spot", i < 2 ? spots[i + 1] : null);
         }
         GameObject lid = PuzzleScene.Box("Lid", 800f, 600f, 100f, go.transform);
         BarrelBall ball = PuzzleScene.Add<BarrelBall>(PuzzleScene.Box("Ball", 0f, 0f, 40f, go.transform, -1f), "m_parentPuzzle", null,
           "m_defaultSpot", spots[0], "m_ballStateVar", ballSpot, "m_lidObject", lid, "m_sceneObject", go, "m_speed", 400, "m_renderer", new Renderer[0]);
-        BarrelLid barrelLid = PuzzleScene.Add<BarrelLid>(lid, "m_lidStateVar", PuzzleScene.Int("LidAngle"), "m_renderer", new Renderer[0]);
+        BarrelLid barrelLid = PuzzleScene.Add<BarrelLid>(lid, "m_lidStateVar", lidAngle, "m_renderer", new Renderer[0]);
         BarrelParentPuzzle barrel = PuzzleScene.Add<BarrelParentPuzzle>(go, "m_missingStates", new StateBool[0],
-          "m_completeStateVar", m_complete, "m_isInitted", PuzzleScene.Bool("BarrelInitted"), "m_winId", 3,
+          "m_completeStateVar", m_complete, "m_isInitted", initted, "m_winId", 3,
           "m_ball", ball, "m_lid", barrelLid, "m_spots", spots, "m_actionQueueOnCompleted", CompletionQueue());
         PuzzleScene.Set(ball, "m_parentPuzzle", barrel);
         PuzzleScene.Set(barrelLid, "m_parentPuzzle", barrel);
         return barrel;
       });
       Assert.Equal(1, ballSpot.Value);
-      Assert.Equal(new Vector3(200f, 300f, -1f), PuzzleScene.Find("Ball").transform.position);
+      Assert.Equal(PuzzleScene.At(200f, 300f, -1f), PuzzleScene.Find("Ball").transform.position);
 
-      PuzzleScene.Click("Ball");
+      Level.Click("Ball");
       Assert.True(PuzzleScene.RunUntil(() => m_complete.Value, 3f));
       Assert.Equal(3, ballSpot.Value);
-      Assert.Equal(new Vector3(600f, 300f, -1f), PuzzleScene.Find("Ball").transform.position);
+      Assert.Equal(PuzzleScene.At(600f, 300f, -1f), PuzzleScene.Find("Ball").transform.position);
       AssertCompletedOnce(puzzle);
     }
 
@@ -234,15 +213,17 @@ namespace GameTests
 
     BattleController BuildBattle()
     {
+      List<StateBool> used = new List<StateBool>();
+      for (int i = 0; i < 5; i++) used.Add(Level.Bool("GuardianUsed" + i));
+      StateInt staff = Level.Int("BossStaff");
       return Build(() =>
       {
         GameObject go = new GameObject("Battle");
         BattleController battle = go.AddComponent<BattleController>();
         Transform ring = new GameObject("Ring").transform;
         ring.parent = go.transform;
-        ring.position = new Vector3(512f, 300f, 0f);
+        ring.position = PuzzleScene.At(512f, 300f);
         List<BattleGuardians> guardians = new List<BattleGuardians>();
-        List<StateBool> used = new List<StateBool>();
         for (int i = 0; i < 5; i++)
         {
           GameObject g = new GameObject("Guardian" + i);
@@ -250,17 +231,16 @@ namespace GameTests
           BattleGuardians guardian = PuzzleScene.Add<BattleGuardians>(g, "Controller", battle, "SpriteTrans", PuzzleScene.Sprite("Sprite", g.transform).transform);
           PuzzleScene.Add<BattleGuardianInput>(PuzzleScene.Box("GuardianInput" + i, 0f, 0f, 60f, g.transform), "Parent", guardian);
           guardians.Add(guardian);
-          used.Add(PuzzleScene.Bool("GuardianUsed" + i));
         }
-        PuzzleScene.Add<BattleRotate>(PuzzleScene.Box("TurnLeft", 900f, 100f, 40f, go.transform), "Controller", battle, "Clockwise", false);
-        PuzzleScene.Add<BattleRotate>(PuzzleScene.Box("TurnRight", 100f, 100f, 40f, go.transform), "Controller", battle, "Clockwise", true);
+        PuzzleScene.Add<BattleRotate>(PuzzleScene.Box("TurnLeft", 900f, 150f, 40f, go.transform), "Controller", battle, "Clockwise", false);
+        PuzzleScene.Add<BattleRotate>(PuzzleScene.Box("TurnRight", 100f, 150f, 40f, go.transform), "Controller", battle, "Clockwise", true);
         GameObject boss = PuzzleScene.Box("Boss", 512f, 650f, 150f, go.transform);
         SpriteSequence strike = ScriptableObject.CreateInstance<SpriteSequence>();
         strike.sprites = new SpriteUV[1];
         PuzzleScene.Add<BattleBoss>(boss, "Controller", battle, "Flash", boss.AddComponent<Animation>(),
           "Strike", PuzzleScene.Add<SpriteAnimation>(boss, "m_sequence", strike));
         PuzzleScene.Set(battle, "Disc", new GameObject("Disc").transform, "GuardiansUsed", used, "Guardians", guardians,
-          "Boss", boss.GetComponent<BattleBoss>(), "BossStaff", PuzzleScene.Int("BossStaff"), "xRadius", 300f, "yRadius", 150f,
+          "Boss", boss.GetComponent<BattleBoss>(), "BossStaff", staff, "xRadius", 300f, "yRadius", 150f,
           "m_puzzleCompleteState", m_complete, "m_actionQueueOnCompleted", CompletionQueue());
         return battle;
       });
@@ -283,7 +263,7 @@ namespace GameTests
           Host.RunSeconds(0.5f);   // the staff moves on to an unused guardian every 7 s
         else if (Facing(battle) != staff)
         {
-          PuzzleScene.Click("TurnLeft");
+          Level.Click("TurnLeft");
           Host.RunSeconds(3f);
         }
         else
@@ -305,7 +285,7 @@ namespace GameTests
       PuzzleScene.Mouse("GuardianInput0", true);
       PuzzleScene.Mouse("Boss", true);
       Assert.True(battle.CanAttack());
-      Assert.Equal(new Vector3(512f, 650f, -900f), battle.Guardians[0].SpriteTrans.position);
+      PuzzleScene.AssertAt(PuzzleScene.At(512f, 650f, -900f), battle.Guardians[0].SpriteTrans);
       PuzzleScene.Mouse("Boss", false);
 
       Assert.False(battle.GuardiansUsed[0].Value);
@@ -358,13 +338,13 @@ namespace GameTests
       PuzzleScene.Mouse("Book0", true);
       PuzzleScene.Mouse("Spot1", true);
       Assert.Equal(PuzzleScene.Find("Book0").GetComponent<BookshelfBook>(), puzzle.SelectedBook);
-      Assert.Equal(new Vector3(700f, 600f, -100f), PuzzleScene.Find("Shelved0").transform.position);
+      PuzzleScene.AssertAt(PuzzleScene.At(700f, 600f, -100f), PuzzleScene.Find("Shelved0").transform);
       PuzzleScene.Mouse("Spot1", false);
 
       Assert.False(PuzzleScene.Find("Spot0").GetComponent<BookshelfSpot>().BookInPlace);
       Assert.False(PuzzleScene.Find("Spot1").GetComponent<BookshelfSpot>().BookInPlace);
       Assert.Null(puzzle.SelectedBook);
-      Assert.Equal(new Vector3(300f, 600f, 0f), PuzzleScene.Find("Shelved0").transform.position);
+      Assert.Equal(PuzzleScene.At(300f, 600f), PuzzleScene.Find("Shelved0").transform.position);
     }
 
     // Z5: drag the toothpick stack onto the grid cell that wants a toothpick. --------------------------------------
@@ -377,14 +357,14 @@ namespace GameTests
         for (int x = 0; x < cells.Length; x++)
           hotspots[x] = PuzzleScene.Add<BridgePieceHotspot>(PuzzleScene.Box("Cell" + x, 400f + 100f * x, 400f, 90f, null, -5f),
             "m_gridX", x, "m_targetPieceType", cells[x]);
-        GameObject stack = PuzzleScene.Box("Toothpicks", 200f, 100f, 60f);
+        GameObject stack = PuzzleScene.Box("Toothpicks", 200f, 150f, 60f);
         stack.AddComponent<MeshRenderer>();
         BridgePieceDefinition piece = PuzzleScene.Add<BridgePieceDefinition>(stack, "m_pieceID", BridgePieceID.MarshmallowWithToothpicks,
           "m_numPieces", 1, "m_quantityText", new GameObject("Count").AddComponent<PixelCorrectSpriteText>());
         BridgePuzzle bridge = PuzzleScene.Add<BridgePuzzle>(new GameObject("Bridge"), "m_puzzleCompleteState", m_complete,
           "m_playfieldWidth", cells.Length, "m_playfieldHeight", 1, "m_pieceDefinitions", new[] { piece }, "m_pieceHotspots", hotspots,
           "m_actionQueueOnCompleted", CompletionQueue());
-        PuzzleScene.Add<BridgePuzzleReset>(PuzzleScene.Box("Reset", 900f, 100f), "m_puzzle", bridge);
+        PuzzleScene.Add<BridgePuzzleReset>(PuzzleScene.Box("Reset", 900f, 150f), "m_puzzle", bridge);
         return bridge;
       });
     }
@@ -400,7 +380,7 @@ namespace GameTests
 
       Assert.True(Placed("Cell0"));
       Assert.False(PuzzleScene.Find("Toothpicks").renderer.enabled);
-      Assert.Equal(new Vector3(200f, 100f, 0f), PuzzleScene.Find("Toothpicks").transform.position);
+      Assert.Equal(PuzzleScene.At(200f, 150f), PuzzleScene.Find("Toothpicks").transform.position);
       AssertCompletedOnce(puzzle);
     }
 
@@ -412,13 +392,13 @@ namespace GameTests
       PuzzleScene.Drag("Toothpicks", "Cell1");
       Assert.False(Placed("Cell1"));
       Assert.True(PuzzleScene.Find("Toothpicks").renderer.enabled);
-      Assert.Equal(new Vector3(500f, 400f, 0f), PuzzleScene.Find("Toothpicks").transform.position);   // still held
+      PuzzleScene.AssertAt(PuzzleScene.At(500f, 400f), PuzzleScene.Find("Toothpicks").transform);   // still held
 
-      PuzzleScene.Click("Cell0");
+      Level.Click("Cell0");
       Assert.True(Placed("Cell0"));
       Assert.False(PuzzleScene.Find("Toothpicks").renderer.enabled);
 
-      PuzzleScene.Click("Reset");
+      Level.Click("Reset");
       Assert.False(Placed("Cell0"));
       Assert.True(PuzzleScene.Find("Toothpicks").renderer.enabled);
       Assert.False(m_complete.Value);
@@ -433,14 +413,17 @@ namespace GameTests
 
     ClockParentPuzzle BuildClock()
     {
+      Dictionary<ClockParentPuzzle.TARGETS, StateBool> hit = new Dictionary<ClockParentPuzzle.TARGETS, StateBool>();
+      foreach (ClockParentPuzzle.TARGETS kind in s_swing.Keys) hit[kind] = Level.Bool("Hit" + kind);
+      StateBool initted = Level.Bool("ClockInitted");
       return Build(() =>
       {
         ClockParentPuzzle clock = new GameObject("Clock").AddComponent<ClockParentPuzzle>();
         List<ClockTarget> targets = new List<ClockTarget>();
         foreach (ClockParentPuzzle.TARGETS kind in s_swing.Keys)
-          targets.Add(PuzzleScene.Add<ClockTarget>(new GameObject(kind.ToString(), typeof(MeshRenderer)), "m_stateVar", PuzzleScene.Bool("Hit" + kind), "m_target", kind));
+          targets.Add(PuzzleScene.Add<ClockTarget>(new GameObject(kind.ToString(), typeof(MeshRenderer)), "m_stateVar", hit[kind], "m_target", kind));
         PuzzleScene.Set(clock, "m_missingStates", new StateBool[0], "m_completeStateVar", m_complete,
-          "m_isInitted", PuzzleScene.Bool("ClockInitted"), "m_targets", targets.ToArray(), "WrongTarget", new AudioClip("Miss", 1f),
+          "m_isInitted", initted, "m_targets", targets.ToArray(), "WrongTarget", new AudioClip("Miss", 1f),
           "m_pendulum", PuzzleScene.Add<ClockPendulum>(new GameObject("Pendulum"), "m_parentPuzzle", clock),
           "m_clockFace", PuzzleScene.Add<ClockFaceButton>(PuzzleScene.Box("Face", 512f, 384f, 300f), "m_parentPuzzle", clock, "m_renderer", new Renderer[0]),
           "m_actionQueueOnCompleted", CompletionQueue());
@@ -469,7 +452,7 @@ namespace GameTests
       {
         ClockTarget shown = Shown(puzzle);
         Swing(s_swing[shown.GetTarget()]);   // the pendulum's animation
-        PuzzleScene.Click("Face");
+        Level.Click("Face");
         Assert.True(shown.IsWin());
       }
 
@@ -484,7 +467,7 @@ namespace GameTests
 
       ClockTarget shown = Shown(puzzle);
       Swing(180f);
-      PuzzleScene.Click("Face");
+      Level.Click("Face");
 
       Assert.True(PuzzleScene.Playing("Miss"));
       Assert.False(shown.IsWin());
@@ -518,7 +501,7 @@ namespace GameTests
       Assert.True(PuzzleScene.RunUntil(() => !collar.Locked, 5f));
       foreach (int piece in presses)
       {
-        PuzzleScene.Click("Piece" + piece);
+        Level.Click("Piece" + piece);
         Host.RunSeconds(0.25f);
       }
     }
@@ -544,7 +527,7 @@ namespace GameTests
       WatchAndRepeat(collar, 1);
       Assert.True(PuzzleScene.RunUntil(() => !collar.Locked, 2f));
       // Back to a one-step round: the first piece ends it, then the two-step pattern is shown again.
-      PuzzleScene.Click("Piece0");
+      Level.Click("Piece0");
       Host.RunSeconds(0.25f);
       Assert.False(m_complete.Value);
       WatchAndRepeat(collar, 0, 1);
@@ -555,6 +538,9 @@ namespace GameTests
 
     DoorParentPuzzle BuildDoor()
     {
+      StateBool[] won = { Level.Bool("TileWon0"), Level.Bool("TileWon1"), Level.Bool("TileWon2") }, lit = { Level.Bool("Lit0"), Level.Bool("Lit1") };
+      StateBool initted = Level.Bool("DoorInitted");
+      StateInt prompt = Level.Int("Prompt");
       return Build(() =>
       {
         DoorParentPuzzle door = new GameObject("Door").AddComponent<DoorParentPuzzle>();
@@ -564,15 +550,15 @@ namespace GameTests
           TaggedText question = ScriptableObject.CreateInstance<TaggedText>();
           question.text = "Question" + i;
           tiles[i] = PuzzleScene.Add<DoorTile>(PuzzleScene.Box("Tile" + i, 200f + 300f * i, 400f, 100f), "m_parentPuzzle", door,
-            "m_tileStateBool", PuzzleScene.Bool("TileWon" + i), "m_question", question, "m_renderer", new Renderer[0],
+            "m_tileStateBool", won[i], "m_question", question, "m_renderer", new Renderer[0],
             "m_wrongSprite", new GameObject("Wrong" + i, typeof(MeshRenderer)), "m_winSprite", new GameObject("Won" + i, typeof(MeshRenderer)),
             "CorrectSound", new AudioClip("Right" + i, 1f), "IncorrectSound", new AudioClip("Wrong" + i, 1f));
         }
         DoorLight[] lights = new DoorLight[2];
         for (int i = 0; i < lights.Length; i++)
-          lights[i] = PuzzleScene.Add<DoorLight>(new GameObject("Light" + i, typeof(MeshRenderer)), "m_isWinStateVar", PuzzleScene.Bool("Lit" + i));
+          lights[i] = PuzzleScene.Add<DoorLight>(new GameObject("Light" + i, typeof(MeshRenderer)), "m_isWinStateVar", lit[i]);
         PuzzleScene.Set(door, "m_missingStates", new StateBool[0], "m_completeStateVar", m_complete,
-          "m_isInitted", PuzzleScene.Bool("DoorInitted"), "m_tiles", tiles, "m_currentTileStateVar", PuzzleScene.Int("Prompt"),
+          "m_isInitted", initted, "m_tiles", tiles, "m_currentTileStateVar", prompt,
           "m_textSprite", new GameObject("Prompt").AddComponent<PixelCorrectSpriteText>(), "m_lights", lights,
           "m_actionQueueOnCompleted", CompletionQueue());
         return door;
@@ -596,10 +582,10 @@ namespace GameTests
     {
       DoorParentPuzzle puzzle = BuildDoor();
 
-      PuzzleScene.Click(Asked(puzzle));
+      Level.Click(Asked(puzzle));
       Assert.True(Lit(0));
       Assert.False(Lit(1));
-      PuzzleScene.Click(Asked(puzzle));
+      Level.Click(Asked(puzzle));
 
       Assert.True(Lit(1));
       AssertCompletedOnce(puzzle);
@@ -611,10 +597,10 @@ namespace GameTests
       DoorParentPuzzle puzzle = BuildDoor();
 
       string right = Asked(puzzle);
-      PuzzleScene.Click(right);
+      Level.Click(right);
       Assert.True(Won(right));
       string asked = Asked(puzzle);
-      PuzzleScene.Click(System.Array.Find(new[] { "Tile0", "Tile1", "Tile2" }, t => t != asked && t != right));
+      Level.Click(System.Array.Find(new[] { "Tile0", "Tile1", "Tile2" }, t => t != asked && t != right));
       Host.Frame();
 
       Assert.False(Lit(0));
@@ -623,7 +609,7 @@ namespace GameTests
       Assert.True(puzzle.Active);
 
       // The cleared tile still answers with its sound, right or wrong.
-      PuzzleScene.Click(right);
+      Level.Click(right);
       string n = right.Substring("Tile".Length);
       Assert.True(PuzzleScene.Playing("Right" + n) || PuzzleScene.Playing("Wrong" + n));
     }
@@ -653,23 +639,23 @@ namespace GameTests
       DragonPaintSection[] s = dragon.AllSections;
       Assert.True(dragon.Active);
 
-      PuzzleScene.Click("Section0");
+      Level.Click("Section0");
       Assert.Equal(0, s[0].CurrentColor);
       Assert.False(s[0].ScaleSection.renderer.enabled);
 
-      PuzzleScene.Click("Colour1");
-      PuzzleScene.Click("Section0");
+      Level.Click("Colour1");
+      Level.Click("Section0");
       Assert.Equal(new[] { 1, 1, 0 }, System.Array.ConvertAll(s, x => x.CurrentColor));
       Assert.True(s[1].ScaleSection.renderer.enabled);
       Assert.True(dragon.Active);
 
-      PuzzleScene.Click("Colour2");
-      PuzzleScene.Click("Section2");
+      Level.Click("Colour2");
+      Level.Click("Section2");
       Assert.Equal(new[] { 1, 1, 2 }, System.Array.ConvertAll(s, x => x.CurrentColor));
       AssertCompletedOnce(dragon);
 
       // Once won, the sections take no more paint.
-      PuzzleScene.Click("Section0");
+      Level.Click("Section0");
       Assert.Equal(1, s[0].CurrentColor);
     }
 
@@ -677,6 +663,9 @@ namespace GameTests
 
     DrawerController BuildDrawers(StateBool halfClosed)
     {
+      StateInt[] slotKey = { Level.Int("SlotKey0"), Level.Int("SlotKey1") };
+      StateBool[] keyUsed = { Level.Bool("KeyUsed0"), Level.Bool("KeyUsed1") };
+      StateInt fails = Level.Int("Fails");
       return Build(() =>
       {
         DrawerController drawers = new GameObject("Drawers").AddComponent<DrawerController>();
@@ -685,14 +674,14 @@ namespace GameTests
         for (int i = 0; i < 2; i++)
         {
           slots.Add(PuzzleScene.Add<DrawerHotspot>(PuzzleScene.Box("Slot" + i, 300f + 400f * i, 500f), "Controller", drawers,
-            "KeyInt", PuzzleScene.Int("SlotKey" + i), "CorrectKey", i));
+            "KeyInt", slotKey[i], "CorrectKey", i));
           GameObject key = PuzzleScene.Box("Key" + i, 300f + 400f * i, 200f);
-          keys.Add(PuzzleScene.Add<DrawerKey>(key, "Controller", drawers, "Used", PuzzleScene.Bool("KeyUsed" + i),
+          keys.Add(PuzzleScene.Add<DrawerKey>(key, "Controller", drawers, "Used", keyUsed[i],
             "Key", PuzzleScene.Sprite("KeySprite" + i, key.transform).transform, "KeyID", i));
         }
-        PuzzleScene.Add<DrawerTry>(PuzzleScene.Box("Try", 512f, 80f), "Controller", drawers);
+        PuzzleScene.Add<DrawerTry>(PuzzleScene.Box("Try", 512f, 150f), "Controller", drawers);
         PuzzleScene.Set(drawers, "DrawerHotspots", slots, "DrawerKeys", keys, "HalfClosed", halfClosed,
-          "FailQueue", PuzzleScene.Queue(halfClosed, PuzzleScene.Int("Fails")), "m_puzzleCompleteState", m_complete,
+          "FailQueue", PuzzleScene.Queue(halfClosed, fails), "m_puzzleCompleteState", m_complete,
           "m_actionQueueOnCompleted", CompletionQueue());
         return drawers;
       });
@@ -701,17 +690,17 @@ namespace GameTests
     [Fact]
     public void Z10_Drawer()
     {
-      DrawerController drawers = BuildDrawers(PuzzleScene.Bool("HalfClosed"));
+      DrawerController drawers = BuildDrawers(Level.Bool("HalfClosed"));
 
       for (int i = 0; i < 2; i++)
       {
-        PuzzleScene.Click("Key" + i);
+        Level.Click("Key" + i);
         Assert.Equal(drawers.DrawerKeys[i], drawers.SelectedKey);
-        PuzzleScene.Click("Slot" + i);
+        Level.Click("Slot" + i);
         Assert.Equal(i, drawers.DrawerHotspots[i].KeyInt.Value);
         Assert.True(drawers.DrawerKeys[i].Used.Value);
       }
-      PuzzleScene.Click("Try");
+      Level.Click("Try");
 
       AssertCompletedOnce(drawers);
     }
@@ -719,17 +708,17 @@ namespace GameTests
     [Fact]
     public void Z10_Drawer_AWrongKeyRunsTheFailQueueWhichBlocksInput()
     {
-      StateBool halfClosed = PuzzleScene.Bool("HalfClosed");
+      StateBool halfClosed = Level.Bool("HalfClosed");
       DrawerController drawers = BuildDrawers(halfClosed);
 
-      PuzzleScene.Click("Key0");
-      PuzzleScene.Click("Slot1");
-      PuzzleScene.Click("Try");
+      Level.Click("Key0");
+      Level.Click("Slot1");
+      Level.Click("Try");
       Host.RunFrames(5);
 
       Assert.True(halfClosed.Value);
       Assert.False(m_complete.Value);
-      PuzzleScene.Click("Key1");
+      Level.Click("Key1");
       Assert.Null(drawers.SelectedKey);
     }
 
@@ -754,11 +743,11 @@ namespace GameTests
         return f;
       });
 
-      PuzzleScene.Click("Face0");
-      PuzzleScene.Click("Face1");
+      Level.Click("Face0");
+      Level.Click("Face1");
       Host.RunSeconds(0.3f);
       Assert.False(m_complete.Value);
-      PuzzleScene.Click("Face1");
+      Level.Click("Face1");
       Host.RunSeconds(0.3f);
 
       Assert.True(faces.FacePieces.TrueForAll(f => f.Complete()));
@@ -769,20 +758,19 @@ namespace GameTests
 
     FishScript BuildPond()
     {
+      StateBool[] stages = { Level.Bool("Stage1"), Level.Bool("Stage2"), Level.Bool("Stage3") };
+      StateBool started = Level.Bool("MinigameStarted");
       return Build(() =>
       {
-        // The pond's camera sees the whole stretch the fish swim (x -900 to 1000, y -150 to 240).
-        Camera.main.transform.position = new Vector3(50f, 45f, -1000f);
-        Camera.main.orthographicSize = 700f;
+        // The pond is laid out about the world's origin: the fish swim x -900 to 1000, y -150 to 240; the orbs
+        // stand above them and rise out of view to change their fish.
         GameObject go = new GameObject("Pond");
         FishScript pond = go.AddComponent<FishScript>();
-        StateBool[] stages = { PuzzleScene.Bool("Stage1"), PuzzleScene.Bool("Stage2"), PuzzleScene.Bool("Stage3") };
-        StateBool started = PuzzleScene.Bool("MinigameStarted");
         for (int i = 1; i <= 5; i++)
         {
           GameObject orb = new GameObject("Orb" + i);
           orb.transform.parent = go.transform;
-          orb.transform.position = new Vector3(-450f + 150f * i, 500f, 0f);
+          orb.transform.position = new Vector3(-450f + 150f * i, 300f, 0f);
           OrbScript script = PuzzleScene.Add<OrbScript>(orb, "OrbNumber", i, "MinigameStarted", started, "Stage1", stages[0], "Stage2", stages[1], "Stage3", stages[2]);
           foreach (string sprite in new[] { "BlueFish", "GreenFish", "PinkFish", "RedFish", "YellowFish", "CheckMark" })
             PuzzleScene.Set(script, sprite, PuzzleScene.Sprite(sprite, orb.transform));
@@ -800,10 +788,17 @@ namespace GameTests
 
     static OrbScript[] Orbs(FishScript pond) { return new[] { pond.Orb1, pond.Orb2, pond.Orb3, pond.Orb4, pond.Orb5 }; }
 
+    /// <summary>Waits for the fish to swim into view, clear of the corner buttons.</summary>
+    static void InView(Fish fish) { Assert.True(PuzzleScene.RunUntil(() => Mathf.Abs(fish.transform.position.x) < 400f, 20f)); }
+
     /// <summary>Clicks the fish where it swims until a click catches it (it takes no more clicks as it flies off).</summary>
     static void Catch(Fish fish)
     {
-      for (int i = 0; i < 50 && fish.collider.enabled; i++) PuzzleScene.Click(fish.transform.position);
+      for (int i = 0; i < 50 && fish.collider.enabled; i++)
+      {
+        InView(fish);
+        Level.Click(fish.transform.position);
+      }
       Assert.False(fish.collider.enabled);
     }
 
@@ -838,7 +833,8 @@ namespace GameTests
 
       Fish wrong = System.Array.Find(pond.MyFish, f => f.FishColor != pond.Orb1.CurrFish);
       wrong.WrongClip = new AudioClip("Splash", 1f);
-      PuzzleScene.Click(wrong.transform.position);
+      InView(wrong);
+      Level.Click(wrong.transform.position);
       Assert.True(PuzzleScene.Playing("Splash"));
       Host.RunSeconds(0.6f);
 
