@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -8,60 +7,9 @@ using Object = UnityEngine.Object;
 
 namespace GameTests
 {
-  /// <summary>Scene parts shared by the level-play II tests (tasks, HO scenes, hints, dialog, journal, tutorial, collectables, state).</summary>
+  /// <summary>Level content of the level-play II tests: hidden objects and their scene, hintables, subtitles, tutorial windows.</summary>
   static class Play2
   {
-    public static T Var<T>(string name) where T : StateVariable
-    {
-      T v = ScriptableObject.CreateInstance<T>();
-      v.name = name;
-      return v;
-    }
-
-    /// <summary>A StateManager holding the given variables plus the profile's seed, location and true variables.</summary>
-    public static StateManager State(params StateVariable[] vars)
-    {
-      StateManager sm = new GameObject("StateManager").AddComponent<StateManager>();
-      sm.m_profileHOSeedVar = Var<StateInt>("ho seed");
-      sm.m_trueVar = Var<StateBool>("true");
-      sm.m_profileLocationVar = Var<StateString>("location");
-      List<StateVariable> all = new List<StateVariable>(vars) { sm.m_profileHOSeedVar, sm.m_trueVar, sm.m_profileLocationVar };
-      sm.m_allVars = all.ToArray();
-      return sm;
-    }
-
-    public static GameObject Box(string name, Vector3 position, float size = 40f, Transform parent = null)
-    {
-      GameObject go = new GameObject(name);
-      if (parent != null) go.transform.parent = parent;
-      go.transform.position = position;
-      go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1f);
-      return go;
-    }
-
-    /// <summary>A press and release of the mouse at the screen point of a world position.</summary>
-    public static void Click(Vector3 world)
-    {
-      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(world));
-      HostInput.SetMouseButton(0, true);
-      Host.Frame();
-      HostInput.SetMouseButton(0, false);
-      Host.Frame();
-    }
-
-    public static void Drag(Vector3 from, Vector3 to)
-    {
-      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(from));
-      HostInput.SetMouseButton(0, true);
-      Host.Frame();
-      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(Vector3.Lerp(from, to, 0.5f)));
-      Host.Frame();
-      HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(to));
-      Host.Frame();
-      HostInput.SetMouseButton(0, false);
-      Host.Frame();
-    }
-
     public static Animation Anim(GameObject go, params string[] clips)
     {
       Animation a = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
@@ -71,73 +19,17 @@ namespace GameTests
       return a;
     }
 
-    /// <summary>Difficulty defaults: hints recharge in 1 s, glints every 1 s, tutorials on.</summary>
-    public static DifficultyManager Difficulty()
+    /// <summary>A check of each bool, for a MetaState whose state i (from 1) holds while the i-th bool is true.</summary>
+    public static StateVariableChecker[] Checks(params StateBool[] states)
     {
-      DifficultyManager d = new GameObject("Difficulty").AddComponent<DifficultyManager>();
-      d.m_hintMin = d.m_glintMin = d.m_minigameMin = 0.5f;
-      d.m_hintMax = d.m_glintMax = d.m_minigameMax = 60f;
-      d.m_hintDefault = d.m_glintDefault = d.m_minigameDefault = 1f;
-      d.m_tutorialsEnabledDefault = true;
-      return d;
-    }
-
-    /// <summary>HintController (1 s recharge, quick meter moves), HintDisplay with its prefabs, and a hint button.</summary>
-    public static GameObject Hints()
-    {
-      Difficulty();
-      new GameObject("HintController").AddComponent<HintController>().m_transitionTime = 0.1f;
-      HintDisplay display = new GameObject("HintDisplay").AddComponent<HintDisplay>();
-      display.m_hintEffectSpawnPopsition = Child("Spawn", display.transform).transform;
-      display.m_stepInterval = 0.5f;
-      display.m_stepTransition = 0.2f;
-      display.m_hintTarget = Host.MakePrefab(() =>
-      {
-        GameObject t = new GameObject("HintTarget", typeof(Animation));
-        HintTarget target = t.AddComponent<HintTarget>();
-        target.m_Rings = new ParticleEmitter[0];
-        target.m_EffectTarget = Child("EffectTarget", t.transform);
-        return t;
-      });
-      display.m_hintEffect = Host.MakePrefab(() => new GameObject("HintEffect", typeof(ParticleSystem), typeof(HintEffect)));
-      display.m_glintEffect = Host.MakePrefab(() =>
-      {
-        GameObject g = new GameObject("Glint");
-        ParticleSystem ps = g.AddComponent<ParticleSystem>();
-        Host.SetField(ps, "m_loop", false);
-        Host.SetField(ps, "m_duration", 0.5f);
-        Host.SetField(ps, "m_startLifetime", 0.5f);
-        return g;
-      });
-      GameObject button = Box("HintButton", new Vector3(450f, 330f, 0f), 60f);
-      SimpleHintButton simple = button.AddComponent<SimpleHintButton>();
-      Local3dText label = Child("Label", button.transform, typeof(MeshRenderer), typeof(TextMesh)).AddComponent<Local3dText>();
-      label.m_textMesh = label.GetComponent<TextMesh>();
-      Host.SetField(simple, "m_label", label);
-      Host.SetField(simple, "m_emitter", new ParticleEmitter[0]);
-      return button;
-    }
-
-    /// <summary>A MetaState whose state i (from 1) holds while the i-th bool is true (and all before it).</summary>
-    public static MetaState Meta(GameObject go, params StateBool[] states)
-    {
-      MetaState ms = go.GetComponent<MetaState>() ?? go.AddComponent<MetaState>();
-      MetaStateInfo[] infos = new MetaStateInfo[states.Length + 1];
-      for (int i = 0; i < infos.Length; i++)
-      {
-        infos[i] = new MetaStateInfo(ms) { id = i, name = i == 0 ? "Default" : states[i - 1].name };
-        if (i > 0) infos[i].checks = new[] { new StateVariableChecker(states[i - 1]) };
-      }
-      ms.States = infos;
-      return ms;
+      return Array.ConvertAll(states, b => new StateVariableChecker(b));
     }
 
     /// <summary>A Hintable (with its MetaState) whose one active step points at itself.</summary>
-    public static Hintable Hintable(string name, Vector3 position, Transform parent = null, HintType type = HintType.Standard)
+    public static Hintable Hintable(string name, Vector3 position, GameObject parent = null, HintType type = HintType.Standard)
     {
-      GameObject go = new GameObject(name);
-      Meta(go);
-      if (parent != null) go.transform.parent = parent;
+      GameObject go = Level.Child(parent, name);
+      Level.Meta(go);
       go.transform.position = position;
       Hintable h = go.AddComponent<Hintable>();
       h.m_hintType = type;
@@ -154,16 +46,6 @@ namespace GameTests
       return list;
     }
 
-    public static AudioManager Audio()
-    {
-      GameObject go = new GameObject("AudioManager");
-      AudioManager audio = go.AddComponent<AudioManager>();
-      audio.m_BGMAudioSource = Child("BGM", go.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-      audio.m_AmbAudioSource = Child("Ambience", go.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-      audio.m_voiceAudioSource = Child("Voice", go.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-      return audio;
-    }
-
     public static SubtitledAudio Subtitle(SubtitleType type, string speaker, params string[] texts)
     {
       SubtitledAudio sa = ScriptableObject.CreateInstance<SubtitledAudio>();
@@ -174,33 +56,13 @@ namespace GameTests
       return sa;
     }
 
-    /// <summary>A queue of the given actions, all on one object.</summary>
-    public static ActionQueue Queue(string name, params System.Func<GameObject, Action>[] actions)
-    {
-      GameObject go = new GameObject(name);
-      ActionQueue q = go.AddComponent<ActionQueue>();
-      foreach (System.Func<GameObject, Action> make in actions) q.m_actions.Add(make(go));
-      return q;
-    }
-
-    public static System.Func<GameObject, Action> SetTrue(StateBool b)
-    {
-      return go =>
-      {
-        SetStateVarsAction a = go.AddComponent<SetStateVarsAction>();
-        a.m_sets = new[] { new StateVariableSetter(b) { m_boolMode = SetBoolMode.SetTrue } };
-        return a;
-      };
-    }
-
     /// <summary>A tutorial window prefab; closing it starts its own queue, which sets the next step.</summary>
     public static GameObject TutorialWindow(string name, StateBool next)
     {
       return Host.MakePrefab(() =>
       {
         GameObject w = new GameObject(name, typeof(MeshRenderer));
-        ActionQueue onClose = w.AddComponent<ActionQueue>();
-        onClose.m_actions.Add(SetTrue(next)(w));
+        ActionQueue onClose = Level.Queue(w, Level.Set(w, next));
         TutorialWindow window = w.AddComponent<TutorialWindow>();
         Host.SetField(window, "m_focusNames", new List<string>());
         window.DestroyAQ = onClose;
@@ -209,71 +71,18 @@ namespace GameTests
       });
     }
 
-    /// <summary>A hotspot whose click runs the queue of the current state of its MetaState (null: nothing).</summary>
-    public static GameObject Hotspot(string name, Vector3 position, StateBool[] states, params ActionQueue[] queues)
+    /// <summary>A hotspot whose click runs the queue its action makes (null: nothing), by the state of its MetaState.</summary>
+    public static GameObject Hotspot(string name, Vector3 position, StateBool[] states, params Func<GameObject, ActionQueueElement>[] actions)
     {
-      GameObject go = Box(name, position);
-      Meta(go, states);
-      ClickLauncher launcher = go.AddComponent<ClickLauncher>();
-      launcher.m_queues = Array.ConvertAll(queues, q => new LaunchInfo { actionQueue = q });
+      GameObject go = Level.Hotspot(name, position);
+      MetaState meta = Level.Meta(go, Checks(states));
+      go.AddComponent<ClickLauncher>().m_queues = Level.Launch(meta, Array.ConvertAll(actions, a => a == null ? null : Level.Queue(go, a(go))));
       return go;
     }
 
-    public static System.Func<GameObject, Action> Nav(string node, bool back)
+    public static Func<GameObject, ActionQueueElement> Nav(string node, bool back)
     {
-      return go =>
-      {
-        CollectableNavAction a = go.AddComponent<CollectableNavAction>();
-        a.m_node = node;
-        a.m_return = back;
-        return a;
-      };
-    }
-
-    public static GameObject Child(string name, Transform parent, params Type[] components)
-    {
-      GameObject go = new GameObject(name, components);
-      go.transform.parent = parent;
-      return go;
-    }
-
-    /// <summary>The popup that hands out items, and the inventory bar it flies them to.</summary>
-    public static void Presentation(params InventoryItem[] items)
-    {
-      GameObject pres = new GameObject("ItemPresentation");
-      ItemPresentation ip = pres.AddComponent<ItemPresentation>();
-      ip.m_window = Child("Window", pres.transform, typeof(MeshRenderer));
-      ip.m_itemStarBurst = Child("StarBurst", pres.transform, typeof(MeshRenderer));
-      ip.m_activeItem = Child("Item", pres.transform, typeof(Sprite), typeof(SpriteAnimation)).GetComponent<Sprite>();
-      ip.m_itemName = Child("Name", pres.transform, typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>();
-      ip.m_altText = Child("Alt", pres.transform, typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>();
-      ip.m_defaultAltText = ScriptableObject.CreateInstance<TaggedText>();
-      ip.m_defaultAltText.text = "Got it";
-
-      GameObject bar = new GameObject("Inventory");
-      InventoryItemTabManager tabs = bar.AddComponent<InventoryItemTabManager>();
-      tabs.m_inventoryItemSlots = new[] { Child("Slot", bar.transform) };
-      tabs.m_itemCollectionSlots = new GameObject[0];
-      tabs.m_inventoryBackground = Child("Background", bar.transform, typeof(MeshRenderer));
-      tabs.m_inventoryScrollLeft = Child("Left", bar.transform, typeof(InventoryScrollButton)).GetComponent<InventoryScrollButton>();
-      tabs.m_inventoryScrollRight = Child("Right", bar.transform, typeof(InventoryScrollButton)).GetComponent<InventoryScrollButton>();
-      tabs.m_inventoryScrollLeft.m_sprite = tabs.m_inventoryScrollLeft.gameObject.AddComponent<Sprite>();
-      tabs.m_inventoryScrollRight.m_sprite = tabs.m_inventoryScrollRight.gameObject.AddComponent<Sprite>();
-      tabs.m_SEComplete = Var<StateBool>("se complete");
-      tabs.m_itemAnimationParticle = Host.MakePrefab(() => new GameObject("Particle", typeof(ParticleEmitter)));
-      tabs.m_itemDisplayPrefab = Host.MakePrefab(() =>
-      {
-        GameObject d = new GameObject("DisplayItem");
-        InventoryDisplayItem idi = d.AddComponent<InventoryDisplayItem>();
-        idi.m_icon = Child("Icon", d.transform, typeof(Sprite)).GetComponent<Sprite>();
-        idi.m_numeratorSprite = Child("Num", d.transform, typeof(Sprite)).GetComponent<Sprite>();
-        idi.m_denominatorSprite = Child("Den", d.transform, typeof(Sprite)).GetComponent<Sprite>();
-        idi.m_separatorSprite = Child("Sep", d.transform, typeof(Sprite)).GetComponent<Sprite>();
-        idi.m_quantitySpriteUVs = new SpriteUV[0];
-        return d;
-      }).GetComponent<InventoryDisplayItem>();
-      tabs.m_itemList = ScriptableObject.CreateInstance<InventoryItemList>();
-      tabs.m_itemList.m_inventoryItems = items;
+      return go => Level.Add<CollectableNavAction>(go, a => { a.m_node = node; a.m_return = back; });
     }
 
     /// <summary>An inventory item owned while the given bool is true.</summary>
@@ -284,12 +93,13 @@ namespace GameTests
       item.m_name = name;
       item.m_isCreated = true;
       item.m_enablers = new[] { owned };
+      item.m_icon = Level.UV(name);
       return item;
     }
 
     public static HiddenObject HiddenObject(string name, string label, Vector3 position)
     {
-      GameObject go = Box(name, position);
+      GameObject go = Level.Hotspot(name, position);
       HiddenObject ho = go.AddComponent<HiddenObject>();
       ho.m_name = label;
       Anim(go, "Found");
@@ -300,13 +110,13 @@ namespace GameTests
     {
       GameObject go = new GameObject("HOScene");
       HiddenObjectScene scene = go.AddComponent<HiddenObjectScene>();
-      GameObject list = Child("Labels", go.transform);
+      GameObject list = Level.Child(go, "Labels");
       HiddenObjectLabel[] labels = new HiddenObjectLabel[required.Length];
       Sprite[] strikes = new Sprite[required.Length];
       for (int i = 0; i < required.Length; i++)
       {
-        labels[i] = Child("Label" + i, list.transform, typeof(HiddenObjectLabel)).GetComponent<HiddenObjectLabel>();
-        strikes[i] = Child("Strike" + i, labels[i].transform, typeof(Sprite)).GetComponent<Sprite>();
+        labels[i] = Level.Child(list, "Label" + i, typeof(HiddenObjectLabel)).GetComponent<HiddenObjectLabel>();
+        strikes[i] = Level.Child(labels[i].gameObject, "Strike" + i, typeof(Sprite)).GetComponent<Sprite>();
       }
       HiddenObjectLabelList labelList = list.AddComponent<HiddenObjectLabelList>();
       Host.SetField(labelList, "m_labels", labels);
@@ -320,73 +130,81 @@ namespace GameTests
       return scene;
     }
 
-    public static string Saved(string dataPath, string file)
+    /// <summary>The first level with a way out to another level scene: Play, then (after the given settings) through that way out until the scene is in.</summary>
+    public static void PlayInto(string scene, System.Action settings = null)
     {
-      string[] found = Directory.GetFiles(dataPath, file, SearchOption.AllDirectories);
-      return found.Length > 0 ? File.ReadAllText(found[0]) : string.Empty;
+      Vector3 exit = new Vector3(300f, 0f, 0f);
+      Level.FirstLevel(node => Level.Exit(scene, exit));
+      Level.Play();
+      if (settings != null) settings();
+      Level.Click(exit);
+      Level.RunUntil(() => Application.loadedLevelName == scene && !FullscreenFader.Visible, 5f);
     }
   }
 
+  /// <summary>
+  /// Level play II: each test makes the content a level scene would hold (hidden objects, hintables, queues,
+  /// tutorials, collectables), plays into it from the start (Level.Play) and clicks through HybridInput at screen
+  /// positions, on the HUD the start created.
+  /// </summary>
   public class LevelPlay2Tests : EngineTest
   {
+    public LevelPlay2Tests() { GameSetup.Register(); }
+
     // P12 ------------------------------------------------------------------------------------
 
     [Fact]
     public void P12_HiddenObjectScene()
     {
-      StateBoolArray found = Play2.Var<StateBoolArray>("ho found");
-      StateBool reward = Play2.Var<StateBool>("got lantern"), done = Play2.Var<StateBool>("ho done");
+      StateBoolArray found = Level.Var<StateBoolArray>("ho found");
+      StateBool reward = Level.Bool("got lantern"), done = Level.Bool("ho done");
       InventoryItem lantern = Play2.Item("Lantern", reward);
+      Level.Items(new[] { lantern });
       HiddenObject key = null, cup = null;
       Transform listContent = null;
-      Host.Build(() =>
+      Level.FirstLevel(node =>
       {
-        GameObject backing = Play2.Box("ListBacking", new Vector3(0f, -300f, 0f), 100f);
-        listContent = Play2.Child("Content", backing.transform).transform;
+        GameObject backing = Level.Hotspot("List Backing", new Vector3(0f, -200f, 0f));
+        listContent = Level.Child(backing, "Content").transform;
         HOListTouchScroller scroller = backing.AddComponent<HOListTouchScroller>();
         Host.SetField(scroller, "m_scrolled", listContent);
         Host.SetField(scroller, "m_moveThreshold", 5f);
         Host.SetField(scroller, "m_minimum", -60f);
-        Play2.State(found, reward, done);
-        SceneBase.MainCamera();
-        new GameObject("Input", typeof(HybridInput));
-        new GameObject("Fader", typeof(FullscreenFader), typeof(SkippableLockout));
-        new GameObject("Hints", typeof(HintController));
-        Play2.Difficulty();
-        Play2.Box("Background", new Vector3(0f, 0f, 5f), 2000f).AddComponent<HiddenObjectClickAbsorber>();
+        GameObject background = Level.Hotspot("Background", new Vector3(0f, 0f, 5f));
+        background.GetComponent<BoxCollider>().size = new Vector3(2000f, 2000f, 1f);
+        background.AddComponent<HiddenObjectClickAbsorber>();
         key = Play2.HiddenObject("Key", "HO_Key", new Vector3(-200f, 0f, 0f));
         cup = Play2.HiddenObject("Cup", "HO_Cup", new Vector3(200f, 0f, 0f));
         Play2.HOScene(found, key, cup);
-        Play2.Presentation(lantern);
         ItemParade parade = new GameObject("Parade").AddComponent<ItemParade>();
         parade.m_items = new[] { new ItemParadePair { item = lantern, m_stateVariable = reward } };
         parade.m_setToTrueWhenDone = new[] { done };
         parade.m_children = new GameObject[0];
         parade.m_exitNode = "Room1";
       });
-      ProfileManager.UseTestProfile();
-      Host.RunFrames(2);
+      Level.Scene("Room1", node => { });
+      Level.Play();
 
-      Play2.Drag(new Vector3(0f, -300f, 0f), new Vector3(-100f, -300f, 0f));   // the small-screen list scrolls, clamped
+      Level.Drag(new Vector3(0f, -200f, 0f), new Vector3(-100f, -200f, 0f));   // the small-screen list scrolls, clamped
       Assert.Equal(-60f, listContent.localPosition.x);
       Assert.Null(HybridInput.CurrentInterloper);
 
-      Play2.Click(new Vector3(0f, 300f, 0f));             // a wrong click finds nothing
+      Level.Click(new Vector3(0f, 300f, 0f));              // a wrong click finds nothing
       Host.RunSeconds(0.5f);
       Assert.Equal(new[] { false, false }, found.Value);
 
-      Play2.Click(key.transform.position);
+      Level.Click(key.transform.position);
       Host.RunSeconds(0.5f);
       Assert.Single(Array.FindAll(found.Value, f => f));
-      Assert.Contains("ho found\t" + string.Join(" ", found.Value), Play2.Saved(m_dataPath, "vars.txt"));
+      Assert.Contains("ho found\t" + string.Join(" ", found.Value), Level.SavedLines("vars"));
       Host.RunSeconds(2f);
       Assert.False(key.gameObject.activeSelf);
 
-      Play2.Click(cup.transform.position);
+      Level.Click(cup.transform.position);
       Host.RunSeconds(1f);
       Assert.True(found.Value[0] && found.Value[1], string.Join("\n", Host.Log));
       Assert.IsType<ItemPresentation>(HybridInput.CurrentInterloper);
-      Play2.Click(Vector3.zero);                           // take the reward
+      Level.Click(Vector3.zero);                           // take the reward
       Host.RunSeconds(5f);
       Assert.True(reward.Value);
       Assert.True(done.Value);
@@ -397,33 +215,25 @@ namespace GameTests
     [Fact]
     public void P12_SavedFindsStayFoundOnReload()
     {
-      StateBoolArray found = Play2.Var<StateBoolArray>("ho found");
-      StateManager state = null;
+      StateBoolArray found = Level.Var<StateBoolArray>("ho found");
       HiddenObject key = null, cup = null;
-      Host.Build(() => { state = Play2.State(found); Object.DontDestroyOnLoad(state.gameObject); });
-      Host.RegisterScene("HO1", () =>
+      Level.Scene("HO1", node =>
       {
-        SceneBase.MainCamera();
-        new GameObject("Input", typeof(HybridInput));
-        new GameObject("Lockout", typeof(SkippableLockout));
         key = Play2.HiddenObject("Key", "HO_Key", new Vector3(-200f, 0f, 0f));
         cup = Play2.HiddenObject("Cup", "HO_Cup", new Vector3(200f, 0f, 0f));
         Play2.HOScene(found, key, cup);
       });
-      ProfileManager.UseTestProfile();
-      state.m_profileHOSeedVar.Value = 7;
-      Host.LoadFirstScene("HO1");
-      Host.RunFrames(2);
-      Play2.Click(key.transform.position);
+      Play2.PlayInto("HO1", () => GameSetup.HOSeedVar.Value = 7);
+      Level.Click(key.transform.position);
       Host.RunSeconds(0.5f);
       bool[] saved = (bool[])found.Value.Clone();
 
-      Application.LoadLevel("HO1");                         // back in the scene: the key stays found, the cup is still there
+      Node.LoadNode("HO1");                                 // back in the scene: the key stays found, the cup is still there
       Host.RunFrames(2);
       Assert.Equal(saved, found.Value);
       Assert.False(key.gameObject.activeSelf);
       Assert.True(cup.gameObject.activeSelf);
-      Play2.Click(cup.transform.position);
+      Level.Click(cup.transform.position);
       Host.RunSeconds(0.5f);
       Assert.Equal(new[] { true, true }, found.Value);
       Assert.Empty(Host.Exceptions);
@@ -431,69 +241,72 @@ namespace GameTests
 
     // P13 ------------------------------------------------------------------------------------
 
+    static ParticleSystem Glint()
+    {
+      return Array.Find((ParticleSystem[])Object.FindObjectsOfType(typeof(ParticleSystem)), p => p.name.StartsWith("Glint"));
+    }
+
     [Fact]
     public void P13_HintsAndGlints()
     {
-      StateBool chestOpen = Play2.Var<StateBool>("chest open");
-      StateBoolArray found = Play2.Var<StateBoolArray>("ho found");
-      Vector3 button = new Vector3(450f, 330f, 0f), chest = new Vector3(100f, 50f, 0f), door = new Vector3(-300f, 0f, 0f), key = new Vector3(20f, -40f, 0f);
+      StateBool chestOpen = GameSetup.ChallengeVars[1];
+      Level.Bool("room1 done");
+      StateBoolArray found = Level.Var<StateBoolArray>("ho found");
+      Vector3 chest = new Vector3(100f, 50f, 0f), door = new Vector3(-300f, 0f, 0f), key = new Vector3(20f, -40f, 0f);
       Zoomup drawer = null;
       HiddenObject cup = null;
-      Host.RegisterScene("Room1", () =>
+      // Room1 of the shipped challenge map (Resources/ChallengeMap): the chest, the way on to Room2, the drawer close-up.
+      Level.Scene("Room1", node =>
       {
-        Play2.State(chestOpen, Play2.Var<StateBool>("room1 done"), Play2.Var<StateBool>("room1 explored"));
-        new GameObject("StaticInit").AddComponent<StaticInit>().m_challengeGraph = Resources.Load("ChallengeGraph") as TextAsset;
-        SceneBase.MainCamera();
-        new GameObject("Input", typeof(HybridInput));
-        Play2.Hints();
         Play2.Hintable("chest", chest);
         Play2.Hintable("hintnav-Room2", door, null, HintType.Navigation);
-        drawer = Play2.Child("Drawer", new GameObject("Zoomups").transform).AddComponent<Zoomup>();
-        Play2.Hintable("key", key, drawer.transform);
+        drawer = Level.Child(new GameObject("Zoomups"), "Drawer").AddComponent<Zoomup>();
+        Play2.Hintable("key", key, drawer.gameObject);
       });
-      Host.RegisterScene("HO1", () =>
+      Level.Scene("HO1", node =>
       {
-        Play2.State(found);
-        SceneBase.MainCamera();
-        new GameObject("Input", typeof(HybridInput));
-        new GameObject("Lockout", typeof(SkippableLockout));
-        Play2.Hints();
         cup = Play2.HiddenObject("Cup", "HO_Cup", new Vector3(-150f, 100f, 0f));
         Play2.HOScene(found, Play2.HiddenObject("Key", "HO_Key", key), cup);
       });
-      Host.LoadFirstScene("Room1");
-      ProfileManager.UseTestProfile();
-      Host.RunFrames(2);
+      // A custom difficulty, as the settings' sliders set it: hints recharge and glints come at their quickest.
+      Play2.PlayInto("Room1", () =>
+      {
+        DifficultyManager.s_hintRecharge = DifficultyManager.s_hintRange.x;
+        DifficultyManager.s_glintDelay = DifficultyManager.s_glintRange.x;
+      });
+      Vector3 button = Level.At("Hint Button");
+      float recharge = DifficultyManager.s_hintRecharge + 1.5f;   // the meter drains, then refills
 
-      Play2.Click(button);                                  // the meter is not full yet: no hint
+      Level.Click(button);                                  // the meter is not full yet: no hint
       Assert.Empty(Play2.HintTargets());
-      Host.RunSeconds(1.2f);                                // a passive glint on the chest, gone when its particles end
-      ParticleSystem glint = Array.Find((ParticleSystem[])Object.FindObjectsOfType(typeof(ParticleSystem)), p => p.name.StartsWith("Glint"));
+      Level.RunUntil(() => Glint() != null, 1.1f * DifficultyManager.s_glintDelay);   // a passive glint on the chest, gone when its particles end
+      ParticleSystem glint = Glint();
       Assert.Equal(new Vector3(chest.x, chest.y, -2490f), glint.transform.position);
       Host.RunSeconds(1f);
       Assert.True(glint == null);
 
+      Host.RunSeconds(recharge);
       Assert.Equal(1f, HintController.ChargeProgress);
-      Play2.Click(button);                                  // the hint shows the chest, the challenge of Room1
+      Level.Click(button);                                  // the hint shows the chest, the challenge of Room1
       Assert.Equal(new[] { new Vector3(chest.x, chest.y, -2490f) }, Play2.HintTargets());
-      Host.RunSeconds(0.2f);
+      Host.RunSeconds(0.6f);                                // the meter drains over the controller's transition (1 s)
       Assert.True(HintController.ChargeProgress < 0.5f);
 
       chestOpen.Value = true;                               // done here: the hint shows the way on to Room2
-      Host.RunSeconds(1.5f);
-      Play2.Click(button);
+      Host.RunSeconds(recharge);
+      Level.Click(button);
       Assert.Contains(new Vector3(door.x, door.y, -2490f), Play2.HintTargets());
 
       drawer.Open();                                        // inside the close-up the hint shows its own challenge
-      Host.RunSeconds(1.5f);
-      Play2.Click(button);
+      Host.RunSeconds(recharge);
+      Level.Click(button);
       Assert.Contains(new Vector3(key.x, key.y, -2990f), Play2.HintTargets());
 
-      Application.LoadLevel("HO1");                         // in a hidden-object scene, an unfound object
+      Node.LoadNode("HO1");                                 // in a hidden-object scene, an unfound object
       Host.RunFrames(2);
-      Play2.Click(key);
-      Host.RunSeconds(1.5f);
-      Play2.Click(button);
+      Level.Click(key);
+      Host.RunSeconds(recharge);
+      Level.Click(button);
       Assert.Equal(new[] { new Vector3(cup.transform.position.x, cup.transform.position.y, -2490f) }, Play2.HintTargets());
       Assert.Empty(Host.Exceptions);
     }
@@ -503,42 +316,23 @@ namespace GameTests
     [Fact]
     public void P15_DialogAndSubtitles()
     {
-      StateBool after = Play2.Var<StateBool>("talked");
-      TextMesh caption = null;
-      SpriteText dialogText = null;
-      GameObject dialog = null;
+      StateBool after = Level.Bool("talked");
+      Level.Prefab<CharacterDialog>("GameInitPrefabs/CharacterDialog").CharacterList.Add(Host.MakePrefab(() => new GameObject("Ann", typeof(MeshRenderer))));
       ActionQueue queue = null;
-      Host.Build(() =>
+      Level.FirstLevel(node =>
       {
-        Play2.State(after);
-        SceneBase.MainCamera();
-        Play2.Audio();
-        new GameObject("Input", typeof(HybridInput));
-        new GameObject("Subtitles").AddComponent<Subtitles>().m_subtitleTransitionTime = 0.2f;
-        GameObject overlay = new GameObject("HintOverlay");
-        Play2.Anim(overlay, "Subtitle Up", "Subtitle Down");
-        overlay.AddComponent<HintOverlay>().HintText = caption = Play2.Child("Text", overlay.transform, typeof(TextMesh)).GetComponent<TextMesh>();
-        dialog = Play2.Box("CharacterDialog", Vector3.zero, 2000f);
-        CharacterDialog cd = dialog.AddComponent<CharacterDialog>();
-        cd.UpperBar = Play2.Child("Upper", dialog.transform, typeof(MeshRenderer));
-        Play2.Anim(cd.UpperBar, "TopBarIn", "TopBarOut");
-        cd.LowerBar = Play2.Child("Lower", dialog.transform, typeof(MeshRenderer));
-        Play2.Anim(cd.LowerBar, "BottomBarIn", "BottomBarOut");
-        cd.MovieBar = Play2.Child("MovieBar", dialog.transform, typeof(MeshRenderer));
-        cd.Blur = Play2.Child("Blur", dialog.transform, typeof(MeshRenderer));
-        Play2.Anim(cd.Blur, "FadeIn", "FadeOut");
-        cd.BlurCam = Play2.Child("BlurCam", dialog.transform, typeof(Camera)).GetComponent<Camera>();
-        cd.CharacterOne = Play2.Child("Left", dialog.transform);
-        cd.CharacterTwo = Play2.Child("Right", dialog.transform);
-        cd.CharacterList = new List<GameObject> { Host.MakePrefab(() => new GameObject("Ann", typeof(MeshRenderer))) };
-        cd.TextSprite = dialogText = Play2.Child("Line", dialog.transform, typeof(SpriteText)).GetComponent<SpriteText>();
-        cd.ClickText = Play2.Child("Click", dialog.transform, typeof(MeshRenderer));
-        queue = Play2.Queue("Talk",
-          go => { SubtitleAction a = go.AddComponent<SubtitleAction>(); a.m_subtitle = new[] { Play2.Subtitle(SubtitleType.Standard, "", "Sub_1", "Sub_2") }; return a; },
-          go => { SubtitleAction a = go.AddComponent<SubtitleAction>(); a.m_subtitle = new[] { Play2.Subtitle(SubtitleType.Dialog, "Ann", "Ann_1", "Ann_2") }; return a; },
-          Play2.SetTrue(after));
+        GameObject talk = new GameObject("Talk");
+        queue = Level.Queue(talk,
+          Level.Add<SubtitleAction>(talk, a => a.m_subtitle = new[] { Play2.Subtitle(SubtitleType.Standard, "", "Sub_1", "Sub_2") }),
+          Level.Add<SubtitleAction>(talk, a => a.m_subtitle = new[] { Play2.Subtitle(SubtitleType.Dialog, "Ann", "Ann_1", "Ann_2") }),
+          Level.Set(talk, after));
       });
-      Host.RunFrames(1);
+      Level.Play();
+      TextMesh caption = ((HintOverlay)Object.FindObjectOfType(typeof(HintOverlay))).HintText;
+      CharacterDialog cd = (CharacterDialog)Object.FindObjectOfType(typeof(CharacterDialog));
+      GameObject dialog = cd.gameObject;
+      SpriteText dialogText = cd.TextSprite;
+
       queue.StartActionQueue();
       Host.RunSeconds(0.5f);                                // captions in time
       Assert.Equal("Sub_1", caption.text);
@@ -548,14 +342,14 @@ namespace GameTests
 
       Host.RunSeconds(1.5f);                                // the dialog: bars, portrait, first line, waiting for a click
       Assert.Equal("Ann_1", dialogText.Text);
-      Assert.NotNull(dialog.transform.Find("Right").Find("Ann(Clone)"));
+      Assert.NotNull(cd.CharacterTwo.transform.Find("Ann(Clone)"));
       Host.RunSeconds(2f);
       Assert.Equal("Ann_1", dialogText.Text);
-      Play2.Click(Vector3.zero);
+      Level.Click(Vector3.zero);
       Host.RunSeconds(0.6f);
       Assert.Equal("Ann_2", dialogText.Text);
       Assert.False(after.Value);
-      Play2.Click(Vector3.zero);                            // the last click closes it and the queue goes on
+      Level.Click(Vector3.zero);                            // the last click closes it and the queue goes on
       Host.RunSeconds(1.5f);
       Assert.False(Subtitles.IsPlaying);
       Assert.False(CharacterDialog.Speaking());
@@ -569,66 +363,43 @@ namespace GameTests
     [Fact]
     public void P16_Journal()
     {
-      StateBool letter = Play2.Var<StateBool>("read letter");
-      Transform items = null;
-      GameObject left = null, right = null, journal = null;
-      Host.Build(() =>
-      {
-        Play2.State(letter);
-        SceneBase.MainCamera();
-        new GameObject("Input", typeof(HybridInput));
-        Play2.Box("BookButton", new Vector3(450f, -330f, 0f), 60f).AddComponent<Button3D>().gameObject.AddComponent<BookButton>();
-        journal = new GameObject("Journal");
-        Book book = Play2.Child("Journal Page Container", journal.transform).AddComponent<Book>();
-        items = Play2.Child("Items", journal.transform).transform;
-        book.m_journalItems = items.gameObject;
-        book.m_pageTurnSound = new AudioClip[0];
-        book.m_journalPageData = new[]
-        {
-          new JournalPageData { m_name = "Intro", m_prefab = Host.MakePrefab(() => new GameObject("IntroPage")) },
-          new JournalPageData { m_name = "Letter", m_prefab = Host.MakePrefab(() => new GameObject("LetterPage")), m_var = letter },
-        };
-        left = Play2.Box("PageLeft", new Vector3(-300f, 0f, 0f), 60f, journal.transform);
-        left.AddComponent<Sprite>();
-        left.AddComponent<BookPageButton>().m_prevPage = true;
-        right = Play2.Box("PageRight", new Vector3(300f, 0f, 0f), 60f, journal.transform);
-        right.AddComponent<Sprite>();
-        right.AddComponent<BookPageButton>();
-        book.m_pageLeftButton = left.GetComponent<BookPageButton>();
-        book.m_pageRightButton = right.GetComponent<BookPageButton>();
-        Play2.Box("Close", new Vector3(300f, 300f, 0f), 60f, journal.transform).AddComponent<CloseBookButton>();
-      });
-      GameGUIManager.Interactive = true;
-      ProfileManager.UseTestProfile();                      // a profile load closes the book
-      Host.RunFrames(2);
+      StateBool letter = Level.Bool("read letter");
+      Book pages = Level.Prefab<Book>("GameInitPrefabs/Journal");
+      JournalPageData letterPage = new JournalPageData { m_name = "Letter", m_prefab = Host.MakePrefab(() => new GameObject("Letter Page")), m_var = letter };
+      pages.m_journalPageData = new[] { pages.m_journalPageData[0], letterPage };
+      Level.FirstLevel(node => { });
+      Level.Play();                                         // a profile load closes the book
+      Book book = Book.InstanceTransform.GetComponent<Book>();
+      GameObject journal = book.transform.root.gameObject, left = book.m_pageLeftButton.gameObject, right = book.m_pageRightButton.gameObject;
+      Transform items = book.m_journalItems.transform;
       Assert.False(journal.activeSelf);
 
-      Play2.Click(new Vector3(450f, -330f, 0f));            // the book opens at its only page
+      Level.Click("Journal Button");                        // the book opens at its only page
       Assert.True(journal.activeSelf);
-      Assert.Equal("IntroPage(Clone)", items.GetChild(0).name);
+      Assert.Equal("Arrival Page(Clone)", items.GetChild(0).name);
       Assert.Equal(2, right.layer);
-      Play2.Click(new Vector3(450f, -330f, 0f));
+      Level.Click("Journal Button");
       Assert.False(journal.activeSelf);
 
       letter.Value = true;                                  // a new page arrives with state
-      Play2.Click(new Vector3(450f, -330f, 0f));            // the book opens at the newest page
+      Level.Click("Journal Button");                        // the book opens at the newest page
       Assert.True(Book.Open);
-      Assert.Equal("LetterPage(Clone)", items.GetChild(items.childCount - 1).name);
+      Assert.Equal("Letter Page(Clone)", items.GetChild(items.childCount - 1).name);
       Assert.Equal(0, left.layer);
       Assert.Equal(2, right.layer);
 
-      Play2.Click(left.transform.position);                 // turn back a page
+      Level.Click(left.transform.position);                 // turn back a page
       Host.Frame();
-      Assert.Equal("IntroPage(Clone)", items.GetChild(items.childCount - 1).name);
+      Assert.Equal("Arrival Page(Clone)", items.GetChild(items.childCount - 1).name);
       Assert.Equal(1, items.childCount);
       Assert.Equal(2, left.layer);
       Assert.Equal(0, right.layer);
 
-      Play2.Click(new Vector3(300f, 300f, 0f));             // and close it
+      Level.Click("Close Journal");                         // and close it
       Assert.False(Book.Open);
       Assert.False(journal.activeSelf);
       ProfileManager.CurrentProfile.Save();
-      Assert.StartsWith("0\n1\n", Play2.Saved(m_dataPath, "journal.txt").Replace("\r", ""));
+      Assert.Equal(new[] { "0", "1" }, Level.SavedLines("journal")[0..2]);
       Assert.Empty(Host.Exceptions);
     }
 
@@ -637,19 +408,16 @@ namespace GameTests
     [Fact]
     public void P17_Tutorial()
     {
-      StateBool step1 = Play2.Var<StateBool>("tut look"), step2 = Play2.Var<StateBool>("tut use"), step3 = Play2.Var<StateBool>("tut map");
-      StateBool skipped = Play2.Var<StateBool>("tut map skipped");
-      Host.Build(() =>
+      StateBool step1 = Level.Bool("tut look"), step2 = Level.Bool("tut use"), step3 = Level.Bool("tut map");
+      StateBool skipped = Level.Bool("tut map skipped");
+      Level.FirstLevel(node =>
       {
-        Play2.State(step1, step2, step3, skipped);
-        SceneBase.MainCamera();
-        Play2.Difficulty();
-        new GameObject("Input", typeof(HybridInput));
         GameObject go = new GameObject("Tutorials");
-        Play2.Meta(go, step1, step2, step3);
+        Level.Meta(go, Play2.Checks(step1, step2, step3));
         TutorialSpawner spawner = go.AddComponent<TutorialSpawner>();
         TutorialSpawnerInfo map = new TutorialSpawnerInfo { m_objectToSpawn = Play2.TutorialWindow("MapWindow", skipped) };
-        map.m_altAQ = Play2.Queue("SkipMap", Play2.SetTrue(skipped));
+        GameObject skipMap = new GameObject("SkipMap");
+        map.m_altAQ = Level.Queue(skipMap, Level.Set(skipMap, skipped));
         spawner.m_stateInfo = new[]
         {
           new TutorialSpawnerInfo(),
@@ -658,7 +426,7 @@ namespace GameTests
           map,
         };
       });
-      Host.RunFrames(2);
+      Level.Play();
       Assert.Null(GameObject.Find("LookWindow(Clone)"));
 
       step1.Value = true;                                   // the window of the state appears
@@ -666,14 +434,14 @@ namespace GameTests
       GameObject look = GameObject.Find("LookWindow(Clone)");
       Assert.Equal(0.5f, look.renderer.material.color.a, 3);
 
-      Play2.Click(new Vector3(0f, 200f, 0f));               // a click moves it on to the next step
+      Level.Click(new Vector3(0f, 200f, 0f));               // a click moves it on to the next step
       Host.RunSeconds(1f);
       Assert.True(step2.Value);
       Assert.True(look == null);
       Assert.NotNull(GameObject.Find("UseWindow(Clone)"));
 
       DifficultyManager.s_tutorialsEnabled = false;         // tutorials switched off in the settings
-      Play2.Click(new Vector3(0f, 200f, 0f));
+      Level.Click(new Vector3(0f, 200f, 0f));
       Host.RunSeconds(1f);
       Assert.True(step3.Value);
       Assert.Null(GameObject.Find("UseWindow(Clone)"));
@@ -687,59 +455,34 @@ namespace GameTests
     [Fact]
     public void P18_Collectables()
     {
-      StateBool egg1 = Play2.Var<StateBool>("egg 1"), egg2 = Play2.Var<StateBool>("egg 2"), se = Play2.Var<StateBool>("se complete");
+      StateBool egg1 = Level.Bool("egg 1"), egg2 = Level.Bool("egg 2");
+      Level.Prefab<CollectableController>("GameInitPrefabs/Collectables").m_collectableEggsStateBools = new[] { egg1, egg2 };
       Vector3 egg = new Vector3(100f, 0f, 0f), gallery = new Vector3(-300f, 0f, 0f);
-      CollectableController cc = null;
-      Host.Build(() =>                                      // the game's init objects, kept across scenes
+      Level.FirstLevel(node =>
       {
-        Object.DontDestroyOnLoad(Play2.State(egg1, egg2, se).gameObject);
-        Object.DontDestroyOnLoad(new GameObject("Input", typeof(HybridInput)));
-        Object.DontDestroyOnLoad(new GameObject("Fader", typeof(FullscreenFader), typeof(SkippableLockout)));
-        Object.DontDestroyOnLoad(SceneBase.MainCamera().gameObject);
-        GameObject go = new GameObject("Collectables");
-        Object.DontDestroyOnLoad(go);
-        cc = go.AddComponent<CollectableController>();
-        cc.m_collectableEggsStateBools = new[] { egg1, egg2 };
-        cc.m_collectableBeansStateBools = new StateBool[0];
-        cc.m_SEComplete = se;
-        cc.m_eggText = ScriptableObject.CreateInstance<TaggedText>();
-        cc.m_eggText.text = "Egg_Found";
-        cc.m_line = Play2.Child("Line", go.transform, typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>();
-        cc.m_progress = Play2.Child("Progress", go.transform, typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>();
-        cc.m_popup = Play2.Anim(go, "PopUpOut", "PopUpIn");
-        cc.m_popupSounds = new AudioClip[0];
-        cc.m_popupDelay = 0.2f;
+        Play2.Hotspot("Egg", egg, new[] { egg1 }, go => Level.Set(go, egg1), null);
+        Play2.Hotspot("Gallery", gallery, new StateBool[0], Play2.Nav("Collectable - Eggs", false));
       });
-      Host.RegisterScene("Room1", () =>
-      {
-        new GameObject("Node", typeof(Node));
-        Play2.Hotspot("Egg", egg, new[] { egg1 }, Play2.Queue("FindEgg", Play2.SetTrue(egg1)), null);
-        Play2.Hotspot("Gallery", gallery, new StateBool[0], Play2.Queue("ToGallery", Play2.Nav("Collectable - Eggs", false)));
-      });
-      Host.RegisterScene("Collectable - Eggs", () =>
-      {
-        new GameObject("Node", typeof(Node));
-        Play2.Hotspot("Back", gallery, new StateBool[0], Play2.Queue("Back", Play2.Nav("", true)));
-      });
-      Host.LoadFirstScene("Room1");
-      Host.RunFrames(2);
+      Level.Scene("Collectable - Eggs", node => Play2.Hotspot("Back", gallery, new StateBool[0], Play2.Nav("", true)));
+      Level.Play();
+      CollectableController cc = (CollectableController)Object.FindObjectOfType(typeof(CollectableController));
 
-      Play2.Click(egg);                                     // finding an egg counts it
+      Level.Click(egg);                                     // finding an egg counts it
       Host.Frame();
       Assert.True(egg1.Value);
       Assert.Equal("1/2", cc.m_progress.Text);
-      Assert.Equal("Egg_Found", cc.m_line.Text);
+      Assert.Equal("You found an egg!", cc.m_line.Text);
       Assert.True(cc.m_popup.IsPlaying("PopUpOut"));
       Assert.Equal(2, GameObject.Find("Egg").layer);        // a found egg takes no more clicks
       Host.RunSeconds(1f);
 
-      Play2.Click(gallery);                                 // the gallery opens
+      Level.Click(gallery);                                 // the gallery opens
       Host.RunSeconds(1f);
       Assert.Equal("Collectable - Eggs", Application.loadedLevelName);
-      Play2.Click(gallery);                                 // and returns to the scene we came from
+      Level.Click(gallery);                                 // and returns to the scene we came from
       Host.RunSeconds(1f);
-      Assert.Equal("Room1", Application.loadedLevelName);
-      Assert.Equal("Room1", StateManager.CurrentLocationVar().Value);
+      Assert.Equal(GameSetup.StartScene, Application.loadedLevelName);
+      Assert.Equal(GameSetup.StartScene, StateManager.CurrentLocationVar().Value);
       Assert.Empty(Host.Exceptions);
     }
 
@@ -750,7 +493,7 @@ namespace GameTests
     {
       HostPhysics.SetLayerName(10, "Clean");
       HostPhysics.SetLayerName(11, "Cursed");
-      StateBool open = Play2.Var<StateBool>("door open"), lifted = Play2.Var<StateBool>("curse lifted");
+      StateBool open = Level.Bool("door open"), lifted = Level.Bool("curse lifted");
       SpriteSequence swing = ScriptableObject.CreateInstance<SpriteSequence>();
       swing.sprites = new SpriteUV[] { ScriptableObject.CreateInstance<SpriteUV>() };
       swing.sprites[0].atlas = ScriptableObject.CreateInstance<Atlas>();
@@ -759,41 +502,38 @@ namespace GameTests
       SpriteAnimation leaf = null;
       Animation hinge = null;
       Cursed cursed = null;
-      Host.Build(() =>
+      Level.FirstLevel(node =>
       {
-        Play2.State(open, lifted);
-        Play2.Audio();
-        new GameObject("Fader", typeof(FullscreenFader), typeof(SkippableLockout));
         GameObject door = new GameObject("Door");
-        Play2.Meta(door, open);
-        closed = Play2.Child("Closed", door.transform, typeof(MeshRenderer));
+        Level.Meta(door, Play2.Checks(open));
+        closed = Level.Child(door, "Closed", typeof(MeshRenderer));
         closed.AddComponent<Appearance>().m_vis = new[] { new AppearanceInfo(), new AppearanceInfo { enabled = false } };
-        opened = Play2.Child("Opened", door.transform, typeof(MeshRenderer));
+        opened = Level.Child(door, "Opened", typeof(MeshRenderer));
         opened.AddComponent<Appearance>().m_vis = new[] { new AppearanceInfo { enabled = false }, new AppearanceInfo() };
-        leaf = Play2.Child("Leaf", door.transform, typeof(Sprite), typeof(SpriteAnimation)).GetComponent<SpriteAnimation>();
+        leaf = Level.Child(door, "Leaf", typeof(Sprite), typeof(SpriteAnimation)).GetComponent<SpriteAnimation>();
         SpriteSequenceController ssc = leaf.gameObject.AddComponent<SpriteSequenceController>();
         ssc.m_stateInfo = new[] { new SpriteSequenceControllerInfo { TotalSpriteSequences = 1 }, new SpriteSequenceControllerInfo { TotalSpriteSequences = 1 } };
         ssc.m_stateInfo[1].m_spriteSequences[0] = swing;
-        GameObject hingeGo = Play2.Child("Hinge", door.transform);
+        GameObject hingeGo = Level.Child(door, "Hinge");
         hinge = Play2.Anim(hingeGo, "Shut", "Open");
         hinge["Shut"].wrapMode = WrapMode.Loop;
         AnimationController ac = hingeGo.AddComponent<AnimationController>();
         ac.m_stateInfo = new[] { new AnimationControllerInfo { TotalAnimationSequences = 1 }, new AnimationControllerInfo { TotalAnimationSequences = 1 } };
         ac.m_stateInfo[0].m_animationName[0] = "Shut";
         ac.m_stateInfo[1].m_animationName[0] = "Open";
-        SFXController sfx = Play2.Child("Sound", door.transform).AddComponent<SFXController>();
+        SFXController sfx = Level.Child(door, "Sound").AddComponent<SFXController>();
         sfx.audioType = AudioType.SFX;
         sfx.m_stateInfo = new[] { new SFXControllerInfo { TotalClips = 1 }, new SFXControllerInfo { TotalClips = 2 } };
         sfx.m_stateInfo[1].m_clips[0] = creak;
         sfx.m_stateInfo[1].m_clips[1] = thud;
 
         GameObject curse = new GameObject("Curse");
-        Play2.Meta(curse, lifted);
+        Level.Meta(curse, Play2.Checks(lifted));
         cursed = curse.AddComponent<Cursed>();
         cursed.m_stateInfo = new[] { new CursedInfo { m_isCursed = true }, new CursedInfo() };
-        cursed.m_MaskCamera = Play2.Child("MaskCamera", curse.transform, typeof(Camera)).GetComponent<Camera>();
-        cursed.m_CleanContainer = Play2.Child("Clean", curse.transform).transform;
-        cursed.m_CursedContainer = Play2.Child("Cursed", curse.transform).transform;
+        cursed.m_MaskCamera = Level.Child(curse, "MaskCamera", typeof(Camera)).GetComponent<Camera>();
+        cursed.m_CleanContainer = Level.Child(curse, "Clean").transform;
+        cursed.m_CursedContainer = Level.Child(curse, "Cursed").transform;
         cursed.m_MaskPrefab = Host.MakePrefab(() =>
         {
           GameObject mask = new GameObject("Mask", typeof(CursedTransition));
@@ -803,8 +543,7 @@ namespace GameTests
           mask.animation.clip = wipe;
           return mask;
         });
-        Camera cam = SceneBase.MainCamera();
-        cam.gameObject.AddComponent<NodeCamera>();
+        GameObject.Find("Main Camera").AddComponent<NodeCamera>();
 
         lever = new GameObject("Lever");
         lever.AddComponent<AnimEvents>();
@@ -816,8 +555,8 @@ namespace GameTests
         leave.AddEvent(new AnimationEvent { time = 0.2f, functionName = "WhiteOutToNode", stringParameter = "Room2" });
         pull.AddClip(leave, "Leave");
       });
-      ProfileManager.UseTestProfile();
-      Host.RunFrames(2);
+      Level.Scene("Room2", node => { });
+      Level.Play();
       Assert.True(closed.renderer.enabled);                 // state 0: shut, cursed
       Assert.False(opened.renderer.enabled);
       Assert.True(hinge.IsPlaying("Shut"));
@@ -834,7 +573,7 @@ namespace GameTests
       Assert.NotNull(GameObject.Find("AudioManager One-Shot: Creak"));
       Host.RunSeconds(0.3f);
       Assert.NotNull(GameObject.Find("AudioManager One-Shot: Thud"));
-      Assert.Contains("door open\tTrue", Play2.Saved(m_dataPath, "vars.txt"));
+      Assert.Contains("door open\tTrue", Level.SavedLines("vars"));
 
       lifted.Value = true;                                  // the curse lifts through its mask transition
       Assert.NotNull(GameObject.Find("Mask(Clone)"));
@@ -854,26 +593,12 @@ namespace GameTests
     [Fact]
     public void P11_TaskDisplayAndRoomBadge()
     {
-      StateBool explored = Play2.Var<StateBool>("room1 explored"), chestOpen = Play2.Var<StateBool>("chest open");
-      GameGUIManager.Visible = true;
-      TextMesh text = null;
-      Animation badge = null;
-      Host.Build(() =>
-      {
-        Play2.State(explored, chestOpen);
-        new GameObject("StaticInit").AddComponent<StaticInit>().m_challengeGraph = Resources.Load("ChallengeGraph") as TextAsset;
-        GameObject display = new GameObject("Task", typeof(MeshRenderer));
-        text = display.AddComponent<TextMesh>();
-        TaskDisplay task = display.AddComponent<TaskDisplay>();
-        task.m_text = text;
-        task.m_fadeTime = 0.1f;
-        GameObject badgeGo = new GameObject("Badge", typeof(MeshRenderer));
-        badge = Play2.Anim(badgeGo, "BadgeIn");
-        badgeGo.AddComponent<NodeCompleteBadge>();
-        GameObject node = new GameObject("Node");
-        node.AddComponent<Node>().m_titleInitOnly = true;
-        node.AddComponent<NodeComplete>().m_checks = new[] { new StateVariableChecker(chestOpen) };
-      });
+      // The shipped challenge graph (Resources/ChallengeGraph, started by the title's StaticInit): its tasks are in Room1.
+      StateBool explored = GameSetup.ChallengeVars[0], chestOpen = GameSetup.ChallengeVars[1];
+      Level.Scene("Room1", node => node.gameObject.AddComponent<NodeComplete>().m_checks = new[] { new StateVariableChecker(chestOpen) });
+      Play2.PlayInto("Room1");
+      TextMesh text = GameObject.Find("Task Display").GetComponent<TextMesh>();
+      Animation badge = GameObject.Find("Room Complete Badge").animation;
       Host.RunFrames(3);
       Assert.Empty(Host.Exceptions);
       Assert.Equal("Task_ExploreRoom1", text.text);
@@ -882,29 +607,28 @@ namespace GameTests
       Host.RunFrames(2);
       Assert.Equal("Task_OpenChest", text.text);
       Assert.False(badge.isPlaying);
-      Assert.Equal("OpenChest", ChallengeGraph.GetChallengeForLocation("Room1").Name);
+      Assert.Equal("OpenChest", ChallengeGraph.GetChallengeForLocation(Application.loadedLevelName).Name);
 
       chestOpen.Value = true;
       Host.RunFrames(2);
       Assert.Equal("Task_TheEnd", text.text);
       Assert.True(badge.isPlaying);
-      Assert.Null(ChallengeGraph.GetChallengeForLocation("Room1"));
+      Assert.Null(ChallengeGraph.GetChallengeForLocation(Application.loadedLevelName));
       Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
     public void P11_ChallengeGraphStartsOnceWithTheMap()
     {
-      StateBool explored = Play2.Var<StateBool>("room1 explored");
-      TextAsset graph = Resources.Load("ChallengeGraph") as TextAsset;
-      Host.Build(() =>
-      {
-        Play2.State(explored, Play2.Var<StateBool>("chest open"));
-        new GameObject("StaticInit").AddComponent<StaticInit>().m_challengeGraph = graph;
-      });
+      StateBool explored = GameSetup.ChallengeVars[0];
+      Level.FirstLevel(node => { });
+      Level.Play();                                         // the title's StaticInit started the graph with the map
       explored.Value = true;
       Assert.Equal("OpenChest", ChallengeGraph.GetChallenge().Name);
-      Host.Build(() => new GameObject("StaticInit").AddComponent<StaticInit>().m_challengeGraph = graph);   // the title again
+      HostInput.PressKey(KeyCode.Escape);                   // the title again: its StaticInit wakes again
+      Host.RunSeconds(1f);
+      Level.Press("Exit to Title");
+      Level.RunUntil(() => Application.loadedLevelName == GameSetup.TitleScene, 5f);
       Assert.Equal("OpenChest", ChallengeGraph.GetChallenge().Name);
       Assert.Empty(Host.Exceptions);
     }
