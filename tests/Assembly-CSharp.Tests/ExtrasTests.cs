@@ -11,13 +11,18 @@ namespace GameTests
 {
   /// <summary>
   /// The extras, credits, strategy guide and publisher jobs (S13-S21, S23): the game started through GameSetup,
-  /// with the extras modules signed up to SystemGUI's extras menu and the scenes these jobs reach.
+  /// with the extras modules signed up to SystemGUI's extras menu and the scenes these jobs reach; the jobs that
+  /// play in a level play in the first level of the start (Level), with the HUD and the strategy guide it holds.
   /// </summary>
   public class ExtrasTests : EngineTest, IDisposable
   {
     /// <summary>The extras copy into the documents folder .NET gives, here a temporary one (XDG_DOCUMENTS_DIR) for each test.</summary>
     readonly string m_documents, m_userDocuments = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
-    public ExtrasTests() { Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", m_documents = Path.Combine(m_dataPath, "Documents")); }
+    public ExtrasTests()
+    {
+      Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", m_documents = Path.Combine(m_dataPath, "Documents"));
+      GameSetup.Register();
+    }
     public void Dispose() { Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", m_userDocuments); }
 
     // S13 ---------------------------------------------------------------------------
@@ -37,6 +42,12 @@ namespace GameTests
       World.Press("Soundtrack");
       Assert.Null(GameObject.Find("Wallpaper Viewer(Clone)"));
       Assert.NotNull(GameObject.Find("Music Player(Clone)"));
+
+      // The way into the strategy guide meets the paywall of the locked game; the extras menu comes back over it.
+      World.Press("Strategy Guide");
+      Assert.False(StrategyGuide.Open);
+      Assert.Equal(GALDEVEXPaywall.SceneName, Application.loadedLevelName);
+      Assert.Equal("extras", SystemGUI.GetCurrentMode());
 
       World.Press("Main Menu");
       Assert.Equal(GameSetup.TitleScene, Application.loadedLevelName);
@@ -205,24 +216,19 @@ namespace GameTests
       World.Press(Credits.kReturnKey);
       Assert.Equal(GameSetup.TitleScene, Application.loadedLevelName);
       Assert.Equal("main", SystemGUI.GetCurrentMode());
-      Assert.Empty(Host.Exceptions);
-    }
 
-    /// <summary>Left alone, the roll goes through every screen (each for its fades, delay and names) and then back to the title by itself.</summary>
-    [Fact]
-    public void S17_CreditsRollEndsAtTheTitle()
-    {
-      World.Boot();
+      // Left alone, the roll goes through every screen (each for its fades, delay and names) and then back to the title by itself.
       HostGui.Press("Credits");
       World.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
       float start = Time.time;
-      Credits credits = World.Roll();
+      credits = World.Roll();
       int screens = Credits.m_credits.Count(e => e.StartsWith("b\t"));
       float roll = screens * World.ScreenSeconds(credits, 0) + credits.m_perNameDelay * (Credits.m_credits.Length - screens);
       World.RunUntil(() => Application.loadedLevelName == GameSetup.TitleScene, roll + 5f);
       Assert.InRange(Time.time - start, roll, roll + 2f);
       Host.RunSeconds(1f);
       Assert.Equal("main", SystemGUI.GetCurrentMode());
+      Assert.Empty(Host.Exceptions);
     }
 
     // S18 ---------------------------------------------------------------------------
@@ -230,43 +236,47 @@ namespace GameTests
     [Fact]
     public void S18_StrategyGuide()
     {
-      GuideRoom guide = GuideRoom.Enter();
+      GuideInItsPlace();
+      Level.Play();
+      GameSetup.CEDemoOption.Value = false;
+      StrategyGuide guide = Guide();
       GALDEVEXPaywall.SetFullVersionUnlockedForTest(true);
       try
       {
-        World.Click(guide.Open.position);
+        Level.Click(GuideButton());
         Assert.True(StrategyGuide.Open);
-        Assert.Equal(1, guide.Guide.m_baseParent.childCount);
-        Assert.Equal("Page 1(Clone)", guide.PageShown());
-        Assert.Equal("1", guide.Label("Page Number"));
-        Assert.Equal("First Steps", guide.Label("Chapter Title"));
+        Assert.Equal(1, guide.m_baseParent.childCount);
+        Assert.Equal("Page 1(Clone)", PageShown(guide));
+        Assert.Equal("1", Label(guide, "Page Number"));
+        Assert.Equal("First Steps", Label(guide, "Chapter Title"));
 
-        World.Click(guide.Next.position);
+        Level.Click(Frame(guide, "Next").position);
         Assert.Equal(1, StrategyGuide.Page);
-        Assert.Equal("Page 2(Clone)", guide.PageShown());
-        Assert.Equal("2", guide.Label("Page Number"));
+        Assert.Equal("Page 2(Clone)", PageShown(guide));
+        Assert.Equal("2", Label(guide, "Page Number"));
 
-        World.Click(guide.Jump.position);
+        Level.Click(Frame(guide, "Maps").position);
         Assert.Equal(3, StrategyGuide.Page);
-        Assert.Equal("Page 4(Clone)", guide.PageShown());
-        Assert.Equal("The Cave", guide.Label("Chapter Title"));
-        Assert.Equal("Cave Map", guide.Label("Page Title"));
-        Assert.False(guide.Next.collider.enabled);
+        Assert.Equal("Cave Map(Clone)", PageShown(guide));
+        Assert.Equal("The Cave", Label(guide, "Chapter Title"));
+        Assert.Equal("Cave Map", Label(guide, "Page Title"));
+        Assert.False(Frame(guide, "Next").collider.enabled);
 
-        Transform thumbnail = guide.Guide.m_pageParent.GetChild(0).Find("Thumbnail");
-        World.Click(thumbnail.position);
+        Transform thumbnail = guide.m_pageParent.GetChild(0).Find("Thumbnail");
+        Level.Click(thumbnail.position);
         Host.RunSeconds(0.6f);
         Assert.Equal(new Vector3(2f, 2f, 2f), thumbnail.localScale);
         Assert.NotNull(GameObject.Find("_Blackout"));
-        World.Click(new Vector3(-400f, 300f, 0f));
+        Level.Click(new Vector3(-400f, 300f, 0f));
         Host.RunSeconds(0.6f);
         Assert.Equal(Vector3.one, thumbnail.localScale);
         Assert.Null(GameObject.Find("_Blackout"));
 
-        World.Click(guide.Close.position);
+        Level.Click(Frame(guide, "Close Guide").position);
         Assert.False(StrategyGuide.Open);
-        Assert.Equal(0, guide.Guide.m_pageParent.childCount);
-        Assert.Equal(3, guide.Guide.m_pageIndex.Value);
+        Assert.Equal(0, guide.m_pageParent.childCount);
+        Assert.Equal(3, guide.m_pageIndex.Value);
+        Assert.Contains("strategy guide page\t3", Level.SavedLines("vars"));
         Assert.Empty(Host.Exceptions);
       }
       finally { GALDEVEXPaywall.SetFullVersionUnlockedForTest(false); }
@@ -276,51 +286,63 @@ namespace GameTests
     [Fact]
     public void S18_DemoPageLimitAndPaywallRefusal()
     {
-      GuideRoom guide = GuideRoom.Enter();
-      guide.Guide.m_demoGameOption.Value = true;
+      GuideInItsPlace();
+      Level.Play();
+      Assert.True(GameSetup.CEDemoOption.Value);
+      StrategyGuide guide = Guide();
       GALDEVEXPaywall.SetFullVersionUnlockedForTest(true);
       try
       {
-        World.Click(guide.Open.position);
-        World.Click(guide.Next.position);
+        Level.Click(GuideButton());
+        Level.Click(Frame(guide, "Next").position);
         Assert.Equal(1, StrategyGuide.Page);
-        World.Click(guide.Next.position);
+        Level.Click(Frame(guide, "Next").position);
         Host.RunSeconds(0.5f);
         Assert.Equal(1, StrategyGuide.Page);
         Assert.Equal("acknowledgeMessage", SystemGUI.GetCurrentMode());
         Assert.Contains(StrategyGuide.kDemoLockout, HostGui.Texts);
-        World.Press("OK");
-        World.Click(guide.Close.position);
+        Level.Press("OK");
+        Level.Click(Frame(guide, "Close Guide").position);
       }
       finally { GALDEVEXPaywall.SetFullVersionUnlockedForTest(false); }
 
-      World.Click(guide.Open.position);
+      Level.Click(GuideButton());
       Assert.False(StrategyGuide.Open);
       Assert.Equal(GALDEVEXPaywall.SceneName, Application.loadedLevelName);
-      Assert.Equal(GuideRoom.Scene, GALDEVEXPaywall.ReturnSceneName);
+      Assert.Equal(GameSetup.StartScene, GALDEVEXPaywall.ReturnSceneName);
     }
 
-    /// <summary>The extras way into the guide meets the same paywall; the extras menu comes back over it and leads back to the title.</summary>
-    [Fact]
-    public void S18_ExtrasGuideButtonMeetsThePaywall()
+    /// <summary>Where the HUD's Strategy Guide Button stands (SystemGUI's extras button of the guide has the same name).</summary>
+    static Vector3 GuideButton() { return Level.At("HUD(Clone)/Strategy Guide Button"); }
+
+    /// <summary>
+    /// The start's guide with its frame and page holders where the guide stands (z -200, in front of the HUD): the start
+    /// makes them at the world origin, behind the HUD, where its Hint Button covers Close Guide.
+    /// </summary>
+    static void GuideInItsPlace()
     {
-      World.ToExtras();
-      World.Press("Strategy Guide");
-      Assert.False(StrategyGuide.Open);
-      Assert.Equal(GALDEVEXPaywall.SceneName, Application.loadedLevelName);
-      Assert.Equal("extras", SystemGUI.GetCurrentMode());
-      World.Press("Main Menu");
-      Assert.Equal("main", SystemGUI.GetCurrentMode());
+      StrategyGuide guide = Level.Prefab<StrategyGuide>("TitleInitPrefabs/StrategyGuide");
+      guide.m_baseParent.localPosition = guide.m_pageParent.localPosition = Vector3.zero;
     }
+
+    static StrategyGuide Guide() { return (StrategyGuide)UnityEngine.Object.FindObjectOfType(typeof(StrategyGuide)); }
+
+    /// <summary>A button or label of the guide's frame (made when the guide opens).</summary>
+    static Transform Frame(StrategyGuide guide, string name) { return guide.m_baseParent.GetChild(0).Find(name); }
+
+    static string PageShown(StrategyGuide guide) { return guide.m_pageParent.childCount == 1 ? guide.m_pageParent.GetChild(0).gameObject.name : null; }
+
+    static string Label(StrategyGuide guide, string name) { return Frame(guide, name).GetComponent<PixelCorrectSpriteText>().Text; }
 
     [Fact]
     public void S18_BuyGuideLinks()
     {
       World.Boot();
       World.Press("StratGuideUpsellButton");
-      Host.Build(() => World.Make("Buy Guide", new Vector3(0f, 0f, -8f), typeof(BuyStratGuideButton), typeof(Sprite), typeof(MeshFilter)));
+      // The buy button stands in front of the upsell window, so in front of SystemGUI's input blocker (z -1000) too.
+      Host.Build(() => World.Make("Buy Guide", new Vector3(0f, 0f, -1010f), typeof(BuyStratGuideButton), typeof(Sprite), typeof(MeshFilter)));
       Host.Frame();
-      World.Click(new Vector3(0f, 0f, -8f));
+      World.Click(new Vector3(0f, 0f, -1010f));
       string url = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "BuyStratGuideURL.txt"))[0];
       Assert.Equal(new[] { url, url }, Host.OpenedUrls);
     }
@@ -339,21 +361,19 @@ namespace GameTests
     [Fact]
     public void S19_PaywalledExitOpensTheUpsell()
     {
-      World.Boot();
       OptionBool fullVersion = ScriptableObject.CreateInstance<OptionBool>();
-      Host.RegisterScene("Beach", () =>
+      Level.FirstLevel(node =>
       {
-        World.Room();
-        MoveToNodeThroughPaywall exit = World.Make("To Cave", Vector3.zero, typeof(MoveToNodeThroughPaywall)).GetComponent<MoveToNodeThroughPaywall>();
+        MoveToNodeThroughPaywall exit = Level.Hotspot("To Cave", Vector3.zero).AddComponent<MoveToNodeThroughPaywall>();
         exit.m_nodeName = "Cave";
         Host.SetField(exit, "m_fullVersionOption", fullVersion);
       });
-      World.GoTo("Beach");
-      World.Click(Vector3.zero);
+      Level.Play();
+      Level.Click(Vector3.zero);
       Host.RunSeconds(1.5f);
       Assert.Equal(UpsellScreen.SceneName, Application.loadedLevelName);
       Assert.Equal("Cave", UpsellScreen.TargetNode);
-      Assert.Equal("Beach", UpsellScreen.ReturnNode);
+      Assert.Equal(GameSetup.StartScene, UpsellScreen.ReturnNode);
       Assert.False(fullVersion.Value);
     }
 
@@ -362,6 +382,8 @@ namespace GameTests
     [Fact]
     public void S20_AdsOnMenuModesAndInterstitial()
     {
+      InventoryItem coin = Item("Coin"), ring = Item("Ring");
+      Level.Items(new[] { coin, ring });
       World.Boot();
       Assert.True(galdevex_lorvoza.AreAdsShown());
       World.Press("Options");
@@ -376,10 +398,19 @@ namespace GameTests
       Assert.Equal("extras", SystemGUI.GetCurrentMode());
       Assert.True(galdevex_lorvoza.AreAdsShown());
 
-      // A finished hidden-object scene names itself; the next item acquisition shows one interstitial.
+      // In a level: a finished hidden-object scene names itself; the next item acquisition (an item of its parade, taken
+      // from the presentation) shows one interstitial, and the one after it none.
+      World.Press("Main Menu");
+      World.ToFirstLevel();
       ItemParade.HOSceneNameToTriggerChartboost = "HO 05 - Market";
-      ItemParade.ShowChartboostInterstitial();
-      ItemParade.ShowChartboostInterstitial();
+      foreach (InventoryItem item in new[] { coin, ring })
+      {
+        ItemPresentation.DisplayHOItem(item, item.m_enablers[0]);
+        Host.RunSeconds(1f);
+        Level.Click(new Vector3(300f, 200f, 0f));
+        Host.RunSeconds(2f);
+        Assert.Single(Level.Shown(item));
+      }
       Assert.Single(Host.Log, l => l.Contains("GALDEVEXFuseboxx.ShowMinigameAd()"));
       Assert.Null(ItemParade.HOSceneNameToTriggerChartboost);
     }
@@ -409,14 +440,21 @@ namespace GameTests
     [Fact]
     public void S20_RateTheGame()
     {
-      World.Boot();
       Host.RegisterScene("Rating", () => { World.Room(); World.Teaser(); });
       RatingTeaser teaser = null;
-      Host.Build(() => { teaser = World.Teaser(); World.RatingQueue(); });
-      Host.Frame();
+      Level.FirstLevel(node =>
+      {
+        teaser = World.Teaser();
+        // A milestone of the level: its queue offers rating.
+        GameObject root = new GameObject("Room");
+        MetaState meta = Level.Meta(root);
+        GameObject milestone = Level.Hotspot("Milestone", new Vector3(0f, 100f, 0f), root);
+        milestone.AddComponent<ClickLauncher>().m_queues = Level.Launch(meta, Level.Queue(milestone, milestone.AddComponent<RatingPromptAction>()));
+      });
+      Level.Play();
       Assert.Contains(Host.Log, l => l.Contains("LORVOZALibAdapter.setCallbackNames(\"Rating Teaser\", \"AndroidShowTeaser\")"));
 
-      ((ActionQueue)UnityEngine.Object.FindObjectOfType(typeof(ActionQueue))).StartActionQueue();
+      Level.Click(new Vector3(0f, 100f, 0f));
       Host.Frame();
       Assert.Contains(Host.Log, l => l.Contains("LORVOZALib.RatingOpportunity()"));
       Assert.Contains(Host.Log, l => l.Contains("Manager.RateAppInGame()"));
@@ -498,89 +536,16 @@ namespace GameTests
       public static int Count { get { return GetDesktopWallpaperCount(); } }
     }
 
-    /// <summary>A scene with the strategy guide: its two chapters of two pages, the open/close/nav buttons and a thumbnail.</summary>
-    sealed class GuideRoom
+    /// <summary>An item a level gives (created, got when its own variable is set).</summary>
+    static InventoryItem Item(string name)
     {
-      public const string Scene = "Guide Room";
-      public StrategyGuide Guide;
-      public Transform Open, Close, Next, Jump;
-
-      public static GuideRoom Enter()
-      {
-        World.Boot();
-        GuideRoom g = new GuideRoom();
-        GameObject basePrefab = Host.MakePrefab(() =>
-        {
-          GameObject root = new GameObject("Guide Base");
-          StrategyGuideBase b = root.AddComponent<StrategyGuideBase>();
-          b.m_chapterTitle = World.Child(root, "Chapter Title").AddComponent<PixelCorrectSpriteText>();
-          b.m_pageTitle = World.Child(root, "Page Title").AddComponent<PixelCorrectSpriteText>();
-          b.m_pageNumber = World.Child(root, "Page Number").AddComponent<PixelCorrectSpriteText>();
-          return root;
-        });
-        StrategyGuideChapter[] chapters = { Chapter("First Steps", "Page 1", "Page 2"), Chapter("The Cave", "Page 3", "Page 4") };
-        chapters[1].m_pages[1].m_pageTitle = World.Text("Cave Map");
-        StateInt page = ScriptableObject.CreateInstance<StateInt>();
-        Host.RegisterScene(Scene, () =>
-        {
-          World.Room().m_sceneHasGUI = true;
-          GameObject go = new GameObject("Strategy Guide");
-          g.Guide = go.AddComponent<StrategyGuide>();
-          g.Guide.m_pageIndex = page;
-          g.Guide.m_openSounds = g.Guide.m_closeSounds = g.Guide.m_turnPageSounds = new AudioClip[0];
-          g.Guide.m_baseStrategyGuide = basePrefab;
-          g.Guide.m_baseParent = World.Child(go, "Base").transform;
-          g.Guide.m_pageParent = World.Child(go, "Pages").transform;
-          g.Guide.m_chapters = chapters;
-          g.Guide.m_demoGameOption = ScriptableObject.CreateInstance<OptionBool>();
-          g.Guide.m_surveyGameOption = ScriptableObject.CreateInstance<OptionBool>();
-          g.Guide.m_demoMaxPage = 1;
-          g.Open = World.Make("Open Guide", new Vector3(-500f, -300f, 0f), typeof(StrategyGuideButton)).transform;
-          g.Close = World.Make("Close Guide", new Vector3(500f, 300f, -2f), typeof(StrategyGuideButton)).transform;
-          g.Close.GetComponent<StrategyGuideButton>().m_buttonType = StrategyGuideButtonType.Close;
-          g.Next = Nav("Next", StrategyGuideNavButtonType.Next, 300f).transform;
-          g.Jump = Nav("Jump", StrategyGuideNavButtonType.Jump, 0f).transform;
-          g.Jump.GetComponent<StrategyGuideNavButton>().m_jumpToPageName = "cave map";
-        });
-        World.GoTo(Scene);
-        return g;
-      }
-
-      static GameObject Nav(string name, StrategyGuideNavButtonType type, float x)
-      {
-        GameObject go = World.Make(name, new Vector3(x, -300f, -2f), typeof(MeshFilter), typeof(MeshRenderer), typeof(StrategyGuideNavButton));
-        go.GetComponent<StrategyGuideNavButton>().m_buttonType = type;
-        return go;
-      }
-
-      static StrategyGuideChapter Chapter(string title, params string[] pages)
-      {
-        StrategyGuideChapter c = new StrategyGuideChapter { m_name = title, m_chapterTitle = World.Text(title) };
-        c.m_pages = pages.Select(p => new StrategyGuidePage { m_name = p.ToLowerInvariant(), m_prefab = PagePrefab(p) }).ToArray();
-        c.m_pages[pages.Length - 1].m_name = title == "The Cave" ? "cave map" : c.m_pages[pages.Length - 1].m_name;
-        return c;
-      }
-
-      static GameObject PagePrefab(string name)
-      {
-        return Host.MakePrefab(() =>
-        {
-          GameObject root = new GameObject(name);
-          GameObject thumb = World.Make("Thumbnail", new Vector3(-200f, 0f, -1f), typeof(StrategyGuideThumbnail));
-          thumb.transform.parent = root.transform;
-          StrategyGuideThumbnail t = thumb.GetComponent<StrategyGuideThumbnail>();
-          t.m_enlargedPosition = new Vector3(0f, 0f, -3f);
-          t.m_enlargedScale = new Vector3(2f, 2f, 2f);
-          return root;
-        });
-      }
-
-      public string PageShown() { return Guide.m_pageParent.childCount == 1 ? Guide.m_pageParent.GetChild(0).gameObject.name : null; }
-
-      public string Label(string name)
-      {
-        return Guide.m_baseParent.GetChild(0).Find(name).GetComponent<PixelCorrectSpriteText>().Text;
-      }
+      InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
+      item.name = name;
+      item.m_name = name;
+      item.m_isCreated = true;
+      item.m_enablers = new StateBool[] { Level.Bool("got " + name) };
+      item.m_icon = Level.UV(name);
+      return item;
     }
 
     /// <summary>Starts the game as the start does (GameSetup, with its extras modules and scenes) and drives it as a player does.</summary>
@@ -589,7 +554,6 @@ namespace GameTests
       /// <summary>Starts the game and creates the first profile: the main menu is up.</summary>
       public static void Boot(System.Action settings = null)
       {
-        GameSetup.Register();
         if (settings != null) settings();
         GameSetup.Start();
         Host.RunSeconds(GameSetup.MenuDelay + 1f);
@@ -637,20 +601,12 @@ namespace GameTests
         Host.RunFrames(3);
       }
 
-      /// <summary>The game's own way into a scene from the menus.</summary>
-      public static void GoTo(string scene)
+      /// <summary>From the main menu: Play, Ok on the difficulty, until the first level is in and its fade is done (as Level.Play goes on).</summary>
+      public static void ToFirstLevel()
       {
-        SystemGUI.SetStateStack();
-        SceneLoader.LoadSceneThroughBlack(scene);
-        Host.RunSeconds(2f);
-        Assert.Equal(scene, Application.loadedLevelName);
-      }
-
-      public static GameObject Child(GameObject parent, string name)
-      {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
+        Level.Press("Play");
+        Level.Press("Ok");
+        Level.RunUntil(() => Application.loadedLevelName == GameSetup.StartScene && !FullscreenFader.Visible, 5f);
       }
 
       /// <summary>An object with a 100 x 100 collider at a world point (Button3D and co. require theirs).</summary>
@@ -670,7 +626,7 @@ namespace GameTests
         return t;
       }
 
-      /// <summary>A menu-less scene's Node and main camera (camera at z -10 looking +z, one unit per normal pixel).</summary>
+      /// <summary>A menu-less scene's Node and the start's main camera.</summary>
       public static Node Room()
       {
         Node node = GameSetup.MakeNode(false, false);
@@ -699,15 +655,6 @@ namespace GameTests
         teaser.m_teaserScene = "Rating";
         teaser.m_returnScene = GameSetup.TitleScene;
         return teaser;
-      }
-
-      /// <summary>An action queue that offers rating, as a level's queue would after a milestone.</summary>
-      public static ActionQueue RatingQueue()
-      {
-        GameObject go = new GameObject("Milestone Queue");
-        ActionQueue queue = go.AddComponent<ActionQueue>();
-        queue.m_actions.Add(go.AddComponent<RatingPromptAction>());
-        return queue;
       }
     }
   }
