@@ -31,8 +31,8 @@ public static partial class GameSetup
 
   // Placeholder art and small parts ---------------------------------------------------------
 
-  /// <summary>A blank sprite image of its own atlas.</summary>
-  static SpriteUV UV(string name)
+  /// <summary>A blank sprite image of its own atlas (placeholder art, also for the tests' level content).</summary>
+  public static SpriteUV UV(string name)
   {
     SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
     uv.name = name;

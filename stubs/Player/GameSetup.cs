@@ -14,7 +14,7 @@ public static partial class GameSetup
   // Scene names ---------------------------------------------------------------
 
   /// <summary>First scene: copies the translation files (LocalText), then loads the title.</summary>
-  public const string BootScene = "boot";
+  const string BootScene = "boot";
   /// <summary>The title scene (SystemGUI.m_titleSceneName; FocusWatch never pauses in it).</summary>
   public const string TitleScene = "title";
   /// <summary>PlayButton.m_startScene: the first level, a scene with only its Node and camera here.</summary>
@@ -25,25 +25,25 @@ public static partial class GameSetup
   public const string ExtrasScene = "extras";
   /// <summary>BonusChapterButton.m_firstCEScene / m_lastCEScene: the collector's-edition chapter (not registered here).</summary>
   public const string FirstCEScene = "Bonus Arrival";
-  public const string LastCEScene = "Bonus Finale";
+  const string LastCEScene = "Bonus Finale";
 
   /// <summary>Title delay before the main menu (TitleScreenLauncher.m_delayBeforeMenuAppears).</summary>
   public const float MenuDelay = 0.5f;
   /// <summary>SystemGUI.m_guiTransitionDuration: each half of a menu fade.</summary>
-  public const float GuiTransition = 0.15f;
+  const float GuiTransition = 0.15f;
 
   // Assets of the last Register (fresh each time) --------------------------------
 
   /// <summary>StateManager.m_profileLocationVar, also PlayButton's and BonusChapterButton's.</summary>
   public static StateString LocationVar { get; private set; }
   public static StateInt HOSeedVar { get; private set; }
-  public static StateBool TrueVar { get; private set; }
+  static StateBool TrueVar { get; set; }
   /// <summary>Standard edition complete (PlayButton.m_SECompleteVar).</summary>
   public static StateBool SECompleteVar { get; private set; }
   public static StateBool CECompleteVar { get; private set; }
   public static StateBool CEChapterBegunVar { get; private set; }
   /// <summary>Subtitles.ShowDialog.</summary>
-  public static StateBool ShowDialogVar { get; private set; }
+  static StateBool ShowDialogVar { get; set; }
   /// <summary>The completers the shipped challenge graph (Resources/ChallengeGraph, read by StaticInit) names.</summary>
   public static StateBool[] ChallengeVars { get; private set; }
   /// <summary>InventoryItemTabManager.m_inventoryTabManagerIdStateVar.</summary>
@@ -330,10 +330,12 @@ public static partial class GameSetup
     return go;
   }
 
+  /// <summary>A child at its parent's place.</summary>
   static GameObject Child(GameObject parent, string name)
   {
     GameObject go = new GameObject(name);
     go.transform.parent = parent.transform;
+    go.transform.localPosition = Vector3.zero;
     return go;
   }
 
@@ -633,7 +635,7 @@ public static partial class GameSetup
     Host.SetField(bonus, "m_firstCEScene", FirstCEScene);
     Host.SetField(bonus, "m_lastCEScene", LastCEScene);
 
-    Host.SetField(Child(root, "Strategy Guide Button").AddComponent<ExtrasStrategyGuideButton>(), "m_extras", ExtrasSignupOf(extras, 5f));
+    Host.SetField(Child(root, "Extras Strategy Guide Button").AddComponent<ExtrasStrategyGuideButton>(), "m_extras", ExtrasSignupOf(extras, 5f));
 
     return root;
   }

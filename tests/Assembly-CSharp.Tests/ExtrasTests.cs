@@ -201,7 +201,7 @@ namespace GameTests
     {
       World.Boot();
       HostGui.Press("Credits");
-      World.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
+      Level.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
       Credits credits = World.Roll();
       string heading = credits.m_headingStyle, name = credits.m_nameStyle;
       Host.RunSeconds(0.25f);
@@ -219,12 +219,12 @@ namespace GameTests
 
       // Left alone, the roll goes through every screen (each for its fades, delay and names) and then back to the title by itself.
       HostGui.Press("Credits");
-      World.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
+      Level.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
       float start = Time.time;
       credits = World.Roll();
       int screens = Credits.m_credits.Count(e => e.StartsWith("b\t"));
       float roll = screens * World.ScreenSeconds(credits, 0) + credits.m_perNameDelay * (Credits.m_credits.Length - screens);
-      World.RunUntil(() => Application.loadedLevelName == GameSetup.TitleScene, roll + 5f);
+      Level.RunUntil(() => Application.loadedLevelName == GameSetup.TitleScene, roll + 5f);
       Assert.InRange(Time.time - start, roll, roll + 2f);
       Host.RunSeconds(1f);
       Assert.Equal("main", SystemGUI.GetCurrentMode());
@@ -236,7 +236,6 @@ namespace GameTests
     [Fact]
     public void S18_StrategyGuide()
     {
-      GuideInItsPlace();
       Level.Play();
       GameSetup.CEDemoOption.Value = false;
       StrategyGuide guide = Guide();
@@ -286,7 +285,6 @@ namespace GameTests
     [Fact]
     public void S18_DemoPageLimitAndPaywallRefusal()
     {
-      GuideInItsPlace();
       Level.Play();
       Assert.True(GameSetup.CEDemoOption.Value);
       StrategyGuide guide = Guide();
@@ -313,17 +311,7 @@ namespace GameTests
     }
 
     /// <summary>Where the HUD's Strategy Guide Button stands (SystemGUI's extras button of the guide has the same name).</summary>
-    static Vector3 GuideButton() { return Level.At("HUD(Clone)/Strategy Guide Button"); }
-
-    /// <summary>
-    /// The start's guide with its frame and page holders where the guide stands (z -200, in front of the HUD): the start
-    /// makes them at the world origin, behind the HUD, where its Hint Button covers Close Guide.
-    /// </summary>
-    static void GuideInItsPlace()
-    {
-      StrategyGuide guide = Level.Prefab<StrategyGuide>("TitleInitPrefabs/StrategyGuide");
-      guide.m_baseParent.localPosition = guide.m_pageParent.localPosition = Vector3.zero;
-    }
+    static Vector3 GuideButton() { return Level.At("Strategy Guide Button"); }
 
     static StrategyGuide Guide() { return (StrategyGuide)UnityEngine.Object.FindObjectOfType(typeof(StrategyGuide)); }
 
@@ -544,7 +532,7 @@ namespace GameTests
       item.m_name = name;
       item.m_isCreated = true;
       item.m_enablers = new StateBool[] { Level.Bool("got " + name) };
-      item.m_icon = Level.UV(name);
+      item.m_icon = GameSetup.UV(name);
       return item;
     }
 
@@ -582,13 +570,6 @@ namespace GameTests
         HostGui.Press(text);
         Host.RunSeconds(2f);
         Assert.False(HostGui.Pending, "nothing drawn as " + text + ":\n" + HostGui.Dump());
-      }
-
-      /// <summary>Runs frames until the condition holds (at most the given game time).</summary>
-      public static void RunUntil(Func<bool> condition, float seconds)
-      {
-        for (float end = Time.time + seconds; !condition(); Host.Frame())
-          Assert.True(Time.time < end, "timed out in " + Application.loadedLevelName + ":\n" + HostGui.Dump());
       }
 
       /// <summary>A tap at a world point (through the main camera), as HybridInput sees it.</summary>

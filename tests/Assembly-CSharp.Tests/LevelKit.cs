@@ -94,7 +94,7 @@ namespace GameTests
     public static void RunUntil(Func<bool> condition, float seconds)
     {
       for (float end = Time.time + seconds; !condition(); Host.Frame())
-        Assert.True(Time.time < end, "timed out in " + Application.loadedLevelName);
+        Assert.True(Time.time < end, "timed out in " + Application.loadedLevelName + ":\n" + HostGui.Dump());
     }
 
     /// <summary>The lines of a file of the current profile.</summary>
@@ -172,18 +172,6 @@ namespace GameTests
       move.m_nodeName = scene;
       move.m_info = On();
       return move;
-    }
-
-    /// <summary>A blank sprite image of its own atlas.</summary>
-    public static SpriteUV UV(string name)
-    {
-      SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
-      uv.name = name;
-      uv.atlas = ScriptableObject.CreateInstance<Atlas>();
-      uv.atlas.texture = new Texture2D(64, 64);
-      uv.uvs = new Rect(0f, 0f, 1f, 1f);
-      uv.size = new Vector2(64f, 64f);
-      return uv;
     }
 
     // Input --------------------------------------------------------------------------------------------------

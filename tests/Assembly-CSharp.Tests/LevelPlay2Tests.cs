@@ -93,7 +93,7 @@ namespace GameTests
       item.m_name = name;
       item.m_isCreated = true;
       item.m_enablers = new[] { owned };
-      item.m_icon = Level.UV(name);
+      item.m_icon = GameSetup.UV(name);
       return item;
     }
 

@@ -126,7 +126,7 @@ namespace GameTests
         ActionQueue queue = Level.Queue(door, Level.Set(door, doorOpen), Level.Wait(door, 0.5f), Level.Set(door, heardCreak));
         door.AddComponent<ClickLauncher>().m_queues = Level.Launch(meta, queue, null);
         GameObject look = Level.Child(root, "Open Door Look");
-        look.AddComponent<Sprite>().m_spriteUV = Level.UV(look.name);
+        look.AddComponent<Sprite>().m_spriteUV = GameSetup.UV(look.name);
         openLook = Level.Add<Appearance>(look, a => a.m_vis = new AppearanceInfo[] { new AppearanceInfo { msiID = 0, enabled = false }, new AppearanceInfo { msiID = 1, enabled = true } });
       });
       Level.Play();
@@ -152,7 +152,7 @@ namespace GameTests
       item.m_name = name;
       item.m_isCreated = created;
       item.m_enablers = enablers;
-      item.m_icon = Level.UV(name);
+      item.m_icon = GameSetup.UV(name);
       return item;
     }
 
@@ -455,7 +455,7 @@ namespace GameTests
           Host.SetField(button, "m_scenes", new string[] { room });
           Host.SetField(button, "m_detailSprite", go.AddComponent<Sprite>());
           foreach (string look in new[] { "m_availableTaskSpriteUV", "m_noAvailableTaskSpriteUV", "m_notAccessibleSpriteUV" })
-            Host.SetField(button, look, Level.UV(look));
+            Host.SetField(button, look, GameSetup.UV(look));
           Host.SetField(button, "m_hoverSprites", new Renderer[0]);
           Host.SetField(button, "m_hoverTextSprites", new Renderer[0]);
           return button;
