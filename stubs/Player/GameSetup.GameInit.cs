@@ -126,7 +126,6 @@ public static partial class GameSetup
     bar.m_SEYPos = bar.m_CEYPos = -270f;
     bar.m_itemList = ItemList;
     bar.m_tabList = TabList;
-    bar.m_getItemSounds = new AudioClip[0];
     bar.m_cancelItemSound = new AudioClip("Cancel Item", 0.2f);
     bar.m_inventoryItemSlots = new GameObject[3];
     bar.m_itemCollectionSlots = new GameObject[3];
@@ -171,7 +170,25 @@ public static partial class GameSetup
     tab.m_tooltipFadeInTime = 0.2f;
     tab.m_tooltipFadeOutTime = 0.2f;
     tab.m_touchScreenTooltipActiveTime = 2f;
+
+    bar.m_collectionAQLocked = Answer(go, "Locked", "You can't look for this yet.");
+    bar.m_collectionAQFound = Answer(go, "Found", "You have found this already.");
+    bar.m_collectionAQElsewhere = Answer(go, "Elsewhere", "This is found somewhere else.");
+    bar.m_collectionAQAvailable = Answer(go, "Available", "This can be found here.");
     return go;
+  }
+
+  /// <summary>The bar's answer to a click on a collection item: a queue showing one line in the popup (placeholder text).</summary>
+  static ActionQueue Answer(GameObject bar, string name, string line)
+  {
+    GameObject go = Child(bar, name + " Answer");
+    PopupMessage message = ScriptableObject.CreateInstance<PopupMessage>();
+    message.key = line;
+    ShowPopupMessageAction show = go.AddComponent<ShowPopupMessageAction>();
+    show.m_popupMessage = message;
+    ActionQueue queue = go.AddComponent<ActionQueue>();
+    queue.m_actions.Add(show);
+    return queue;
   }
 
   static InventoryScrollButton ScrollArrow(GameObject bar, float x, int adjustment)
@@ -403,7 +420,6 @@ public static partial class GameSetup
     dialog.Blur = RenderedChild(go, "Blur");
     Clips(dialog.Blur, "FadeIn", "FadeOut");
     dialog.BlurCam = Child(go, "Blur Camera").AddComponent<Camera>();
-    dialog.CharacterOne = Child(go, "Left Portrait", new Vector3(-400f, 0f, 0f));
     dialog.CharacterTwo = Child(go, "Right Portrait", new Vector3(400f, 0f, 0f));
     dialog.CharacterList = new List<GameObject>();
     dialog.TextSprite = Child(go, "Line", new Vector3(0f, -300f, 0f)).AddComponent<SpriteText>();
@@ -512,9 +528,7 @@ public static partial class GameSetup
 
   static StrategyGuideNavButton GuideNav(GameObject frame, string name, StrategyGuideNavButtonType type, float x)
   {
-    GameObject go = GuiButton(frame, name, new Vector3(x, -300f, -2f));
-    go.AddComponent<MeshFilter>();
-    StrategyGuideNavButton button = go.AddComponent<StrategyGuideNavButton>();
+    StrategyGuideNavButton button = GuiButton(frame, name, new Vector3(x, -300f, -2f)).AddComponent<StrategyGuideNavButton>();
     button.m_buttonType = type;
     return button;
   }

@@ -87,6 +87,9 @@ public static partial class GameSetup
     RegisterBuildSetting(MakeProfileSettings(true));
     RegisterBuildSetting(MakeBuildLayerOptions());
     RegisterBuildSetting(ScriptableObject.CreateInstance<OptionDebugSettings>());
+    // The project's layer settings: the user layers that Cursed and CursedTransition look up by name.
+    HostPhysics.SetLayerName(10, "Clean");
+    HostPhysics.SetLayerName(11, "Cursed");
 
     RegisterPrefab("EngineTitleInitPrefabs/StateManager", BuildStateManager);
     RegisterPrefab("EngineTitleInitPrefabs/AudioManager", BuildAudioManager);
@@ -245,7 +248,22 @@ public static partial class GameSetup
     GameObject init = new GameObject("StaticInit");
     init.AddComponent<StaticInit>().m_challengeGraph = Resources.Load("ChallengeGraph") as TextAsset;
 
+    BuildBuyGuideButton();
     MakeCamera();
+  }
+
+  /// <summary>
+  /// The main menu's buy-guide button (it opens the first line of StreamingAssets/BuyStratGuideURL.txt): its
+  /// placeholder sprite, its glow and its collider, at local z -1010, in front of SystemGUI's input blocker.
+  /// </summary>
+  static void BuildBuyGuideButton()
+  {
+    GameObject go = new GameObject("Buy Strategy Guide");
+    go.transform.position = new Vector3(-500f, -250f, -1010f);
+    go.AddComponent<BoxCollider>().size = new Vector3(200f, 100f, 1f);
+    go.AddComponent<Sprite>().m_spriteUV = UV("Buy Strategy Guide");
+    Host.SetField(go.AddComponent<HoverGlow>(), "m_renderer", new Renderer[0]);
+    go.AddComponent<BuyStratGuideButton>().m_hoverGlow = go.GetComponent<HoverGlow>();
   }
 
   static void BuildStartScene()

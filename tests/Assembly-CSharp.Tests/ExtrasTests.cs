@@ -327,12 +327,11 @@ namespace GameTests
     {
       World.Boot();
       World.Press("StratGuideUpsellButton");
-      // The buy button stands in front of the upsell window, so in front of SystemGUI's input blocker (z -1000) too.
-      Host.Build(() => World.Make("Buy Guide", new Vector3(0f, 0f, -1010f), typeof(BuyStratGuideButton), typeof(Sprite), typeof(MeshFilter)));
-      Host.Frame();
-      World.Click(new Vector3(0f, 0f, -1010f));
+      // The title's buy button, on the main menu.
+      World.Click(GameObject.Find("Buy Strategy Guide").transform.position);
       string url = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "BuyStratGuideURL.txt"))[0];
       Assert.Equal(new[] { url, url }, Host.OpenedUrls);
+      Assert.Empty(Host.Exceptions);
     }
 
     // S19 ---------------------------------------------------------------------------

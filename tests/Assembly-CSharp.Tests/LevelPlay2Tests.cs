@@ -491,8 +491,6 @@ namespace GameTests
     [Fact]
     public void P19_WorldFollowsState()
     {
-      HostPhysics.SetLayerName(10, "Clean");
-      HostPhysics.SetLayerName(11, "Cursed");
       StateBool open = Level.Bool("door open"), lifted = Level.Bool("curse lifted");
       SpriteSequence swing = ScriptableObject.CreateInstance<SpriteSequence>();
       swing.sprites = new SpriteUV[] { ScriptableObject.CreateInstance<SpriteUV>() };
@@ -562,6 +560,8 @@ namespace GameTests
       Assert.True(hinge.IsPlaying("Shut"));
       Assert.Null(leaf.m_sequence);
       Assert.Equal(-1f, cursed.m_CursedContainer.position.z);
+      int cleanLayer = 1 << LayerMask.NameToLayer("Clean"), cursedLayer = 1 << LayerMask.NameToLayer("Cursed");
+      Assert.Equal(cursedLayer, Camera.main.cullingMask & (cleanLayer | cursedLayer));   // the view shows the cursed layer
 
       lever.animation.Play("Pull");                         // an animation event changes state (and saves it)
       Host.RunSeconds(0.15f);
@@ -581,6 +581,7 @@ namespace GameTests
       Assert.Null(GameObject.Find("Mask(Clone)"));
       Assert.Equal(-1f, cursed.m_CleanContainer.position.z);
       Assert.Equal(0f, cursed.m_CursedContainer.position.z);
+      Assert.Equal(cleanLayer, Camera.main.cullingMask & (cleanLayer | cursedLayer));
 
       lever.animation.Play("Leave");                        // an animation event takes us to another scene
       Host.RunSeconds(1.5f);

@@ -283,7 +283,6 @@ namespace GameTests
     [Fact]
     public void P6_BrowseInventory()
     {
-      StateBool toldElsewhere = Level.Bool("told elsewhere");
       InventoryItem[] tools = Array.ConvertAll(new[] { "Hammer", "Saw", "Nails", "Glue" }, n => Item(n, true, Level.Bool("got " + n)));
       InventoryItem feather = Item("Feather", false, Level.Bool("got feather"));
       feather.m_availableInScene = "Garden";
@@ -291,14 +290,7 @@ namespace GameTests
       InventoryItem worm = Item("Worm", false, Level.Bool("got worm"));
       InventoryItemTabInfo fish = Tab("Fish", null, Level.Bool("made net"), worm);
       Level.Items(new[] { tools[0], tools[1], tools[2], tools[3], feather, worm }, birds, fish);
-      ActionQueue elsewhere = null;
-      Level.FirstLevel(node =>
-      {
-        GameObject teller = new GameObject("Elsewhere Teller");
-        elsewhere = Level.Queue(teller, Level.Set(teller, toldElsewhere));
-      });
       Level.Play();
-      Level.Bar.m_collectionAQElsewhere = elsewhere;
       foreach (InventoryItem tool in tools) tool.m_enablers[0].Value = true;
       birds.m_enablers[0].Value = true;
       fish.m_enablers[0].Value = true;
@@ -324,10 +316,11 @@ namespace GameTests
       Assert.Empty(Level.Shown(worm));
       Assert.Empty(Level.Shown(tools[0]));
 
-      // Asking about the feather, which is found in another scene, gets the "elsewhere" answer.
+      // Asking about the feather, which is found in another scene, gets the bar's "elsewhere" answer.
       Level.Click(CollectionSlot(0));
       Host.Frame();
-      Assert.True(toldElsewhere.Value);
+      Assert.True(PopupMessageDisplay.IsOpen);
+      Assert.Contains("This is found somewhere else.", HostGui.Texts);
       Assert.Empty(Host.Exceptions);
     }
 
@@ -437,6 +430,25 @@ namespace GameTests
     [Fact]
     public void P10_TravelWithMap()
     {
+      // The start's map page and the shipped challenge map: the first level and Room1, a path each way.
+      Level.Scene("Room1", node => { });
+      Play2.PlayInto("Room1");
+      Level.Click("Map Button");
+      Assert.True(Map.Open);
+      Host.Frame();
+      Assert.True(GameObject.Find(GameSetup.StartScene).collider.enabled);
+
+      Level.Click(GameSetup.StartScene);
+      Assert.False(Map.Open);
+      Level.RunUntil(() => Application.loadedLevelName == GameSetup.StartScene && !FullscreenFader.Visible, 5f);
+      Assert.Equal(GameSetup.StartScene, GameSetup.LocationVar.Value);
+      Assert.Empty(Host.Exceptions);
+    }
+
+    /// <summary>The map's route is the shortest (A*), and a node behind a locked path stays off.</summary>
+    [Fact]
+    public void P10_MapRouteIsTheShortest()
+    {
       string a = GameSetup.StartScene;
       string[] rooms = { a, "B", "C", "D", "E" };
       StateBool[] visited = Array.ConvertAll(new[] { "B", "C", "D", "E" }, room => Level.Bool("visited " + room));
@@ -479,13 +491,6 @@ namespace GameTests
       // The way to D is the one step along A-D, not round the ring.
       Assert.True(Map.NodeAccessible("D"));
       Assert.Equal(new[] { a, "D" }, ChallengeMap.Pathfinder.Solution.ConvertAll(n => ((ChallengeMapNode)n).name));
-
-      Level.Click(buttons["D"].transform.position);
-      Assert.False(Map.Open);
-      Host.RunSeconds(FullscreenFader.s_blackFadingTime + 0.1f);
-      Assert.Equal("D", Application.loadedLevelName);
-      Assert.Equal("D", GameSetup.LocationVar.Value);
-      Assert.Empty(Host.Exceptions);
     }
 
     // P14
