@@ -30,7 +30,7 @@ namespace GameTests
     [Fact]
     public void S13_ExtrasMenu()
     {
-      World.Boot();
+      Level.Boot();
       World.Press("Extras");
       Assert.Equal(GameSetup.ExtrasScene, Application.loadedLevelName);
       Assert.Equal("extras", SystemGUI.GetCurrentMode());
@@ -59,7 +59,8 @@ namespace GameTests
     [Fact]
     public void S13_ExtrasButtonNeedsItsOption()
     {
-      World.Boot(() => GameSetup.RegisterBuildSetting(ScriptableObject.CreateInstance<BuildLayerOptions>()));
+      GameSetup.RegisterBuildSetting(ScriptableObject.CreateInstance<BuildLayerOptions>());
+      Level.Boot();
       Assert.False(GameSetup.CollectorsEditionOption.Value);
       Assert.Contains("Credits", HostGui.Texts);
       Assert.DoesNotContain("Extras", HostGui.Texts);
@@ -199,7 +200,7 @@ namespace GameTests
     [Fact]
     public void S17_Credits()
     {
-      World.Boot();
+      Level.Boot();
       HostGui.Press("Credits");
       Level.RunUntil(() => Application.loadedLevelName == GameSetup.CreditsScene, 3f);
       Credits credits = World.Roll();
@@ -325,7 +326,7 @@ namespace GameTests
     [Fact]
     public void S18_BuyGuideLinks()
     {
-      World.Boot();
+      Level.Boot();
       World.Press("StratGuideUpsellButton");
       // The title's buy button, on the main menu.
       World.Click(GameObject.Find("Buy Strategy Guide").transform.position);
@@ -339,7 +340,7 @@ namespace GameTests
     [Fact]
     public void S19_UnlockButtonOpensThePaywall()
     {
-      World.Boot();
+      Level.Boot();
       World.Press("UnlockNowButton2");
       Assert.Equal(GALDEVEXPaywall.SceneName, Application.loadedLevelName);
       Assert.False(GALDEVEXPaywall.IsFullVersionUnlocked());
@@ -369,9 +370,9 @@ namespace GameTests
     [Fact]
     public void S20_AdsOnMenuModesAndInterstitial()
     {
-      InventoryItem coin = Item("Coin"), ring = Item("Ring");
+      InventoryItem coin = Level.Item("Coin", true, Level.Bool("got Coin")), ring = Level.Item("Ring", true, Level.Bool("got Ring"));
       Level.Items(new[] { coin, ring });
-      World.Boot();
+      Level.Boot();
       Assert.True(galdevex_lorvoza.AreAdsShown());
       World.Press("Options");
       Assert.Equal("settings", SystemGUI.GetCurrentMode());
@@ -388,7 +389,7 @@ namespace GameTests
       // In a level: a finished hidden-object scene names itself; the next item acquisition (an item of its parade, taken
       // from the presentation) shows one interstitial, and the one after it none.
       World.Press("Main Menu");
-      World.ToFirstLevel();
+      Level.ToFirstLevel();
       ItemParade.HOSceneNameToTriggerChartboost = "HO 05 - Market";
       foreach (InventoryItem item in new[] { coin, ring })
       {
@@ -405,7 +406,7 @@ namespace GameTests
     [Fact]
     public void S20_ServiceButtons()
     {
-      World.Boot();
+      Level.Boot();
       foreach (string[] pair in new[] {
         new[] { "Privacy Policy", "Manager.ShowPrivacy()" }, new[] { "Terms of Use", "Manager.ShowTermsOfService()" },
         new[] { "Free Games", "Manager.ShowMoreGames()" }, new[] { "Tell a Friend", "LORVOZALib.SendFriendTell()" },
@@ -463,7 +464,7 @@ namespace GameTests
     public void S21_StoreSample()
     {
       GameObject sample = null;
-      Host.Build(() => sample = World.Make("Store Sample", Vector3.zero, typeof(Example)));
+      Host.Build(() => sample = Make("Store Sample", typeof(Example)));
       Host.Frame();
       Assert.NotNull(sample.GetComponent<GALDEVEXGoogle>());
       Assert.DoesNotContain("Show Achievements", HostGui.Texts);
@@ -481,7 +482,7 @@ namespace GameTests
     public void S23_CheatPanelSwitchesItselfOff()
     {
       GameObject cheats = null;
-      Host.Build(() => cheats = World.Make("Cheats", Vector3.zero, typeof(Cheats)));
+      Host.Build(() => cheats = Make("Cheats", typeof(Cheats)));
       Assert.False(cheats.activeSelf);
       foreach (KeyCode key in new[] { KeyCode.C, KeyCode.H, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.BackQuote })
       {
@@ -496,9 +497,9 @@ namespace GameTests
     [Fact]
     public void S23_DebugDisplays()
     {
-      World.Boot();
+      Level.Boot();
       GameObject fps = null;
-      Host.Build(() => fps = World.Make("FPS", Vector3.zero, typeof(FPSCounter)));
+      Host.Build(() => fps = Make("FPS", typeof(FPSCounter)));
       Host.RunFrames(30);
       Assert.Equal("FPS: 50", fps.guiText.text);
 
@@ -523,36 +524,12 @@ namespace GameTests
       public static int Count { get { return GetDesktopWallpaperCount(); } }
     }
 
-    /// <summary>An item a level gives (created, got when its own variable is set).</summary>
-    static InventoryItem Item(string name)
-    {
-      InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
-      item.name = name;
-      item.m_name = name;
-      item.m_isCreated = true;
-      item.m_enablers = new StateBool[] { Level.Bool("got " + name) };
-      item.m_icon = GameSetup.UV(name);
-      return item;
-    }
-
     /// <summary>Starts the game as the start does (GameSetup, with its extras modules and scenes) and drives it as a player does.</summary>
     static class World
     {
-      /// <summary>Starts the game and creates the first profile: the main menu is up.</summary>
-      public static void Boot(System.Action settings = null)
-      {
-        if (settings != null) settings();
-        GameSetup.Start();
-        Host.RunSeconds(GameSetup.MenuDelay + 1f);
-        HostInput.SetKeyboardText("Ann");
-        HostInput.SubmitKeyboard();
-        Host.RunSeconds(1f);
-        Assert.Equal("main", SystemGUI.GetCurrentMode());
-      }
-
       public static void ToExtras()
       {
-        Boot();
+        Level.Boot();
         Press("Extras");
         Assert.Equal("extras", SystemGUI.GetCurrentMode());
       }
@@ -574,29 +551,8 @@ namespace GameTests
       /// <summary>A tap at a world point (through the main camera), as HybridInput sees it.</summary>
       public static void Click(Vector3 world)
       {
-        HostInput.SetMousePosition(Camera.main.WorldToScreenPoint(world));
-        HostInput.SetMouseButton(0, true);
-        Host.Frame();
-        HostInput.SetMouseButton(0, false);
+        Level.Click(world);
         Host.RunFrames(3);
-      }
-
-      /// <summary>From the main menu: Play, Ok on the difficulty, until the first level is in and its fade is done (as Level.Play goes on).</summary>
-      public static void ToFirstLevel()
-      {
-        Level.Press("Play");
-        Level.Press("Ok");
-        Level.RunUntil(() => Application.loadedLevelName == GameSetup.StartScene && !FullscreenFader.Visible, 5f);
-      }
-
-      /// <summary>An object with a 100 x 100 collider at a world point (Button3D and co. require theirs).</summary>
-      public static GameObject Make(string name, Vector3 position, params Type[] components)
-      {
-        GameObject go = new GameObject(name);
-        go.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-        foreach (Type t in components) go.AddComponent(t);
-        go.transform.position = position;
-        return go;
       }
 
       public static TaggedText Text(string text)

@@ -72,14 +72,38 @@ namespace GameTests
     /// <summary>Starts the game, names the first profile, presses Play and Ok on the difficulty: the first level is in.</summary>
     public static void Play()
     {
+      Boot();
+      ToFirstLevel();
+    }
+
+    /// <summary>Starts the game and names the first profile: the main menu is up.</summary>
+    public static void Boot()
+    {
       GameSetup.Start();
       Host.RunSeconds(GameSetup.MenuDelay + 1f);
       HostInput.SetKeyboardText("Ann");
       HostInput.SubmitKeyboard();
       Host.RunSeconds(1f);
+      Assert.Equal("main", SystemGUI.GetCurrentMode());
+    }
+
+    /// <summary>From the main menu: Play, Ok on the difficulty, until the first level is in and its fade is done.</summary>
+    public static void ToFirstLevel()
+    {
       Press("Play");
       Press("Ok");
       RunUntil(() => Application.loadedLevelName == GameSetup.StartScene && !FullscreenFader.Visible, 5f);
+    }
+
+    /// <summary>The first level with a way out to another level scene: Play, then (after the given settings) through that way out until the scene is in.</summary>
+    public static void PlayInto(string scene, System.Action settings = null)
+    {
+      Vector3 exit = new Vector3(300f, 0f, 0f);
+      FirstLevel(node => Exit(scene, exit));
+      Play();
+      if (settings != null) settings();
+      Click(exit);
+      RunUntil(() => Application.loadedLevelName == scene && !FullscreenFader.Visible, 5f);
     }
 
     /// <summary>Presses a menu control by its text and lets its fade finish.</summary>
@@ -129,13 +153,34 @@ namespace GameTests
       return go;
     }
 
-    /// <summary>A clickable object: a box collider 100 units wide around the position.</summary>
-    public static GameObject Hotspot(string name, Vector3 position, GameObject parent = null)
+    /// <summary>A clickable object: a box collider of that width (100 units unless given) around the position.</summary>
+    public static GameObject Hotspot(string name, Vector3 position, GameObject parent = null, float size = 100f)
     {
       GameObject go = Child(parent, name);
       go.transform.position = position;
-      go.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+      go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1f);
       return go;
+    }
+
+    /// <summary>A sprite (its mesh and renderer with it) with no art, at its parent's place.</summary>
+    public static Sprite Spr(string name, Transform parent = null)
+    {
+      Sprite sprite = new GameObject(name, typeof(Sprite)).GetComponent<Sprite>();
+      sprite.transform.parent = parent;
+      sprite.transform.localPosition = Vector3.zero;
+      return sprite;
+    }
+
+    /// <summary>An inventory item, already made or made by its task, owned while its enablers hold.</summary>
+    public static InventoryItem Item(string name, bool created, params StateBool[] enablers)
+    {
+      InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
+      item.name = name;
+      item.m_name = name;
+      item.m_isCreated = created;
+      item.m_enablers = enablers;
+      item.m_icon = GameSetup.UV(name);
+      return item;
     }
 
     /// <summary>A MetaState whose state i (from 1) holds while the i-th check does.</summary>
@@ -159,9 +204,26 @@ namespace GameTests
     /// <summary>A component added with its serialized fields set (before it wakes, as in a scene).</summary>
     public static T Add<T>(GameObject go, Action<T> set) where T : Component { T c = go.AddComponent<T>(); set(c); return c; }
 
+    /// <summary>A component added with its serialized fields set by name: name, value, name, value ...</summary>
+    public static T Add<T>(GameObject go, params object[] namesAndValues) where T : Component { return Fields(go.AddComponent<T>(), namesAndValues); }
+
+    /// <summary>Sets serialized fields by name, as a scene load does: name, value, name, value ...</summary>
+    public static T Fields<T>(T target, params object[] namesAndValues)
+    {
+      for (int i = 0; i + 1 < namesAndValues.Length; i += 2) Host.SetField(target, (string)namesAndValues[i], namesAndValues[i + 1]);
+      return target;
+    }
+
     public static ActionQueue Queue(GameObject go, params ActionQueueElement[] actions) => Add<ActionQueue>(go, q => q.m_actions = new List<ActionQueueElement>(actions));
     public static SetStateVarsAction Set(GameObject go, params StateVariable[] setTrue) => Add<SetStateVarsAction>(go, a => a.m_sets = Array.ConvertAll(setTrue, v => new StateVariableSetter(v)));
     public static WaitForSecondsAction Wait(GameObject go, float seconds) => Add<WaitForSecondsAction>(go, a => a.m_seconds = seconds);
+
+    /// <summary>A queue on an object of its own: it sets the state true and counts its runs.</summary>
+    public static ActionQueue CountingQueue(StateBool sets, StateInt runs)
+    {
+      GameObject go = new GameObject("Queue " + sets.name);
+      return Queue(go, Set(go, sets, runs));
+    }
 
     /// <summary>A way out to another scene (under a meta state of its own).</summary>
     public static MoveToNode Exit(string scene, Vector3 position)
@@ -197,6 +259,36 @@ namespace GameTests
       Press(from);
       for (int i = 1; i <= 3; i++) Press(Vector3.Lerp(from, to, i / 3f));
       Release(to);
+    }
+  }
+
+  /// <summary>
+  /// A puzzle's completion as its level holds it: the complete state and the count of its completion queue's runs
+  /// (level state variables: made after GameSetup.Register, before Play).
+  /// </summary>
+  class Completion
+  {
+    public readonly StateBool Done = Level.Bool("puzzle complete");
+    public readonly StateInt Runs = Level.Int("completion runs");
+
+    /// <summary>The completion queue: it sets Done and counts the run.</summary>
+    public ActionQueue Queue() { return Level.CountingQueue(Done, Runs); }
+
+    public T Completes<T>(T puzzle) where T : Puzzle
+    {
+      puzzle.m_actionQueueOnCompleted = Queue();
+      return puzzle;
+    }
+
+    /// <summary>The completion queue ran once, and the puzzle no longer takes input.</summary>
+    public void AssertCompletedOnce(Puzzle puzzle)
+    {
+      Host.RunFrames(5);
+      Assert.True(Done.Value);
+      Assert.Equal(1, Runs.Value);
+      Assert.False(puzzle.Active);
+      Assert.False(puzzle.CanBeActive);
+      Assert.Empty(Host.Exceptions);
     }
   }
 }

@@ -85,18 +85,6 @@ namespace GameTests
       return go => Level.Add<CollectableNavAction>(go, a => { a.m_node = node; a.m_return = back; });
     }
 
-    /// <summary>An inventory item owned while the given bool is true.</summary>
-    public static InventoryItem Item(string name, StateBool owned)
-    {
-      InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
-      item.name = name;
-      item.m_name = name;
-      item.m_isCreated = true;
-      item.m_enablers = new[] { owned };
-      item.m_icon = GameSetup.UV(name);
-      return item;
-    }
-
     public static HiddenObject HiddenObject(string name, string label, Vector3 position)
     {
       GameObject go = Level.Hotspot(name, position);
@@ -129,17 +117,6 @@ namespace GameTests
       scene.m_objectsFoundVar = found;
       return scene;
     }
-
-    /// <summary>The first level with a way out to another level scene: Play, then (after the given settings) through that way out until the scene is in.</summary>
-    public static void PlayInto(string scene, System.Action settings = null)
-    {
-      Vector3 exit = new Vector3(300f, 0f, 0f);
-      Level.FirstLevel(node => Level.Exit(scene, exit));
-      Level.Play();
-      if (settings != null) settings();
-      Level.Click(exit);
-      Level.RunUntil(() => Application.loadedLevelName == scene && !FullscreenFader.Visible, 5f);
-    }
   }
 
   /// <summary>
@@ -158,7 +135,7 @@ namespace GameTests
     {
       StateBoolArray found = Level.Var<StateBoolArray>("ho found");
       StateBool reward = Level.Bool("got lantern"), done = Level.Bool("ho done");
-      InventoryItem lantern = Play2.Item("Lantern", reward);
+      InventoryItem lantern = Level.Item("Lantern", true, reward);
       Level.Items(new[] { lantern });
       HiddenObject key = null, cup = null;
       Transform listContent = null;
@@ -223,7 +200,7 @@ namespace GameTests
         cup = Play2.HiddenObject("Cup", "HO_Cup", new Vector3(200f, 0f, 0f));
         Play2.HOScene(found, key, cup);
       });
-      Play2.PlayInto("HO1", () => GameSetup.HOSeedVar.Value = 7);
+      Level.PlayInto("HO1", () => GameSetup.HOSeedVar.Value = 7);
       Level.Click(key.transform.position);
       Host.RunSeconds(0.5f);
       bool[] saved = (bool[])found.Value.Clone();
@@ -269,7 +246,7 @@ namespace GameTests
         Play2.HOScene(found, Play2.HiddenObject("Key", "HO_Key", key), cup);
       });
       // A custom difficulty, as the settings' sliders set it: hints recharge and glints come at their quickest.
-      Play2.PlayInto("Room1", () =>
+      Level.PlayInto("Room1", () =>
       {
         DifficultyManager.s_hintRecharge = DifficultyManager.s_hintRange.x;
         DifficultyManager.s_glintDelay = DifficultyManager.s_glintRange.x;
@@ -597,7 +574,7 @@ namespace GameTests
       // The shipped challenge graph (Resources/ChallengeGraph, started by the title's StaticInit): its tasks are in Room1.
       StateBool explored = GameSetup.ChallengeVars[0], chestOpen = GameSetup.ChallengeVars[1];
       Level.Scene("Room1", node => node.gameObject.AddComponent<NodeComplete>().m_checks = new[] { new StateVariableChecker(chestOpen) });
-      Play2.PlayInto("Room1");
+      Level.PlayInto("Room1");
       TextMesh text = GameObject.Find("Task Display").GetComponent<TextMesh>();
       Animation badge = GameObject.Find("Room Complete Badge").animation;
       Host.RunFrames(3);

@@ -145,17 +145,6 @@ namespace GameTests
 
     // Inventory content
 
-    static InventoryItem Item(string name, bool created, params StateBool[] enablers)
-    {
-      InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
-      item.name = name;
-      item.m_name = name;
-      item.m_isCreated = created;
-      item.m_enablers = enablers;
-      item.m_icon = GameSetup.UV(name);
-      return item;
-    }
-
     static InventoryItemTabInfo Tab(string name, InventoryItem created, StateBool createdVar, params InventoryItem[] collection)
     {
       InventoryItemTabInfo tab = ScriptableObject.CreateInstance<InventoryItemTabInfo>();
@@ -179,7 +168,7 @@ namespace GameTests
     public void P4_CollectItemsIntoTabs()
     {
       StateBool gotKey = Level.Bool("got key"), gotGem = Level.Bool("got gem"), madeAmulet = Level.Bool("made amulet");
-      InventoryItem key = Item("Key", false, gotKey), gem = Item("Gem", false, gotGem), amulet = Item("Amulet", true, madeAmulet);
+      InventoryItem key = Level.Item("Key", false, gotKey), gem = Level.Item("Gem", false, gotGem), amulet = Level.Item("Amulet", true, madeAmulet);
       InventoryItemTabInfo task = Tab("Amulet Task", amulet, madeAmulet, key, gem);
       Level.Items(new[] { key, gem, amulet }, task);
       Level.FirstLevel(node =>
@@ -226,7 +215,7 @@ namespace GameTests
     {
       StateBool gotCrowbar = Level.Bool("got crowbar"), usedCrowbar = Level.Bool("used crowbar"), gotRope = Level.Bool("got rope");
       StateBool crateOpen = Level.Bool("crate open");
-      InventoryItem crowbar = Item("Crowbar", true, gotCrowbar), rope = Item("Rope", true, gotRope);
+      InventoryItem crowbar = Level.Item("Crowbar", true, gotCrowbar), rope = Level.Item("Rope", true, gotRope);
       crowbar.m_disablers = new StateBool[] { usedCrowbar };
       Level.Items(new[] { crowbar, rope });
       GameObject crate = null;
@@ -283,11 +272,11 @@ namespace GameTests
     [Fact]
     public void P6_BrowseInventory()
     {
-      InventoryItem[] tools = Array.ConvertAll(new[] { "Hammer", "Saw", "Nails", "Glue" }, n => Item(n, true, Level.Bool("got " + n)));
-      InventoryItem feather = Item("Feather", false, Level.Bool("got feather"));
+      InventoryItem[] tools = Array.ConvertAll(new[] { "Hammer", "Saw", "Nails", "Glue" }, n => Level.Item(n, true, Level.Bool("got " + n)));
+      InventoryItem feather = Level.Item("Feather", false, Level.Bool("got feather"));
       feather.m_availableInScene = "Garden";
       InventoryItemTabInfo birds = Tab("Birds", null, Level.Bool("made nest"), feather);
-      InventoryItem worm = Item("Worm", false, Level.Bool("got worm"));
+      InventoryItem worm = Level.Item("Worm", false, Level.Bool("got worm"));
       InventoryItemTabInfo fish = Tab("Fish", null, Level.Bool("made net"), worm);
       Level.Items(new[] { tools[0], tools[1], tools[2], tools[3], feather, worm }, birds, fish);
       Level.Play();
@@ -329,7 +318,7 @@ namespace GameTests
     public void P7_ReceiveItem()
     {
       StateBool gotLantern = Level.Bool("got lantern");
-      InventoryItem lantern = Item("Lantern", true, gotLantern);
+      InventoryItem lantern = Level.Item("Lantern", true, gotLantern);
       Level.Items(new[] { lantern });
       Level.FirstLevel(node => { });
       Level.Play();
@@ -432,7 +421,7 @@ namespace GameTests
     {
       // The start's map page and the shipped challenge map: the first level and Room1, a path each way.
       Level.Scene("Room1", node => { });
-      Play2.PlayInto("Room1");
+      Level.PlayInto("Room1");
       Level.Click("Map Button");
       Assert.True(Map.Open);
       Host.Frame();

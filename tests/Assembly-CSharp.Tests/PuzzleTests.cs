@@ -6,96 +6,38 @@ using Xunit;
 namespace GameTests
 {
   /// <summary>
-  /// The parts the puzzle tests build as a level scene holds them, laid out for a screen of 1024 x 768 units from
-  /// (0, 0): a spot (x, y) of that layout stands at (x - 512, y - 384) before the start's camera, whose origin is the
-  /// middle of the screen. Input goes in through the kit (Level).
+  /// Puzzles Z1-Z12, each built in the first level as its scene holds it, laid out for a screen of 1024 x 768 units
+  /// from (0, 0): a spot (x, y) of that layout stands at (x - 512, y - 384) before the start's camera, whose origin
+  /// is the middle of the screen. Input goes in through the kit (Level).
   /// </summary>
-  static class PuzzleScene
+  public class PuzzleTests : EngineTest
   {
+    readonly Completion k;
+
+    public PuzzleTests()
+    {
+      GameSetup.Register();
+      k = new Completion();
+    }
+
     /// <summary>Where the spot (x, y) of the puzzles' layout stands, at depth z.</summary>
-    public static Vector3 At(float x, float y, float z = 0f) { return new Vector3(x - 512f, y - 384f, z); }
-
-    /// <summary>A queue as a scene gives one: it sets a state true, and counts its runs in another.</summary>
-    public static ActionQueue Queue(StateBool sets, StateInt runs)
-    {
-      GameObject go = new GameObject("Queue " + sets.name);
-      ActionQueue queue = go.AddComponent<ActionQueue>();
-      Add<SetStateVarsAction>(go, "m_sets", new[] { new StateVariableSetter(sets), new StateVariableSetter(runs) });
-      queue.m_actions.Add(go.GetComponent<SetStateVarsAction>());
-      return queue;
-    }
-
-    /// <summary>A clickable object: a box collider of the given size at the layout's spot (x, y), depth z.</summary>
-    public static GameObject Box(string name, float x, float y, float size = 40f, Transform parent = null, float z = 0f)
-    {
-      GameObject go = new GameObject(name, typeof(BoxCollider));
-      go.GetComponent<BoxCollider>().size = new Vector3(size, size, 1f);
-      go.transform.parent = parent;
-      go.transform.position = At(x, y, z);
-      return go;
-    }
-
-    /// <summary>A sprite (mesh and renderer with it) with no art, on the parent's spot.</summary>
-    public static Sprite Sprite(string name, Transform parent = null)
-    {
-      GameObject go = new GameObject(name, typeof(Sprite));
-      go.transform.parent = parent;
-      go.transform.localPosition = Vector3.zero;
-      return go.GetComponent<Sprite>();
-    }
-
-    public static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-      T c = go.AddComponent<T>();
-      Set(c, fields);
-      return c;
-    }
-
-    /// <summary>Sets serialized fields by name, as a scene load does: name, value, name, value ...</summary>
-    public static void Set(object target, params object[] fields)
-    {
-      for (int i = 0; i + 1 < fields.Length; i += 2) Host.SetField(target, (string)fields[i], fields[i + 1]);
-    }
-
-    public static GameObject Find(string name) { return GameObject.Find(name); }
+    static Vector3 At(float x, float y, float z = 0f) { return new Vector3(x - 512f, y - 384f, z); }
 
     /// <summary>Where the pointer put an object: the pointer's world position comes back from the screen's pixels, to a hundredth.</summary>
-    public static void AssertAt(Vector3 expected, Transform moved)
+    static void AssertAt(Vector3 expected, Transform moved)
     {
       float off = (expected - moved.position).magnitude;
       Assert.True(off < 0.01f, "expected " + expected + ", was " + off + " away");
     }
 
     /// <summary>One frame with the mouse on the object, its button down or up.</summary>
-    public static void Mouse(string name, bool down) { Level.Mouse(Level.At(name), down); }
+    static void Mouse(string name, bool down) { Level.Mouse(Level.At(name), down); }
 
     /// <summary>Press on one object, move while held, release on the other.</summary>
-    public static void Drag(string from, string to) { Level.Drag(Level.At(from), Level.At(to)); }
-
-    /// <summary>Runs frames until the condition holds (at most the given seconds); says whether it did.</summary>
-    public static bool RunUntil(System.Func<bool> done, float seconds)
-    {
-      for (float t = 0f; t < seconds && !done(); t += Host.FrameStep) Host.Frame();
-      return done();
-    }
+    static void Drag(string from, string to) { Level.Drag(Level.At(from), Level.At(to)); }
 
     /// <summary>Whether AudioManager is playing the clip of that name.</summary>
-    public static bool Playing(string clip) { return Find("AudioManager One-Shot: " + clip) != null; }
-  }
-
-  public class PuzzleTests : EngineTest
-  {
-    readonly StateBool m_complete;
-    readonly StateInt m_runs;
-
-    public PuzzleTests()
-    {
-      GameSetup.Register();
-      m_complete = Level.Bool("Complete");
-      m_runs = Level.Int("CompletionRuns");
-    }
-
-    ActionQueue CompletionQueue() { return PuzzleScene.Queue(m_complete, m_runs); }
+    static bool Playing(string clip) { return GameObject.Find("AudioManager One-Shot: " + clip) != null; }
 
     /// <summary>Builds the puzzle in the first level, as its scene load does, and plays into it.</summary>
     T Build<T>(System.Func<T> build) where T : Puzzle
@@ -106,30 +48,19 @@ namespace GameTests
       return puzzle;
     }
 
-    /// <summary>The completion queue ran once, and the puzzle no longer takes input.</summary>
-    void AssertCompletedOnce(Puzzle puzzle)
-    {
-      Host.RunFrames(5);
-      Assert.True(m_complete.Value);
-      Assert.Equal(1, m_runs.Value);
-      Assert.False(puzzle.Active);
-      Assert.False(puzzle.CanBeActive);
-      Assert.Empty(Host.Exceptions);
-    }
-
     // Z1: lift the lid and put it on the jar. ----------------------------------------------------------------------
 
     AssemblyPuzzle BuildAssembly(StateBool effect, System.Action<AssemblyReaction> scene = null)
     {
       return Build(() =>
       {
-        AssemblyPart lid = PuzzleScene.Add<AssemblyPart>(PuzzleScene.Box("Lid", 200f, 200f), "m_states", new PartState[0], "m_canLift", true);
-        AssemblyPart jar = PuzzleScene.Add<AssemblyPart>(PuzzleScene.Box("Jar", 600f, 200f), "m_states", new PartState[0]);
+        AssemblyPart lid = Level.Add<AssemblyPart>(Level.Hotspot("Lid", At(200f, 200f)), "m_states", new PartState[0], "m_canLift", true);
+        AssemblyPart jar = Level.Add<AssemblyPart>(Level.Hotspot("Jar", At(600f, 200f)), "m_states", new PartState[0]);
         AssemblyReaction reaction = new AssemblyReaction { m_activatedPart = jar, m_heldPart = lid, m_requirements = new StateBool[0], m_effect = effect };
         if (scene != null) scene(reaction);
-        return PuzzleScene.Add<AssemblyPuzzle>(new GameObject("Assembly"), "m_missingStates", new StateBool[0],
-          "m_completeStateVar", m_complete, "m_parts", new[] { lid, jar }, "m_reactions", new[] { reaction },
-          "m_actionQueueOnCompleted", CompletionQueue());
+        return Level.Add<AssemblyPuzzle>(new GameObject("Assembly"), "m_missingStates", new StateBool[0],
+          "m_completeStateVar", k.Done, "m_parts", new[] { lid, jar }, "m_reactions", new[] { reaction },
+          "m_actionQueueOnCompleted", k.Queue());
       });
     }
 
@@ -140,12 +71,12 @@ namespace GameTests
       AssemblyPuzzle puzzle = BuildAssembly(lidOn);
       Assert.True(puzzle.Active);
 
-      PuzzleScene.Drag("Lid", "Jar");
+      Drag("Lid", "Jar");
 
       Assert.True(lidOn.Value);
       Assert.Null(puzzle.Held);
-      Assert.Equal(PuzzleScene.At(200f, 200f), PuzzleScene.Find("Lid").transform.position);
-      AssertCompletedOnce(puzzle);
+      Assert.Equal(At(200f, 200f), GameObject.Find("Lid").transform.position);
+      k.AssertCompletedOnce(puzzle);
     }
 
     [Fact]
@@ -156,19 +87,19 @@ namespace GameTests
       AssemblyPuzzle puzzle = BuildAssembly(lidOn, r =>
       {
         r.m_requirements = new[] { jarEmpty };
-        r.m_failLaunch = PuzzleScene.Queue(failed, fails);
+        r.m_failLaunch = Level.CountingQueue(failed, fails);
       });
 
-      PuzzleScene.Drag("Lid", "Jar");
+      Drag("Lid", "Jar");
       Host.RunFrames(2);
       Assert.Equal(1, fails.Value);
       Assert.False(lidOn.Value);
-      Assert.False(m_complete.Value);
+      Assert.False(k.Done.Value);
 
       jarEmpty.Value = true;
-      PuzzleScene.Drag("Lid", "Jar");
+      Drag("Lid", "Jar");
       Assert.True(lidOn.Value);
-      AssertCompletedOnce(puzzle);
+      k.AssertCompletedOnce(puzzle);
     }
 
     // Z2: roll the ball along the track to the win spot. -----------------------------------------------------------
@@ -185,28 +116,28 @@ namespace GameTests
         for (int i = 2; i >= 0; i--)
         {
           spots[i] = new GameObject("Spot" + (i + 1)).AddComponent<BarrelSpot>();
-          spots[i].transform.position = PuzzleScene.At(200f + 200f * i, 300f);
-          PuzzleScene.Set(spots[i], "m_id", i + 1, "m_next0Spot", i < 2 ? spots[i + 1] : null);
+          spots[i].transform.position = At(200f + 200f * i, 300f);
+          Level.Fields(spots[i], "m_id", i + 1, "m_next0Spot", i < 2 ? spots[i + 1] : null);
         }
-        GameObject lid = PuzzleScene.Box("Lid", 800f, 600f, 100f, go.transform);
-        BarrelBall ball = PuzzleScene.Add<BarrelBall>(PuzzleScene.Box("Ball", 0f, 0f, 40f, go.transform, -1f), "m_parentPuzzle", null,
+        GameObject lid = Level.Hotspot("Lid", At(800f, 600f), go);
+        BarrelBall ball = Level.Add<BarrelBall>(Level.Hotspot("Ball", At(0f, 0f, -1f), go, 40f), "m_parentPuzzle", null,
           "m_defaultSpot", spots[0], "m_ballStateVar", ballSpot, "m_lidObject", lid, "m_sceneObject", go, "m_speed", 400, "m_renderer", new Renderer[0]);
-        BarrelLid barrelLid = PuzzleScene.Add<BarrelLid>(lid, "m_lidStateVar", lidAngle, "m_renderer", new Renderer[0]);
-        BarrelParentPuzzle barrel = PuzzleScene.Add<BarrelParentPuzzle>(go, "m_missingStates", new StateBool[0],
-          "m_completeStateVar", m_complete, "m_isInitted", initted, "m_winId", 3,
-          "m_ball", ball, "m_lid", barrelLid, "m_spots", spots, "m_actionQueueOnCompleted", CompletionQueue());
-        PuzzleScene.Set(ball, "m_parentPuzzle", barrel);
-        PuzzleScene.Set(barrelLid, "m_parentPuzzle", barrel);
+        BarrelLid barrelLid = Level.Add<BarrelLid>(lid, "m_lidStateVar", lidAngle, "m_renderer", new Renderer[0]);
+        BarrelParentPuzzle barrel = Level.Add<BarrelParentPuzzle>(go, "m_missingStates", new StateBool[0],
+          "m_completeStateVar", k.Done, "m_isInitted", initted, "m_winId", 3,
+          "m_ball", ball, "m_lid", barrelLid, "m_spots", spots, "m_actionQueueOnCompleted", k.Queue());
+        Level.Fields(ball, "m_parentPuzzle", barrel);
+        Level.Fields(barrelLid, "m_parentPuzzle", barrel);
         return barrel;
       });
       Assert.Equal(1, ballSpot.Value);
-      Assert.Equal(PuzzleScene.At(200f, 300f, -1f), PuzzleScene.Find("Ball").transform.position);
+      Assert.Equal(At(200f, 300f, -1f), GameObject.Find("Ball").transform.position);
 
       Level.Click("Ball");
-      Assert.True(PuzzleScene.RunUntil(() => m_complete.Value, 3f));
+      Level.RunUntil(() => k.Done.Value, 3f);
       Assert.Equal(3, ballSpot.Value);
-      Assert.Equal(PuzzleScene.At(600f, 300f, -1f), PuzzleScene.Find("Ball").transform.position);
-      AssertCompletedOnce(puzzle);
+      Assert.Equal(At(600f, 300f, -1f), GameObject.Find("Ball").transform.position);
+      k.AssertCompletedOnce(puzzle);
     }
 
     // Z3: turn the disc, raise the guardian the boss's staff shows, strike the boss with it. ----------------------
@@ -222,26 +153,26 @@ namespace GameTests
         BattleController battle = go.AddComponent<BattleController>();
         Transform ring = new GameObject("Ring").transform;
         ring.parent = go.transform;
-        ring.position = PuzzleScene.At(512f, 300f);
+        ring.position = At(512f, 300f);
         List<BattleGuardians> guardians = new List<BattleGuardians>();
         for (int i = 0; i < 5; i++)
         {
           GameObject g = new GameObject("Guardian" + i);
           g.transform.parent = ring;
-          BattleGuardians guardian = PuzzleScene.Add<BattleGuardians>(g, "Controller", battle, "SpriteTrans", PuzzleScene.Sprite("Sprite", g.transform).transform);
-          PuzzleScene.Add<BattleGuardianInput>(PuzzleScene.Box("GuardianInput" + i, 0f, 0f, 60f, g.transform), "Parent", guardian);
+          BattleGuardians guardian = Level.Add<BattleGuardians>(g, "Controller", battle, "SpriteTrans", Level.Spr("Sprite", g.transform).transform);
+          Level.Add<BattleGuardianInput>(Level.Hotspot("GuardianInput" + i, At(0f, 0f), g, 60f), "Parent", guardian);
           guardians.Add(guardian);
         }
-        PuzzleScene.Add<BattleRotate>(PuzzleScene.Box("TurnLeft", 900f, 150f, 40f, go.transform), "Controller", battle, "Clockwise", false);
-        PuzzleScene.Add<BattleRotate>(PuzzleScene.Box("TurnRight", 100f, 150f, 40f, go.transform), "Controller", battle, "Clockwise", true);
-        GameObject boss = PuzzleScene.Box("Boss", 512f, 650f, 150f, go.transform);
+        Level.Add<BattleRotate>(Level.Hotspot("TurnLeft", At(900f, 150f), go, 40f), "Controller", battle, "Clockwise", false);
+        Level.Add<BattleRotate>(Level.Hotspot("TurnRight", At(100f, 150f), go, 40f), "Controller", battle, "Clockwise", true);
+        GameObject boss = Level.Hotspot("Boss", At(512f, 650f), go, 150f);
         SpriteSequence strike = ScriptableObject.CreateInstance<SpriteSequence>();
         strike.sprites = new SpriteUV[1];
-        PuzzleScene.Add<BattleBoss>(boss, "Controller", battle, "Flash", boss.AddComponent<Animation>(),
-          "Strike", PuzzleScene.Add<SpriteAnimation>(boss, "m_sequence", strike));
-        PuzzleScene.Set(battle, "Disc", new GameObject("Disc").transform, "GuardiansUsed", used, "Guardians", guardians,
+        Level.Add<BattleBoss>(boss, "Controller", battle, "Flash", boss.AddComponent<Animation>(),
+          "Strike", Level.Add<SpriteAnimation>(boss, "m_sequence", strike));
+        Level.Fields(battle, "Disc", new GameObject("Disc").transform, "GuardiansUsed", used, "Guardians", guardians,
           "Boss", boss.GetComponent<BattleBoss>(), "BossStaff", staff, "xRadius", 300f, "yRadius", 150f,
-          "m_puzzleCompleteState", m_complete, "m_actionQueueOnCompleted", CompletionQueue());
+          "m_puzzleCompleteState", k.Done, "m_actionQueueOnCompleted", k.Queue());
         return battle;
       });
     }
@@ -256,7 +187,7 @@ namespace GameTests
       BattleController battle = BuildBattle();
       Assert.Equal(3, battle.BossStaff.Value);
 
-      for (int tries = 0; tries < 200 && !m_complete.Value; tries++)
+      for (int tries = 0; tries < 200 && !k.Done.Value; tries++)
       {
         int staff = battle.BossStaff.Value;
         if (battle.GuardiansUsed[staff].Value)
@@ -267,12 +198,12 @@ namespace GameTests
           Host.RunSeconds(3f);
         }
         else
-          PuzzleScene.Drag("GuardianInput" + staff, "Boss");
+          Drag("GuardianInput" + staff, "Boss");
       }
 
       Assert.True(battle.GuardiansUsed.TrueForAll(u => u.Value));
-      Assert.False(PuzzleScene.Find("Boss").collider.enabled);
-      AssertCompletedOnce(battle);
+      Assert.False(GameObject.Find("Boss").collider.enabled);
+      k.AssertCompletedOnce(battle);
     }
 
     [Fact]
@@ -282,11 +213,11 @@ namespace GameTests
       Assert.Equal(0, Facing(battle));
       Assert.Equal(3, battle.BossStaff.Value);
 
-      PuzzleScene.Mouse("GuardianInput0", true);
-      PuzzleScene.Mouse("Boss", true);
+      Mouse("GuardianInput0", true);
+      Mouse("Boss", true);
       Assert.True(battle.CanAttack());
-      PuzzleScene.AssertAt(PuzzleScene.At(512f, 650f, -900f), battle.Guardians[0].SpriteTrans);
-      PuzzleScene.Mouse("Boss", false);
+      AssertAt(At(512f, 650f, -900f), battle.Guardians[0].SpriteTrans);
+      Mouse("Boss", false);
 
       Assert.False(battle.GuardiansUsed[0].Value);
       Assert.False(battle.CanAttack());
@@ -303,15 +234,15 @@ namespace GameTests
         BookshelfSpot[] spots = new BookshelfSpot[2];
         for (int i = 0; i < 2; i++)
         {
-          GameObject spot = PuzzleScene.Box("Spot" + i, 300f + 400f * i, 600f);
-          spots[i] = PuzzleScene.Add<BookshelfSpot>(spot, "m_sprite", PuzzleScene.Sprite("Shelved" + i, spot.transform));
-          GameObject book = PuzzleScene.Box("Book" + i, 300f + 400f * i, 150f);
-          books[i] = PuzzleScene.Add<BookshelfBook>(book, "m_correctSpot", spots[i], "m_sprite", PuzzleScene.Sprite("Pile" + i, book.transform));
+          GameObject spot = Level.Hotspot("Spot" + i, At(300f + 400f * i, 600f));
+          spots[i] = Level.Add<BookshelfSpot>(spot, "m_sprite", Level.Spr("Shelved" + i, spot.transform));
+          GameObject book = Level.Hotspot("Book" + i, At(300f + 400f * i, 150f));
+          books[i] = Level.Add<BookshelfBook>(book, "m_correctSpot", spots[i], "m_sprite", Level.Spr("Pile" + i, book.transform));
         }
-        return PuzzleScene.Add<BookshelfPuzzle>(PuzzleScene.Box("Bookshelf", 512f, 384f, 1000f, null, 10f),
-          "m_puzzleCompleteState", m_complete, "m_books", books, "m_spots", spots, "m_spotClickSubtitles", new SubtitledAudio[0],
+        return Level.Add<BookshelfPuzzle>(Level.Hotspot("Bookshelf", At(512f, 384f, 10f), null, 1000f),
+          "m_puzzleCompleteState", k.Done, "m_books", books, "m_spots", spots, "m_spotClickSubtitles", new SubtitledAudio[0],
           "m_pickupSounds", new AudioClip[0], "m_goodUseSounds", new AudioClip[0], "m_badUseSounds", new AudioClip[0],
-          "m_actionQueueOnCompleted", CompletionQueue());
+          "m_actionQueueOnCompleted", k.Queue());
       });
     }
 
@@ -320,14 +251,14 @@ namespace GameTests
     {
       BookshelfPuzzle puzzle = BuildBookshelf();
 
-      PuzzleScene.Drag("Book0", "Spot0");
-      Assert.True(PuzzleScene.Find("Spot0").GetComponent<BookshelfSpot>().BookInPlace);
-      Assert.False(PuzzleScene.Find("Book0").collider.enabled);
-      Assert.False(m_complete.Value);
-      PuzzleScene.Drag("Book1", "Spot1");
+      Drag("Book0", "Spot0");
+      Assert.True(GameObject.Find("Spot0").GetComponent<BookshelfSpot>().BookInPlace);
+      Assert.False(GameObject.Find("Book0").collider.enabled);
+      Assert.False(k.Done.Value);
+      Drag("Book1", "Spot1");
 
-      Assert.True(PuzzleScene.Find("Spot1").GetComponent<BookshelfSpot>().BookInPlace);
-      AssertCompletedOnce(puzzle);
+      Assert.True(GameObject.Find("Spot1").GetComponent<BookshelfSpot>().BookInPlace);
+      k.AssertCompletedOnce(puzzle);
     }
 
     [Fact]
@@ -335,16 +266,16 @@ namespace GameTests
     {
       BookshelfPuzzle puzzle = BuildBookshelf();
 
-      PuzzleScene.Mouse("Book0", true);
-      PuzzleScene.Mouse("Spot1", true);
-      Assert.Equal(PuzzleScene.Find("Book0").GetComponent<BookshelfBook>(), puzzle.SelectedBook);
-      PuzzleScene.AssertAt(PuzzleScene.At(700f, 600f, -100f), PuzzleScene.Find("Shelved0").transform);
-      PuzzleScene.Mouse("Spot1", false);
+      Mouse("Book0", true);
+      Mouse("Spot1", true);
+      Assert.Equal(GameObject.Find("Book0").GetComponent<BookshelfBook>(), puzzle.SelectedBook);
+      AssertAt(At(700f, 600f, -100f), GameObject.Find("Shelved0").transform);
+      Mouse("Spot1", false);
 
-      Assert.False(PuzzleScene.Find("Spot0").GetComponent<BookshelfSpot>().BookInPlace);
-      Assert.False(PuzzleScene.Find("Spot1").GetComponent<BookshelfSpot>().BookInPlace);
+      Assert.False(GameObject.Find("Spot0").GetComponent<BookshelfSpot>().BookInPlace);
+      Assert.False(GameObject.Find("Spot1").GetComponent<BookshelfSpot>().BookInPlace);
       Assert.Null(puzzle.SelectedBook);
-      Assert.Equal(PuzzleScene.At(300f, 600f), PuzzleScene.Find("Shelved0").transform.position);
+      Assert.Equal(At(300f, 600f), GameObject.Find("Shelved0").transform.position);
     }
 
     // Z5: drag the toothpick stack onto the grid cell that wants a toothpick. --------------------------------------
@@ -355,33 +286,33 @@ namespace GameTests
       {
         BridgePieceHotspot[] hotspots = new BridgePieceHotspot[cells.Length];
         for (int x = 0; x < cells.Length; x++)
-          hotspots[x] = PuzzleScene.Add<BridgePieceHotspot>(PuzzleScene.Box("Cell" + x, 400f + 100f * x, 400f, 90f, null, -5f),
+          hotspots[x] = Level.Add<BridgePieceHotspot>(Level.Hotspot("Cell" + x, At(400f + 100f * x, 400f, -5f), null, 90f),
             "m_gridX", x, "m_targetPieceType", cells[x]);
-        GameObject stack = PuzzleScene.Box("Toothpicks", 200f, 150f, 60f);
+        GameObject stack = Level.Hotspot("Toothpicks", At(200f, 150f), null, 60f);
         stack.AddComponent<MeshRenderer>();
-        BridgePieceDefinition piece = PuzzleScene.Add<BridgePieceDefinition>(stack, "m_pieceID", BridgePieceID.MarshmallowWithToothpicks,
+        BridgePieceDefinition piece = Level.Add<BridgePieceDefinition>(stack, "m_pieceID", BridgePieceID.MarshmallowWithToothpicks,
           "m_numPieces", 1, "m_quantityText", new GameObject("Count").AddComponent<PixelCorrectSpriteText>());
-        BridgePuzzle bridge = PuzzleScene.Add<BridgePuzzle>(new GameObject("Bridge"), "m_puzzleCompleteState", m_complete,
+        BridgePuzzle bridge = Level.Add<BridgePuzzle>(new GameObject("Bridge"), "m_puzzleCompleteState", k.Done,
           "m_playfieldWidth", cells.Length, "m_playfieldHeight", 1, "m_pieceDefinitions", new[] { piece }, "m_pieceHotspots", hotspots,
-          "m_actionQueueOnCompleted", CompletionQueue());
-        PuzzleScene.Add<BridgePuzzleReset>(PuzzleScene.Box("Reset", 900f, 150f), "m_puzzle", bridge);
+          "m_actionQueueOnCompleted", k.Queue());
+        Level.Add<BridgePuzzleReset>(Level.Hotspot("Reset", At(900f, 150f)), "m_puzzle", bridge);
         return bridge;
       });
     }
 
-    static bool Placed(string cell) { return PuzzleScene.Find(cell).GetComponent<BridgePieceHotspot>().Placed; }
+    static bool Placed(string cell) { return GameObject.Find(cell).GetComponent<BridgePieceHotspot>().Placed; }
 
     [Fact]
     public void Z5_Bridge()
     {
       BridgePuzzle puzzle = BuildBridge(BridgePieceType.ToothpickV, BridgePieceType.Empty);
 
-      PuzzleScene.Drag("Toothpicks", "Cell0");
+      Drag("Toothpicks", "Cell0");
 
       Assert.True(Placed("Cell0"));
-      Assert.False(PuzzleScene.Find("Toothpicks").renderer.enabled);
-      Assert.Equal(PuzzleScene.At(200f, 150f), PuzzleScene.Find("Toothpicks").transform.position);
-      AssertCompletedOnce(puzzle);
+      Assert.False(GameObject.Find("Toothpicks").renderer.enabled);
+      Assert.Equal(At(200f, 150f), GameObject.Find("Toothpicks").transform.position);
+      k.AssertCompletedOnce(puzzle);
     }
 
     [Fact]
@@ -389,19 +320,19 @@ namespace GameTests
     {
       BuildBridge(BridgePieceType.ToothpickV, BridgePieceType.ToothpickH);
 
-      PuzzleScene.Drag("Toothpicks", "Cell1");
+      Drag("Toothpicks", "Cell1");
       Assert.False(Placed("Cell1"));
-      Assert.True(PuzzleScene.Find("Toothpicks").renderer.enabled);
-      PuzzleScene.AssertAt(PuzzleScene.At(500f, 400f), PuzzleScene.Find("Toothpicks").transform);   // still held
+      Assert.True(GameObject.Find("Toothpicks").renderer.enabled);
+      AssertAt(At(500f, 400f), GameObject.Find("Toothpicks").transform);   // still held
 
       Level.Click("Cell0");
       Assert.True(Placed("Cell0"));
-      Assert.False(PuzzleScene.Find("Toothpicks").renderer.enabled);
+      Assert.False(GameObject.Find("Toothpicks").renderer.enabled);
 
       Level.Click("Reset");
       Assert.False(Placed("Cell0"));
-      Assert.True(PuzzleScene.Find("Toothpicks").renderer.enabled);
-      Assert.False(m_complete.Value);
+      Assert.True(GameObject.Find("Toothpicks").renderer.enabled);
+      Assert.False(k.Done.Value);
     }
 
     // Z6: click the clock face while the pendulum swings through the shown target. ---------------------------------
@@ -421,12 +352,12 @@ namespace GameTests
         ClockParentPuzzle clock = new GameObject("Clock").AddComponent<ClockParentPuzzle>();
         List<ClockTarget> targets = new List<ClockTarget>();
         foreach (ClockParentPuzzle.TARGETS kind in s_swing.Keys)
-          targets.Add(PuzzleScene.Add<ClockTarget>(new GameObject(kind.ToString(), typeof(MeshRenderer)), "m_stateVar", hit[kind], "m_target", kind));
-        PuzzleScene.Set(clock, "m_missingStates", new StateBool[0], "m_completeStateVar", m_complete,
+          targets.Add(Level.Add<ClockTarget>(new GameObject(kind.ToString(), typeof(MeshRenderer)), "m_stateVar", hit[kind], "m_target", kind));
+        Level.Fields(clock, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done,
           "m_isInitted", initted, "m_targets", targets.ToArray(), "WrongTarget", new AudioClip("Miss", 1f),
-          "m_pendulum", PuzzleScene.Add<ClockPendulum>(new GameObject("Pendulum"), "m_parentPuzzle", clock),
-          "m_clockFace", PuzzleScene.Add<ClockFaceButton>(PuzzleScene.Box("Face", 512f, 384f, 300f), "m_parentPuzzle", clock, "m_renderer", new Renderer[0]),
-          "m_actionQueueOnCompleted", CompletionQueue());
+          "m_pendulum", Level.Add<ClockPendulum>(new GameObject("Pendulum"), "m_parentPuzzle", clock),
+          "m_clockFace", Level.Add<ClockFaceButton>(Level.Hotspot("Face", At(512f, 384f), null, 300f), "m_parentPuzzle", clock, "m_renderer", new Renderer[0]),
+          "m_actionQueueOnCompleted", k.Queue());
         return clock;
       });
     }
@@ -434,14 +365,14 @@ namespace GameTests
     /// <summary>The target shown once the swap is over (faded in to half alpha).</summary>
     static ClockTarget Shown(ClockParentPuzzle clock)
     {
-      ClockTarget[] targets = System.Array.ConvertAll(new[] { "TRIANGLE", "CIRCLE" }, n => PuzzleScene.Find(n).GetComponent<ClockTarget>());
+      ClockTarget[] targets = System.Array.ConvertAll(new[] { "TRIANGLE", "CIRCLE" }, n => GameObject.Find(n).GetComponent<ClockTarget>());
       ClockTarget shown = null;
-      PuzzleScene.RunUntil(() => !clock.IsBusy() && (shown = System.Array.Find(targets, t => t.renderer.material.color.a == 0.5f)) != null, 2f);
+      Level.RunUntil(() => !clock.IsBusy() && (shown = System.Array.Find(targets, t => t.renderer.material.color.a == 0.5f)) != null, 2f);
       Assert.NotNull(shown);
       return shown;
     }
 
-    static void Swing(float angle) { PuzzleScene.Find("Pendulum").transform.eulerAngles = new Vector3(0f, 0f, angle); }
+    static void Swing(float angle) { GameObject.Find("Pendulum").transform.eulerAngles = new Vector3(0f, 0f, angle); }
 
     [Fact]
     public void Z6_Clock()
@@ -457,7 +388,7 @@ namespace GameTests
       }
 
       Host.RunSeconds(0.5f);
-      AssertCompletedOnce(puzzle);
+      k.AssertCompletedOnce(puzzle);
     }
 
     [Fact]
@@ -469,7 +400,7 @@ namespace GameTests
       Swing(180f);
       Level.Click("Face");
 
-      Assert.True(PuzzleScene.Playing("Miss"));
+      Assert.True(Playing("Miss"));
       Assert.False(shown.IsWin());
       Assert.False(Shown(puzzle).IsWin());
       Assert.True(puzzle.Active);
@@ -485,11 +416,11 @@ namespace GameTests
         List<CollarHotspot> pieces = new List<CollarHotspot>();
         for (int i = 0; i < 2; i++)
         {
-          GameObject piece = PuzzleScene.Box("Piece" + i, 300f + 400f * i, 400f);
-          pieces.Add(PuzzleScene.Add<CollarHotspot>(piece, "Controller", collar, "Position", i, "PieceSprite", PuzzleScene.Sprite("Light" + i, piece.transform)));
+          GameObject piece = Level.Hotspot("Piece" + i, At(300f + 400f * i, 400f));
+          pieces.Add(Level.Add<CollarHotspot>(piece, "Controller", collar, "Position", i, "PieceSprite", Level.Spr("Light" + i, piece.transform)));
         }
-        PuzzleScene.Set(collar, "CollarPieces", pieces, "CallOrder", new List<int> { 0, 1 },
-          "m_puzzleCompleteState", m_complete, "m_actionQueueOnCompleted", CompletionQueue());
+        Level.Fields(collar, "CollarPieces", pieces, "CallOrder", new List<int> { 0, 1 },
+          "m_puzzleCompleteState", k.Done, "m_actionQueueOnCompleted", k.Queue());
         return collar;
       });
     }
@@ -497,8 +428,8 @@ namespace GameTests
     /// <summary>Watches the pattern (input is locked while it plays), then presses the pieces in turn.</summary>
     static void WatchAndRepeat(CollarController collar, params int[] presses)
     {
-      Assert.True(PuzzleScene.RunUntil(() => collar.Locked, 1f));
-      Assert.True(PuzzleScene.RunUntil(() => !collar.Locked, 5f));
+      Level.RunUntil(() => collar.Locked, 1f);
+      Level.RunUntil(() => !collar.Locked, 5f);
       foreach (int piece in presses)
       {
         Level.Click("Piece" + piece);
@@ -512,10 +443,10 @@ namespace GameTests
       CollarController collar = BuildCollar();
 
       WatchAndRepeat(collar, 0);
-      Assert.False(m_complete.Value);
+      Assert.False(k.Done.Value);
       WatchAndRepeat(collar, 0, 1);
 
-      AssertCompletedOnce(collar);
+      k.AssertCompletedOnce(collar);
     }
 
     [Fact]
@@ -525,13 +456,13 @@ namespace GameTests
 
       WatchAndRepeat(collar, 0);
       WatchAndRepeat(collar, 1);
-      Assert.True(PuzzleScene.RunUntil(() => !collar.Locked, 2f));
+      Level.RunUntil(() => !collar.Locked, 2f);
       // Back to a one-step round: the first piece ends it, then the two-step pattern is shown again.
       Level.Click("Piece0");
       Host.RunSeconds(0.25f);
-      Assert.False(m_complete.Value);
+      Assert.False(k.Done.Value);
       WatchAndRepeat(collar, 0, 1);
-      AssertCompletedOnce(collar);
+      k.AssertCompletedOnce(collar);
     }
 
     // Z8: click the tile the prompt names; each right answer lights a light. ---------------------------------------
@@ -549,18 +480,18 @@ namespace GameTests
         {
           TaggedText question = ScriptableObject.CreateInstance<TaggedText>();
           question.text = "Question" + i;
-          tiles[i] = PuzzleScene.Add<DoorTile>(PuzzleScene.Box("Tile" + i, 200f + 300f * i, 400f, 100f), "m_parentPuzzle", door,
+          tiles[i] = Level.Add<DoorTile>(Level.Hotspot("Tile" + i, At(200f + 300f * i, 400f)), "m_parentPuzzle", door,
             "m_tileStateBool", won[i], "m_question", question, "m_renderer", new Renderer[0],
             "m_wrongSprite", new GameObject("Wrong" + i, typeof(MeshRenderer)), "m_winSprite", new GameObject("Won" + i, typeof(MeshRenderer)),
             "CorrectSound", new AudioClip("Right" + i, 1f), "IncorrectSound", new AudioClip("Wrong" + i, 1f));
         }
         DoorLight[] lights = new DoorLight[2];
         for (int i = 0; i < lights.Length; i++)
-          lights[i] = PuzzleScene.Add<DoorLight>(new GameObject("Light" + i, typeof(MeshRenderer)), "m_isWinStateVar", lit[i]);
-        PuzzleScene.Set(door, "m_missingStates", new StateBool[0], "m_completeStateVar", m_complete,
+          lights[i] = Level.Add<DoorLight>(new GameObject("Light" + i, typeof(MeshRenderer)), "m_isWinStateVar", lit[i]);
+        Level.Fields(door, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done,
           "m_isInitted", initted, "m_tiles", tiles, "m_currentTileStateVar", prompt,
           "m_textSprite", new GameObject("Prompt").AddComponent<PixelCorrectSpriteText>(), "m_lights", lights,
-          "m_actionQueueOnCompleted", CompletionQueue());
+          "m_actionQueueOnCompleted", k.Queue());
         return door;
       });
     }
@@ -568,14 +499,14 @@ namespace GameTests
     /// <summary>The tile the prompt asks for, once the new prompt has faded in.</summary>
     static string Asked(DoorParentPuzzle door)
     {
-      SpriteText prompt = PuzzleScene.Find("Prompt").GetComponent<SpriteText>();
-      Assert.True(PuzzleScene.RunUntil(() => !door.IsSwappingTile && prompt.renderer.material.color.a == 1f, 3f));
+      SpriteText prompt = GameObject.Find("Prompt").GetComponent<SpriteText>();
+      Level.RunUntil(() => !door.IsSwappingTile && prompt.renderer.material.color.a == 1f, 3f);
       return "Tile" + prompt.Text.Substring("Question".Length);
     }
 
-    static bool Lit(int light) { return PuzzleScene.Find("Light" + light).GetComponent<DoorLight>().Win; }
+    static bool Lit(int light) { return GameObject.Find("Light" + light).GetComponent<DoorLight>().Win; }
 
-    static bool Won(string tile) { return PuzzleScene.Find(tile).GetComponent<DoorTile>().IsWin(); }
+    static bool Won(string tile) { return GameObject.Find(tile).GetComponent<DoorTile>().IsWin(); }
 
     [Fact]
     public void Z8_Door()
@@ -588,7 +519,7 @@ namespace GameTests
       Level.Click(Asked(puzzle));
 
       Assert.True(Lit(1));
-      AssertCompletedOnce(puzzle);
+      k.AssertCompletedOnce(puzzle);
     }
 
     [Fact]
@@ -611,7 +542,7 @@ namespace GameTests
       // The cleared tile still answers with its sound, right or wrong.
       Level.Click(right);
       string n = right.Substring("Tile".Length);
-      Assert.True(PuzzleScene.Playing("Right" + n) || PuzzleScene.Playing("Wrong" + n));
+      Assert.True(Playing("Right" + n) || Playing("Wrong" + n));
     }
 
     // Z9: paint every section of the dragon. ------------------------------------------------------------------------
@@ -626,14 +557,14 @@ namespace GameTests
         DragonPaintSection[] sections = new DragonPaintSection[3];
         for (int i = 0; i < sections.Length; i++)
         {
-          GameObject box = PuzzleScene.Box("Section" + i, 200f + 300f * i, 500f);
-          sections[i] = PuzzleScene.Add<DragonPaintSection>(box, "Controller", d, "ScaleSection", PuzzleScene.Sprite("Scales" + i, box.transform),
+          GameObject box = Level.Hotspot("Section" + i, At(200f + 300f * i, 500f));
+          sections[i] = Level.Add<DragonPaintSection>(box, "Controller", d, "ScaleSection", Level.Spr("Scales" + i, box.transform),
             "Connections", new DragonPaintSection[0]);
         }
         sections[0].Connections = new[] { sections[1] };
         for (int c = 1; c <= 2; c++)
-          PuzzleScene.Add<DragonPaintColor>(PuzzleScene.Box("Colour" + c, 300f * c, 150f), "m_controller", d, "m_color", c);
-        PuzzleScene.Set(d, "AllSections", sections, "m_puzzleCompleteState", m_complete, "m_actionQueueOnCompleted", CompletionQueue());
+          Level.Add<DragonPaintColor>(Level.Hotspot("Colour" + c, At(300f * c, 150f)), "m_controller", d, "m_color", c);
+        Level.Fields(d, "AllSections", sections, "m_puzzleCompleteState", k.Done, "m_actionQueueOnCompleted", k.Queue());
         return d;
       });
       DragonPaintSection[] s = dragon.AllSections;
@@ -652,7 +583,7 @@ namespace GameTests
       Level.Click("Colour2");
       Level.Click("Section2");
       Assert.Equal(new[] { 1, 1, 2 }, System.Array.ConvertAll(s, x => x.CurrentColor));
-      AssertCompletedOnce(dragon);
+      k.AssertCompletedOnce(dragon);
 
       // Once won, the sections take no more paint.
       Level.Click("Section0");
@@ -673,16 +604,16 @@ namespace GameTests
         List<DrawerKey> keys = new List<DrawerKey>();
         for (int i = 0; i < 2; i++)
         {
-          slots.Add(PuzzleScene.Add<DrawerHotspot>(PuzzleScene.Box("Slot" + i, 300f + 400f * i, 500f), "Controller", drawers,
+          slots.Add(Level.Add<DrawerHotspot>(Level.Hotspot("Slot" + i, At(300f + 400f * i, 500f)), "Controller", drawers,
             "KeyInt", slotKey[i], "CorrectKey", i));
-          GameObject key = PuzzleScene.Box("Key" + i, 300f + 400f * i, 200f);
-          keys.Add(PuzzleScene.Add<DrawerKey>(key, "Controller", drawers, "Used", keyUsed[i],
-            "Key", PuzzleScene.Sprite("KeySprite" + i, key.transform).transform, "KeyID", i));
+          GameObject key = Level.Hotspot("Key" + i, At(300f + 400f * i, 200f));
+          keys.Add(Level.Add<DrawerKey>(key, "Controller", drawers, "Used", keyUsed[i],
+            "Key", Level.Spr("KeySprite" + i, key.transform).transform, "KeyID", i));
         }
-        PuzzleScene.Add<DrawerTry>(PuzzleScene.Box("Try", 512f, 150f), "Controller", drawers);
-        PuzzleScene.Set(drawers, "DrawerHotspots", slots, "DrawerKeys", keys, "HalfClosed", halfClosed,
-          "FailQueue", PuzzleScene.Queue(halfClosed, fails), "m_puzzleCompleteState", m_complete,
-          "m_actionQueueOnCompleted", CompletionQueue());
+        Level.Add<DrawerTry>(Level.Hotspot("Try", At(512f, 150f)), "Controller", drawers);
+        Level.Fields(drawers, "DrawerHotspots", slots, "DrawerKeys", keys, "HalfClosed", halfClosed,
+          "FailQueue", Level.CountingQueue(halfClosed, fails), "m_puzzleCompleteState", k.Done,
+          "m_actionQueueOnCompleted", k.Queue());
         return drawers;
       });
     }
@@ -702,7 +633,7 @@ namespace GameTests
       }
       Level.Click("Try");
 
-      AssertCompletedOnce(drawers);
+      k.AssertCompletedOnce(drawers);
     }
 
     [Fact]
@@ -717,7 +648,7 @@ namespace GameTests
       Host.RunFrames(5);
 
       Assert.True(halfClosed.Value);
-      Assert.False(m_complete.Value);
+      Assert.False(k.Done.Value);
       Level.Click("Key1");
       Assert.Null(drawers.SelectedKey);
     }
@@ -733,25 +664,25 @@ namespace GameTests
         List<FacesHotspot> tiles = new List<FacesHotspot>();
         for (int i = 0; i < 2; i++)
         {
-          GameObject tile = PuzzleScene.Box("Face" + i, 300f + 400f * i, 400f, 150f);
+          GameObject tile = Level.Hotspot("Face" + i, At(300f + 400f * i, 400f), null, 150f);
           tile.AddComponent<Sprite>();
-          tiles.Add(PuzzleScene.Add<FacesHotspot>(tile, "Controller", f, "StartPos", 0, "TargetPos", i + 1,
+          tiles.Add(Level.Add<FacesHotspot>(tile, "Controller", f, "StartPos", 0, "TargetPos", i + 1,
             "Pieces", new List<SpriteUV>(new SpriteUV[3]), "PiecesGlows", new List<SpriteUV>(new SpriteUV[3]),
-            "GlowSprite", PuzzleScene.Sprite("Glow" + i, tile.transform)));
+            "GlowSprite", Level.Spr("Glow" + i, tile.transform)));
         }
-        PuzzleScene.Set(f, "FacePieces", tiles, "m_puzzleCompleteState", m_complete, "m_actionQueueOnCompleted", CompletionQueue());
+        Level.Fields(f, "FacePieces", tiles, "m_puzzleCompleteState", k.Done, "m_actionQueueOnCompleted", k.Queue());
         return f;
       });
 
       Level.Click("Face0");
       Level.Click("Face1");
       Host.RunSeconds(0.3f);
-      Assert.False(m_complete.Value);
+      Assert.False(k.Done.Value);
       Level.Click("Face1");
       Host.RunSeconds(0.3f);
 
       Assert.True(faces.FacePieces.TrueForAll(f => f.Complete()));
-      AssertCompletedOnce(faces);
+      k.AssertCompletedOnce(faces);
     }
 
     // Z12: catch the fish each orb wants, in orb order, over three stages. -----------------------------------------
@@ -771,17 +702,17 @@ namespace GameTests
           GameObject orb = new GameObject("Orb" + i);
           orb.transform.parent = go.transform;
           orb.transform.position = new Vector3(-450f + 150f * i, 300f, 0f);
-          OrbScript script = PuzzleScene.Add<OrbScript>(orb, "OrbNumber", i, "MinigameStarted", started, "Stage1", stages[0], "Stage2", stages[1], "Stage3", stages[2]);
+          OrbScript script = Level.Add<OrbScript>(orb, "OrbNumber", i, "MinigameStarted", started, "Stage1", stages[0], "Stage2", stages[1], "Stage3", stages[2]);
           foreach (string sprite in new[] { "BlueFish", "GreenFish", "PinkFish", "RedFish", "YellowFish", "CheckMark" })
-            PuzzleScene.Set(script, sprite, PuzzleScene.Sprite(sprite, orb.transform));
-          PuzzleScene.Set(pond, "Orb" + i, script);
+            Level.Fields(script, sprite, Level.Spr(sprite, orb.transform));
+          Level.Fields(pond, "Orb" + i, script);
         }
         Fish[] fish = new Fish[4];
         for (int i = 0; i < fish.Length; i++)
-          fish[i] = PuzzleScene.Add<Fish>(PuzzleScene.Box("Fish" + (i + 1), 0f, 0f, 80f, go.transform, -300f),
+          fish[i] = Level.Add<Fish>(Level.Hotspot("Fish" + (i + 1), At(0f, 0f, -300f), go, 80f),
             "FishColor", i + 1, "TravelFromRight", i % 2 == 0, "Controller", pond);
-        PuzzleScene.Set(pond, "MyFish", fish, "Stage1", stages[0], "Stage2", stages[1], "Stage3", stages[2],
-          "m_puzzleCompleteState", m_complete, "m_actionQueueOnCompleted", CompletionQueue());
+        Level.Fields(pond, "MyFish", fish, "Stage1", stages[0], "Stage2", stages[1], "Stage3", stages[2],
+          "m_puzzleCompleteState", k.Done, "m_actionQueueOnCompleted", k.Queue());
         return pond;
       });
     }
@@ -789,7 +720,7 @@ namespace GameTests
     static OrbScript[] Orbs(FishScript pond) { return new[] { pond.Orb1, pond.Orb2, pond.Orb3, pond.Orb4, pond.Orb5 }; }
 
     /// <summary>Waits for the fish to swim into view, clear of the corner buttons.</summary>
-    static void InView(Fish fish) { Assert.True(PuzzleScene.RunUntil(() => Mathf.Abs(fish.transform.position.x) < 400f, 20f)); }
+    static void InView(Fish fish) { Level.RunUntil(() => Mathf.Abs(fish.transform.position.x) < 400f, 20f); }
 
     /// <summary>Clicks the fish where it swims until a click catches it (it takes no more clicks as it flies off).</summary>
     static void Catch(Fish fish)
@@ -808,7 +739,7 @@ namespace GameTests
       FishScript pond = BuildPond();
       Assert.True(pond.Stage1.Value);
 
-      foreach (StateBool stageDone in new[] { pond.Stage2, pond.Stage3, m_complete })
+      foreach (StateBool stageDone in new[] { pond.Stage2, pond.Stage3, k.Done })
       {
         Host.RunSeconds(2.5f);   // the orbs rise, show the fish they want, and settle
         foreach (OrbScript orb in Orbs(pond))
@@ -822,7 +753,7 @@ namespace GameTests
       }
 
       Assert.False(pond.Orb1.CheckMark.renderer.enabled);
-      AssertCompletedOnce(pond);
+      k.AssertCompletedOnce(pond);
     }
 
     [Fact]
@@ -835,7 +766,7 @@ namespace GameTests
       wrong.WrongClip = new AudioClip("Splash", 1f);
       InView(wrong);
       Level.Click(wrong.transform.position);
-      Assert.True(PuzzleScene.Playing("Splash"));
+      Assert.True(Playing("Splash"));
       Host.RunSeconds(0.6f);
 
       Assert.True(wrong.collider.enabled);

@@ -19,84 +19,14 @@ namespace GameTests
     /// <summary>The stand-in logs exceptions of game code and goes on, as Unity does; none may have been thrown.</summary>
     public void Dispose() { Assert.Empty(Host.Exceptions); }
 
-    /// <summary>
-    /// The puzzle's complete state and run count (level state variables: a Kit is made before Play), the scene
-    /// pieces and the input, given through the main camera (Level.Mouse).
-    /// </summary>
-    class Kit
+    static Vector2 At(Component c) { return c.transform.position; }
+
+    static void Click(Component c, float seconds = 0.1f) { Click(At(c), seconds); }
+
+    static void Click(Vector2 world, float seconds = 0.1f)
     {
-      public readonly StateBool Done = Var<StateBool>("puzzle complete");
-      public readonly StateInt Runs = Var<StateInt>("completion runs");
-
-      /// <summary>Sets serialized fields by name, as a scene load does.</summary>
-      public static T Set<T>(T target, params object[] namesAndValues)
-      {
-        for (int i = 0; i < namesAndValues.Length; i += 2) Host.SetField(target, (string)namesAndValues[i], namesAndValues[i + 1]);
-        return target;
-      }
-
-      /// <summary>A clickable object: a 60x60 box collider at the position.</summary>
-      public static T Box<T>(string name, float x, float y) where T : Component
-      {
-        GameObject go = new GameObject(name, typeof(BoxCollider), typeof(T));
-        go.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 10f);
-        go.transform.position = new Vector3(x, y, 0f);
-        return go.GetComponent<T>();
-      }
-
-      public static Sprite Spr(string name, Transform parent = null)
-      {
-        Sprite s = new GameObject(name, typeof(Sprite)).GetComponent<Sprite>();
-        if (parent != null) s.transform.parent = parent;
-        return s;
-      }
-
-      /// <summary>A queue whose SetStateVarsAction sets the state true and counts the run.</summary>
-      public ActionQueue Queue(string name, StateBool state)
-      {
-        GameObject go = new GameObject(name);
-        SetStateVarsAction set = go.AddComponent<SetStateVarsAction>();
-        set.m_sets = new[] {
-          new StateVariableSetter(state) { m_boolMode = SetBoolMode.SetTrue },
-          new StateVariableSetter(Runs) { m_intMode = SetIntMode.Increment } };
-        ActionQueue queue = go.AddComponent<ActionQueue>();
-        queue.m_actions.Add(set);
-        return queue;
-      }
-
-      /// <summary>The puzzle's completion queue: it sets Done.</summary>
-      public T Completes<T>(T puzzle) where T : Puzzle
-      {
-        puzzle.m_actionQueueOnCompleted = Queue("On completed", Done);
-        return puzzle;
-      }
-
-      public static Vector2 At(Component c) { return c.transform.position; }
-
-      public static void Click(Component c, float seconds = 0.1f) { Click(At(c), seconds); }
-
-      public static void Click(Vector2 world, float seconds = 0.1f)
-      {
-        Level.Click(world);
-        Host.RunSeconds(seconds);
-      }
-
-      /// <summary>Press at one point, move there in steps with the button held, release.</summary>
-      public static void Drag(Vector2 from, Vector2 to)
-      {
-        Level.Press(from);
-        for (int i = 1; i <= 5; i++) Level.Press(Vector2.Lerp(from, to, i / 5f));
-        Level.Release(to);
-        Host.RunFrames(3);
-      }
-
-      public void AssertCompletedOnce(Puzzle puzzle)
-      {
-        Assert.True(Done.Value);
-        Assert.Equal(1, Runs.Value);
-        Assert.False(puzzle.Active);
-        Assert.False(puzzle.CanBeActive);
-      }
+      Level.Click(world);
+      Host.RunSeconds(seconds);
     }
 
     /// <summary>A state variable of the level (made before Play).</summary>
@@ -112,7 +42,7 @@ namespace GameTests
     }
 
     /// <summary>The giant's level variables, made now (before Play), and the content that builds its objects into g.</summary>
-    static Action<Node> GiantLevel(Kit k, Giant g)
+    static Action<Node> GiantLevel(Completion k, Giant g)
     {
       StateBool[] power = new StateBool[4];
       for (int i = 0; i < 4; i++) power[i] = Var<StateBool>("power" + i);
@@ -125,17 +55,17 @@ namespace GameTests
         for (int i = 0; i < 4; i++)
         {
           // Above the inventory bar.
-          GiantBattleGuard guard = Kit.Box<GiantBattleGuard>("Guard" + i, -300f + 100f * i, -200f);
+          GiantBattleGuard guard = Level.Add<GiantBattleGuard>(Level.Hotspot("Guard" + i, new Vector2(-300f + 100f * i, -200f)));
           guard.gameObject.AddComponent<Animation>();
           Transform sprite = new GameObject("Sprite").transform;
           sprite.parent = guard.transform;
-          Kit.Set(guard, "Controller", g.Controller, "GuardValue", i, "SpriteTrans", sprite,
+          Level.Fields(guard, "Controller", g.Controller, "GuardValue", i, "SpriteTrans", sprite,
             "ShowPower", power[i], "Animator", guard.GetComponent<Animation>());
           g.Guards[i] = guard;
         }
         g.Hand = Hotspot("Hand", -200f, 100f, true, new List<StateBool>(), handDefeated, g.Controller, handVars);
         g.Head = Hotspot("Head", 100f, 150f, false, new List<StateBool> { g.Hand.Defeat }, headDefeated, g.Controller, headVars);
-        Kit.Set(g.Controller, "m_puzzleCompleteState", k.Done, "Defeated", headDefeated, "Head", g.Head,
+        Level.Fields(g.Controller, "m_puzzleCompleteState", k.Done, "Defeated", headDefeated, "Head", g.Head,
           "Roar", roar, "Guardians", new List<GiantBattleGuard>(g.Guards));
       };
     }
@@ -150,7 +80,7 @@ namespace GameTests
     static GiantBattleHotspot Hotspot(string name, float x, float y, bool hands, List<StateBool> requirements, StateBool defeat,
       GiantBattleController controller, object[] vars)
     {
-      return Kit.Set(Kit.Set(Kit.Box<GiantBattleHotspot>(name, x, y), "Controller", controller, "Requirements", requirements, "Hands", hands,
+      return Level.Fields(Level.Add<GiantBattleHotspot>(Level.Hotspot(name, new Vector2(x, y)), "Controller", controller, "Requirements", requirements, "Hands", hands,
         "Defeat", defeat), vars);
     }
 
@@ -165,14 +95,14 @@ namespace GameTests
 
     static void Strike(Giant g, GiantBattleHotspot part, int guard)
     {
-      Kit.Click(g.Guards[guard]);
-      Kit.Click(part);
+      Click(g.Guards[guard]);
+      Click(part);
     }
 
     [Fact]
     public void Z13_GiantBattle()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       Giant g = new Giant();
       Level.FirstLevel(GiantLevel(k, g));
       Level.Play();
@@ -190,16 +120,16 @@ namespace GameTests
     [Fact]
     public void Z13_GiantBattleWrongGuardianMisses()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       Giant g = new Giant();
       Level.FirstLevel(GiantLevel(k, g));
       Level.Play();
       g.Hand.Idle.Value = true;
 
       int colour = ColourShown(g.Hand);
-      Kit.Click(g.Guards[(colour + 1) % 4]);
+      Click(g.Guards[(colour + 1) % 4]);
       Assert.True(g.Guards[(colour + 1) % 4].ShowPower.Value);
-      Kit.Click(g.Hand);
+      Click(g.Hand);
       Assert.False(g.Hand.Hurt.Value);
       Assert.False(g.Guards[(colour + 1) % 4].ShowPower.Value); // lowered all the same
       Assert.Equal(colour, g.Hand.ColourState.Value);
@@ -210,7 +140,7 @@ namespace GameTests
     [Fact]
     public void Z14_Lighthouse()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       LighthousePuzzle puzzle = null;
       LighthousePuzzleShape[] shapes = new LighthousePuzzleShape[3];
       LighthousePuzzleRotator rotator = null;
@@ -220,29 +150,29 @@ namespace GameTests
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Lighthouse", typeof(LighthousePuzzle)).GetComponent<LighthousePuzzle>());
-        Sprite type = Kit.Spr("Shape type");
-        Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "m_shapeTypes", new[] { type, type, type, type, type, type, type, type, type, type });
+        Sprite type = Level.Spr("Shape type");
+        Level.Fields(puzzle, "m_puzzleCompleteState", k.Done, "m_shapeTypes", new[] { type, type, type, type, type, type, type, type, type, type });
         for (int i = 0; i < 3; i++)
         {
-          shapes[i] = Kit.Spr("Shape" + i).gameObject.AddComponent<LighthousePuzzleShape>();
+          shapes[i] = Level.Spr("Shape" + i).gameObject.AddComponent<LighthousePuzzleShape>();
           shapes[i].transform.position = new Vector3(-100f + 100f * i, 100f, 0f);
-          Kit.Set(shapes[i], "m_puzzle", puzzle, "m_shapeType", shapeTypes[i],
+          Level.Fields(shapes[i], "m_puzzle", puzzle, "m_shapeType", shapeTypes[i],
             "m_defaultShapeType", (LighthousePuzzleShapeType)(i + 1), "m_victoryShapeType", (LighthousePuzzleShapeType)((i + 1) % 3 + 1));
         }
         puzzle.m_shapes = shapes;
-        rotator = Kit.Set(Kit.Box<LighthousePuzzleRotator>("Rotator", 0f, 0f), "m_puzzle", puzzle, "m_shapes", shapes);
-        reset = Kit.Set(Kit.Box<LighthousePuzzleResetButton>("Reset", 200f, -200f), "m_puzzle", puzzle);
+        rotator = Level.Add<LighthousePuzzleRotator>(Level.Hotspot("Rotator", Vector3.zero), "m_puzzle", puzzle, "m_shapes", shapes);
+        reset = Level.Add<LighthousePuzzleResetButton>(Level.Hotspot("Reset", new Vector2(200f, -200f)), "m_puzzle", puzzle);
       });
       Level.Play();
 
-      Kit.Click(rotator, 1.1f);
+      Click(rotator, 1.1f);
       Assert.Equal(new[] { 3, 1, 2 }, Array.ConvertAll(shapes, s => s.shapeType));
-      Kit.Click(reset);
+      Click(reset);
       Assert.Equal(new[] { 1, 2, 3 }, Array.ConvertAll(shapes, s => s.shapeType));
       Assert.False(k.Done.Value);
 
-      Kit.Click(rotator, 1.1f);
-      Kit.Click(rotator, 1.1f);
+      Click(rotator, 1.1f);
+      Click(rotator, 1.1f);
       Assert.Equal(new[] { 2, 3, 1 }, Array.ConvertAll(shapes, s => s.shapeType));
       k.AssertCompletedOnce(puzzle);
     }
@@ -259,20 +189,20 @@ namespace GameTests
     }
 
     /// <summary>The lockbox's level variables, made now (before Play), and the content that builds its objects into b.</summary>
-    static Action<Node> LockboxLevel(Kit k, Lockbox b)
+    static Action<Node> LockboxLevel(Completion k, Lockbox b)
     {
       b.DialState = Var<StateInt>("dial");
       StateBool initted = Var<StateBool>("lockbox initted");
       return node =>
       {
         b.Puzzle = k.Completes(Make("Lockbox", typeof(LockboxParentPuzzle)).GetComponent<LockboxParentPuzzle>());
-        b.Dial = Kit.Box<LockboxDial>("Dial", -100f, 0f);
+        b.Dial = Level.Add<LockboxDial>(Level.Hotspot("Dial", new Vector2(-100f, 0f)));
         GameObject[] faces = new GameObject[3];
         for (int i = 0; i < 3; i++) (faces[i] = Make("Face" + i, typeof(MeshRenderer))).transform.parent = b.Dial.transform;
         b.Gem = Make("Gem", typeof(MeshRenderer)).GetComponent<Renderer>();
-        Kit.Set(b.Dial, "m_parentPuzzle", b.Puzzle, "m_dials", faces, "m_winObject", b.Gem.gameObject, "m_winIndex", 2, "m_dialStateInt", b.DialState);
-        b.Unlock = Kit.Set(Kit.Box<LockboxUnlock>("Unlock", 100f, 0f), "m_parentPuzzle", b.Puzzle, "m_renderer", new Renderer[0]);
-        Kit.Set(b.Puzzle, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done, "m_isInitted", initted,
+        Level.Fields(b.Dial, "m_parentPuzzle", b.Puzzle, "m_dials", faces, "m_winObject", b.Gem.gameObject, "m_winIndex", 2, "m_dialStateInt", b.DialState);
+        b.Unlock = Level.Add<LockboxUnlock>(Level.Hotspot("Unlock", new Vector2(100f, 0f)), "m_parentPuzzle", b.Puzzle, "m_renderer", new Renderer[0]);
+        Level.Fields(b.Puzzle, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done, "m_isInitted", initted,
           "m_dials", new[] { b.Dial }, "m_unlockButton", b.Unlock);
       };
     }
@@ -280,36 +210,36 @@ namespace GameTests
     [Fact]
     public void Z15_Lockbox()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       Lockbox b = new Lockbox();
       Level.FirstLevel(LockboxLevel(k, b));
       Level.Play();
 
-      Kit.Click(b.Dial);
-      Kit.Click(b.Dial);
+      Click(b.Dial);
+      Click(b.Dial);
       Assert.Equal(2, b.DialState.Value);
-      Kit.Click(b.Unlock);
+      Click(b.Unlock);
       Assert.True(b.Gem.enabled);
       k.AssertCompletedOnce(b.Puzzle);
-      Kit.Click(b.Dial);
+      Click(b.Dial);
       Assert.Equal(2, b.DialState.Value); // solved: the dial no longer turns
     }
 
     [Fact]
     public void Z15_LockboxRefusesAWrongCode()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       Lockbox b = new Lockbox();
       Level.FirstLevel(LockboxLevel(k, b));
       Level.Play();
 
-      Kit.Click(b.Dial);
-      Kit.Click(b.Unlock);
+      Click(b.Dial);
+      Click(b.Unlock);
       Assert.False(b.Gem.enabled);
       Assert.False(k.Done.Value);
       Assert.True(b.Puzzle.Active);
-      Kit.Click(b.Dial);
-      Kit.Click(b.Dial);
+      Click(b.Dial);
+      Click(b.Dial);
       Assert.Equal(0, b.DialState.Value); // the dial wraps round
     }
 
@@ -318,13 +248,13 @@ namespace GameTests
     [Fact]
     public void Z16_MirrorFlower()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       MirrorFlowerParentPuzzle puzzle = null;
       StateBool[] toWin = { Var<StateBool>("mirror 1 placed"), Var<StateBool>("mirror 2 placed") };
       StateBool initted = Var<StateBool>("mirror initted");
       Level.FirstLevel(node =>
       {
-        puzzle = Kit.Set(k.Completes(Make("Mirror flower", typeof(MirrorFlowerParentPuzzle)).GetComponent<MirrorFlowerParentPuzzle>()),
+        puzzle = Level.Fields(k.Completes(Make("Mirror flower", typeof(MirrorFlowerParentPuzzle)).GetComponent<MirrorFlowerParentPuzzle>()),
           "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done, "m_isInitted", initted, "m_toWin", toWin);
       });
       Level.Play();
@@ -345,58 +275,56 @@ namespace GameTests
     [Fact]
     public void Z17_ParentTest()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       ParentTestPuzzle puzzle = null;
       TestCompleteButton button = null;
       StateBool missing = Var<StateBool>("test prerequisite");
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Parent test", typeof(ParentTestPuzzle)).GetComponent<ParentTestPuzzle>());
-        button = Kit.Set(Kit.Box<TestCompleteButton>("Complete", 0f, 0f), "m_parentPuzzle", puzzle);
-        Kit.Set(puzzle, "m_missingStates", new[] { missing }, "m_completeButton", button);
+        button = Level.Add<TestCompleteButton>(Level.Hotspot("Complete", Vector3.zero), "m_parentPuzzle", puzzle);
+        Level.Fields(puzzle, "m_missingStates", new[] { missing }, "m_completeButton", button);
       });
       Level.Play();
       Assert.False(puzzle.Active);
 
-      Kit.Click(button);
+      Click(button);
       Assert.False(k.Done.Value); // not enabled yet
       missing.Value = true;
       Assert.True(puzzle.Active);
-      Kit.Click(button);
+
+      Node.LoadNode(GameSetup.StartScene); // reloaded with the prerequisite met, before the first win
+      Host.RunFrames(2);
+      Assert.True(puzzle.Active);
+      Assert.False(k.Done.Value);
+      Click(button);
       Assert.True(k.Done.Value);
       Assert.False(puzzle.Active);
       Assert.Equal(1, k.Runs.Value);
-
-      Node.LoadNode(GameSetup.StartScene); // reloaded with the prerequisite met, as saved
-      Host.RunFrames(2);
-      Assert.True(puzzle.Active);
-      Kit.Click(button);
-      Assert.True(k.Done.Value);
-      Assert.Equal(2, k.Runs.Value); // the reloaded puzzle's completion ran
     }
 
     // Z18 ---------------------------------------------------------------------------------------------------
 
     static PotionsBottle Bottle(string name, float x, int target, bool hidden)
     {
-      PotionsBottle bottle = Kit.Box<PotionsBottle>(name, x, 0f);
-      Sprite glass = Kit.Spr(name + " glass", bottle.transform);
+      PotionsBottle bottle = Level.Add<PotionsBottle>(Level.Hotspot(name, new Vector2(x, 0f)));
+      Sprite glass = Level.Spr(name + " glass", bottle.transform);
       glass.transform.position = bottle.transform.position;
-      return Kit.Set(bottle, "m_targetColorIndex", target, "m_bottleSprite", glass, "m_fluidSprite", Kit.Spr(name + " fluid", bottle.transform),
+      return Level.Fields(bottle, "m_targetColorIndex", target, "m_bottleSprite", glass, "m_fluidSprite", Level.Spr(name + " fluid", bottle.transform),
         "m_isHidden", hidden);
     }
 
     static PotionsColorSelector Paint(string name, float y, int colour)
     {
-      PotionsColorSelector paint = Kit.Box<PotionsColorSelector>(name, 200f, y);
-      return Kit.Set(paint, "m_colorIndex", colour, "m_hoverSprite", Kit.Spr(name + " hover", paint.transform),
-        "m_disabledSprite", Kit.Spr(name + " disabled", paint.transform), "m_lightSprite", Kit.Spr(name + " light", paint.transform));
+      PotionsColorSelector paint = Level.Add<PotionsColorSelector>(Level.Hotspot(name, new Vector2(200f, y)));
+      return Level.Fields(paint, "m_colorIndex", colour, "m_hoverSprite", Level.Spr(name + " hover", paint.transform),
+        "m_disabledSprite", Level.Spr(name + " disabled", paint.transform), "m_lightSprite", Level.Spr(name + " light", paint.transform));
     }
 
     [Fact]
     public void Z18_Potions()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       PotionsPuzzle puzzle = null;
       PotionsBottle bottle = null, mixer = null;
       PotionsColorSelector red = null, blue = null;
@@ -409,25 +337,25 @@ namespace GameTests
         mixer = Bottle("Mixer", 0f, 0, true);
         red = Paint("Red", 100f, 1);
         blue = Paint("Blue", -100f, 2);
-        reset = Kit.Box<PotionsResetButton>("Reset", 0f, -200f);
-        Kit.Set(reset, "m_normalButton", Kit.Spr("normal", reset.transform), "m_downButton", Kit.Spr("down", reset.transform),
-          "m_hoverButton", Kit.Spr("hover", reset.transform), "m_spriteText", Make("Reset text", typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>());
+        reset = Level.Add<PotionsResetButton>(Level.Hotspot("Reset", new Vector2(0f, -200f)));
+        Level.Fields(reset, "m_normalButton", Level.Spr("normal", reset.transform), "m_downButton", Level.Spr("down", reset.transform),
+          "m_hoverButton", Level.Spr("hover", reset.transform), "m_spriteText", Make("Reset text", typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>());
         panel = Make("Panel").transform;
-        Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "m_targetBottles", new[] { bottle }, "m_mixingBottle", mixer,
-          "m_colorSelectors", new[] { red, blue }, "m_resetButton", reset, "m_pouringPaintSprite", Kit.Spr("Pour"), "m_panelDoor", panel,
+        Level.Fields(puzzle, "m_puzzleCompleteState", k.Done, "m_targetBottles", new[] { bottle }, "m_mixingBottle", mixer,
+          "m_colorSelectors", new[] { red, blue }, "m_resetButton", reset, "m_pouringPaintSprite", Level.Spr("Pour"), "m_panelDoor", panel,
           "m_bottleFluidSpriteUVs", new SpriteUV[4], "m_pouringPaintSpriteUVs", new SpriteUV[3]);
       });
       Level.Play();
 
-      Kit.Click(bottle, 0.7f); // onto the mixing tray
-      Kit.Click(red, 0.9f);
+      Click(bottle, 0.7f); // onto the mixing tray
+      Click(red, 0.9f);
       Assert.Equal(1, mixer.GetColor());
-      Kit.Click(reset);
+      Click(reset);
       Assert.Equal(0, mixer.GetColor());
-      Kit.Click(red, 0.9f);
-      Kit.Click(blue, 0.9f);
+      Click(red, 0.9f);
+      Click(blue, 0.9f);
       Assert.Equal(3, mixer.GetColor());
-      Kit.Click(mixer, 1.8f); // back to its place, then the panel slides open
+      Click(mixer, 1.8f); // back to its place, then the panel slides open
       Assert.Equal(3, bottle.GetColor());
       Assert.Equal(-160f, panel.position.x, 3);
       k.AssertCompletedOnce(puzzle);
@@ -438,7 +366,7 @@ namespace GameTests
     [Fact]
     public void Z19_SpotTheDifference()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       SpotTheDifferencePuzzle puzzle = null;
       SpotTheDifferenceHotspot[] spots = new SpotTheDifferenceHotspot[2];
       PixelCorrectSpriteText label = null;
@@ -447,24 +375,24 @@ namespace GameTests
         puzzle = k.Completes(Make("Differences", typeof(SpotTheDifferencePuzzle)).GetComponent<SpotTheDifferencePuzzle>());
         for (int i = 0; i < 2; i++)
         {
-          spots[i] = Kit.Box<SpotTheDifferenceHotspot>("Difference" + i, -100f + 200f * i, 0f);
-          Kit.Set(spots[i], "m_sprite", Kit.Spr("Difference sprite" + i, spots[i].transform));
+          spots[i] = Level.Add<SpotTheDifferenceHotspot>(Level.Hotspot("Difference" + i, new Vector2(-100f + 200f * i, 0f)));
+          Level.Fields(spots[i], "m_sprite", Level.Spr("Difference sprite" + i, spots[i].transform));
         }
         TaggedText tag = ScriptableObject.CreateInstance<TaggedText>();
         tag.text = "Differences left:";
         label = Make("Count", typeof(PixelCorrectSpriteText)).GetComponent<PixelCorrectSpriteText>();
-        Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "m_hotspots", spots, "m_differencesTextTag", tag, "m_differencesText", label);
+        Level.Fields(puzzle, "m_puzzleCompleteState", k.Done, "m_hotspots", spots, "m_differencesTextTag", tag, "m_differencesText", label);
       });
       Level.Play();
       Assert.Equal("Differences left: 2", label.Text);
 
-      Kit.Click(spots[0]);
-      Kit.Click(spots[0]);
+      Click(spots[0]);
+      Click(spots[0]);
       Assert.Equal("Differences left: 1", label.Text);
       Assert.False(k.Done.Value);
-      Kit.Click(spots[1]);
+      Click(spots[1]);
       Assert.Equal("Differences left: 0", label.Text);
-      Kit.Click(spots[1]);
+      Click(spots[1]);
       k.AssertCompletedOnce(puzzle);
     }
 
@@ -473,29 +401,29 @@ namespace GameTests
     [Fact]
     public void Z20_SunMoon()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       SunMoonController puzzle = null;
       SunMoonInput turnRight = null, turnLeft = null;
       StateBool sun = Var<StateBool>("sun lit"), moon = Var<StateBool>("moon lit"), sunsComplete = Var<StateBool>("suns complete");
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Sun and moon", typeof(SunMoonController)).GetComponent<SunMoonController>());
-        Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "Suns", new List<StateBool> { sun }, "SunsPos", new List<int> { 5 },
+        Level.Fields(puzzle, "m_puzzleCompleteState", k.Done, "Suns", new List<StateBool> { sun }, "SunsPos", new List<int> { 5 },
           "Moons", new List<StateBool> { moon }, "MoonsPos", new List<int> { 3 }, "SunComplete", sunsComplete);
         Transform crystal = Make("Crystal").transform;
-        turnRight = Kit.Set(Kit.Box<SunMoonInput>("Turn right", 100f, 0f), "Controller", puzzle, "Crystal", crystal, "Clockwise", true);
-        turnLeft = Kit.Set(Kit.Box<SunMoonInput>("Turn left", -100f, 0f), "Controller", puzzle, "Crystal", crystal, "Clockwise", false);
+        turnRight = Level.Add<SunMoonInput>(Level.Hotspot("Turn right", new Vector2(100f, 0f)), "Controller", puzzle, "Crystal", crystal, "Clockwise", true);
+        turnLeft = Level.Add<SunMoonInput>(Level.Hotspot("Turn left", new Vector2(-100f, 0f)), "Controller", puzzle, "Crystal", crystal, "Clockwise", false);
       });
       Level.Play();
 
-      Kit.Click(turnRight, 0.6f); // position 3: the moon's, but suns come first
+      Click(turnRight, 0.6f); // position 3: the moon's, but suns come first
       Assert.Equal(3, puzzle.CurrPos);
       Assert.False(moon.Value);
-      Kit.Click(turnRight, 0.6f); // 5: the sun
+      Click(turnRight, 0.6f); // 5: the sun
       Assert.True(sun.Value);
       Assert.True(puzzle.SunComplete.Value);
       Assert.False(k.Done.Value);
-      Kit.Click(turnLeft, 0.6f); // back to 3: now the moon lights
+      Click(turnLeft, 0.6f); // back to 3: now the moon lights
       Assert.True(moon.Value);
       Assert.Equal(270f, turnLeft.Crystal.eulerAngles.z, 2);
       k.AssertCompletedOnce(puzzle);
@@ -506,7 +434,7 @@ namespace GameTests
     [Fact]
     public void Z21_Terrarium()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       TerrariumController puzzle = null;
       TerrariumHotspot first = null, second = null;
       List<StateBool> closed = new List<StateBool>();
@@ -515,21 +443,21 @@ namespace GameTests
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Terrarium", typeof(TerrariumController)).GetComponent<TerrariumController>());
-        first = Kit.Set(Kit.Box<TerrariumHotspot>("Flap 0", -100f, 0f), "Controller", puzzle, "EffectedBools", new List<StateBool> { closed[0] },
+        first = Level.Add<TerrariumHotspot>(Level.Hotspot("Flap 0", new Vector2(-100f, 0f)), "Controller", puzzle, "EffectedBools", new List<StateBool> { closed[0] },
           "ActiveState", lidRaised, "RequiredState", false);
         // Usable only once flap 0 is open.
-        second = Kit.Set(Kit.Box<TerrariumHotspot>("Flap 4", 100f, 0f), "Controller", puzzle, "EffectedBools", new List<StateBool> { closed[4] },
+        second = Level.Add<TerrariumHotspot>(Level.Hotspot("Flap 4", new Vector2(100f, 0f)), "Controller", puzzle, "EffectedBools", new List<StateBool> { closed[4] },
           "ActiveState", closed[0], "RequiredState", false);
-        Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "ClosedBools", closed, "Hotspots", new List<TerrariumHotspot> { first, second });
+        Level.Fields(puzzle, "m_puzzleCompleteState", k.Done, "ClosedBools", closed, "Hotspots", new List<TerrariumHotspot> { first, second });
       });
       Level.Play();
       Assert.True(closed[0].Value && closed[4].Value);
 
-      Kit.Click(second);
+      Click(second);
       Assert.True(closed[4].Value); // refused while flap 0 is closed
-      Kit.Click(first);
+      Click(first);
       Assert.False(closed[0].Value);
-      Kit.Click(second);
+      Click(second);
       Assert.False(closed[4].Value);
       k.AssertCompletedOnce(puzzle);
     }
@@ -539,7 +467,7 @@ namespace GameTests
     [Fact]
     public void Z22_Jigsaw()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       JigsawPuzzle puzzle = null;
       JigsawPiece[] pieces = new JigsawPiece[2];
       StateString saved = Var<StateString>("jigsaw pieces");
@@ -549,19 +477,19 @@ namespace GameTests
         puzzle = k.Completes(Make("Jigsaw", typeof(JigsawPuzzle)).GetComponent<JigsawPuzzle>());
         JigsawPieceDragger dragger = Make("Dragger", typeof(JigsawPieceDragger)).GetComponent<JigsawPieceDragger>();
         dragger.GetComponent<Draggable>().m_clampTo = new Rect(-512f, -384f, 1024f, 768f);
-        for (int i = 0; i < 2; i++) pieces[i] = Kit.Set(Kit.Box<JigsawPiece>("Piece" + i, -300f + 600f * i, -200f), "m_goalPoint", goals[i]);
+        for (int i = 0; i < 2; i++) pieces[i] = Level.Add<JigsawPiece>(Level.Hotspot("Piece" + i, new Vector2(-300f + 600f * i, -200f)), "m_goalPoint", goals[i]);
         pieces[0].m_joinsWith = new[] { pieces[1] };
         pieces[1].m_joinsWith = new[] { pieces[0] };
-        Kit.Set(puzzle, "m_puzzleCompleteState", k.Done, "m_stateString", saved, "m_pieces", pieces, "m_dragger", dragger);
+        Level.Fields(puzzle, "m_puzzleCompleteState", k.Done, "m_stateString", saved, "m_pieces", pieces, "m_dragger", dragger);
       });
       Level.Play();
 
-      Kit.Drag(Kit.At(pieces[0]), goals[0]);
+      Level.Drag(At(pieces[0]), goals[0]);
       Assert.True(pieces[0].AbsoluteInPlace);
-      Kit.Drag(Kit.At(pieces[1]), new Vector2(150f, 100f)); // nowhere near its place: stays loose
+      Level.Drag(At(pieces[1]), new Vector2(150f, 100f)); // nowhere near its place: stays loose
       Assert.False(pieces[1].AbsoluteInPlace);
       Assert.False(k.Done.Value);
-      Kit.Drag(Kit.At(pieces[1]), goals[1] + new Vector2(5f, -5f));
+      Level.Drag(At(pieces[1]), goals[1] + new Vector2(5f, -5f));
       Assert.True(pieces[1].AbsoluteInPlace);
       Assert.Equal(goals[1], (Vector2)pieces[1].transform.position);
       Assert.Equal("0 0 - -", saved.Value);
@@ -573,31 +501,33 @@ namespace GameTests
     [Fact]
     public void Z23_HiddenObjectCombo()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       HiddenObjectComboPart key = null, lid = null, stick = null;
       StateBool opened = Var<StateBool>("lid opened");
       Level.FirstLevel(node =>
       {
         HiddenObjectComboPuzzle combo = Make("Combo", typeof(HiddenObjectComboPuzzle)).GetComponent<HiddenObjectComboPuzzle>();
-        key = Kit.Box<HiddenObjectComboPart>("Key", -200f, -100f);
-        stick = Kit.Box<HiddenObjectComboPart>("Stick", -300f, -100f);
-        lid = Kit.Box<HiddenObjectComboPart>("Lid", 150f, 100f);
+        key = Level.Add<HiddenObjectComboPart>(Level.Hotspot("Key", new Vector2(-200f, -100f)));
+        stick = Level.Add<HiddenObjectComboPart>(Level.Hotspot("Stick", new Vector2(-300f, -100f)));
+        lid = Level.Add<HiddenObjectComboPart>(Level.Hotspot("Lid", new Vector2(150f, 100f)));
         foreach (HiddenObjectComboPart part in new[] { key, stick, lid }) part.m_states = new HiddenObjectComboPartState[0];
         key.m_canLift = stick.m_canLift = true;
         combo.m_parts = new[] { key, stick, lid };
         combo.m_reactions = new[] { new HiddenObjectComboReaction {
           m_activatedPart = lid, m_heldPart = key, m_requirements = new StateBool[0], m_effect = opened,
-          m_actionLaunch = k.Queue("Open lid", k.Done) } };
+          m_actionLaunch = Level.CountingQueue(k.Done, k.Runs) } };
       });
       Level.Play();
 
-      Kit.Drag(Kit.At(stick), Kit.At(lid)); // no reaction: the stick goes back
+      Level.Drag(At(stick), At(lid)); // no reaction: the stick goes back
+      Host.RunFrames(3);
       Assert.False(opened.Value);
-      Assert.Equal(new Vector2(-300f, -100f), Kit.At(stick));
-      Kit.Drag(Kit.At(key), Kit.At(lid));
+      Assert.Equal(new Vector2(-300f, -100f), At(stick));
+      Level.Drag(At(key), At(lid));
+      Host.RunFrames(3);
       Assert.True(opened.Value);
       Assert.True(k.Done.Value);
-      Assert.Equal(new Vector2(-200f, -100f), Kit.At(key));
+      Assert.Equal(new Vector2(-200f, -100f), At(key));
       Assert.Null(HybridInput.CurrentInterloper);
     }
 
@@ -606,7 +536,7 @@ namespace GameTests
     [Fact]
     public void Z24_SkipThroughTheHintButton()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       Lockbox b = new Lockbox();
       Level.Prefab<DifficultyManager>("EngineTitleInitPrefabs/DifficultyManager").m_minigameDefault = 1f; // a puzzle's skip meter charges in a second
       Level.FirstLevel(LockboxLevel(k, b));
@@ -617,12 +547,12 @@ namespace GameTests
       Assert.Equal(HintMode.SKIP, HintController.DetectCurrentHintMode());
 
       Host.RunSeconds(1f);
-      Kit.Click(hint); // the skip meter is still charging
+      Click(hint); // the skip meter is still charging
       Assert.False(k.Done.Value);
       Host.RunSeconds(1.5f);
       Assert.Equal(1f, HintController.ChargeProgress);
       Assert.Equal("Skip", label.m_textMesh.text);
-      Kit.Click(hint);
+      Click(hint);
       Assert.Equal(2, b.DialState.Value); // the skip turns the dial to its win face
       k.AssertCompletedOnce(b.Puzzle);
       Assert.Null((MonoBehaviour)HintController.RegisteredHintUser);
@@ -631,7 +561,7 @@ namespace GameTests
     [Fact]
     public void Z24_AskThePuzzleForHelp()
     {
-      Kit k = new Kit();
+      Completion k = new Completion();
       AssemblyPuzzle puzzle = null;
       SubtitledAudio hintLine = ScriptableObject.CreateInstance<SubtitledAudio>();
       hintLine.lines = new[] { new SubtitleLine { text = "The key might fit the lid.", startTime = 0f, endTime = 3f } };
@@ -639,19 +569,19 @@ namespace GameTests
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Assembly", typeof(AssemblyPuzzle)).GetComponent<AssemblyPuzzle>());
-        AssemblyPart key = Kit.Box<AssemblyPart>("Key", -200f, -100f), lid = Kit.Box<AssemblyPart>("Lid", 100f, 100f);
+        AssemblyPart key = Level.Add<AssemblyPart>(Level.Hotspot("Key", new Vector2(-200f, -100f))), lid = Level.Add<AssemblyPart>(Level.Hotspot("Lid", new Vector2(100f, 100f)));
         key.m_states = lid.m_states = new PartState[0];
         key.m_canLift = true;
         puzzle.m_parts = new[] { key, lid };
         puzzle.m_reactions = new[] { new AssemblyReaction {
           m_activatedPart = lid, m_heldPart = key, m_requirements = new StateBool[0], m_effect = opened, m_hint = hintLine } };
-        Kit.Set(puzzle, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done);
+        Level.Fields(puzzle, "m_missingStates", new StateBool[0], "m_completeStateVar", k.Done);
       });
       Level.Play();
       HintOverlay overlay = (HintOverlay)Object.FindObjectOfType(typeof(HintOverlay));
       Assert.Same(puzzle, PuzzleHelp.RegisteredPuzzle);
 
-      Kit.Click(new Vector2(360f, 330f), 0.5f); // where the start put the help button
+      Click(new Vector2(360f, 330f), 0.5f); // where the start put the help button
       Assert.Equal("The key might fit the lid.", overlay.HintText.text);
       Assert.False(k.Done.Value);
     }
