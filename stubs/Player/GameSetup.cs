@@ -254,7 +254,7 @@ public static partial class GameSetup
 
   /// <summary>
   /// The main menu's buy-guide button (it opens the first line of StreamingAssets/BuyStratGuideURL.txt): its
-  /// placeholder sprite, its glow and its collider, at local z -1010, in front of SystemGUI's input blocker.
+  /// placeholder sprite, its glow and its collider, at z -1010, in front of SystemGUI's input blocker.
   /// </summary>
   static void BuildBuyGuideButton()
   {
