@@ -29,9 +29,6 @@ namespace GameTests
       Host.RunSeconds(seconds);
     }
 
-    /// <summary>A state variable of the level (made before Play).</summary>
-    static T Var<T>(string name) where T : StateVariable { return Level.Var<T>(name); }
-
     // Z13 ---------------------------------------------------------------------------------------------------
 
     class Giant
@@ -45,9 +42,9 @@ namespace GameTests
     static Action<Node> GiantLevel(Completion k, Giant g)
     {
       StateBool[] power = new StateBool[4];
-      for (int i = 0; i < 4; i++) power[i] = Var<StateBool>("power" + i);
+      for (int i = 0; i < 4; i++) power[i] = Level.Bool("power" + i);
       // The scene points the head's Defeat and the controller's Defeated at one asset.
-      StateBool handDefeated = Var<StateBool>("hand defeated"), headDefeated = Var<StateBool>("giant head defeated"), roar = Var<StateBool>("roar");
+      StateBool handDefeated = Level.Bool("hand defeated"), headDefeated = Level.Bool("giant head defeated"), roar = Level.Bool("roar");
       object[] handVars = PartVars("Hand"), headVars = PartVars("Head");
       return node =>
       {
@@ -73,8 +70,8 @@ namespace GameTests
     /// <summary>A giant part's own state variables, by field.</summary>
     static object[] PartVars(string name)
     {
-      return new object[] { "ColourState", Var<StateInt>(name + " colour"), "Open", Var<StateBool>(name + " open"), "Idle", Var<StateBool>(name + " idle"),
-        "Close", Var<StateBool>(name + " close"), "Complete", Var<StateBool>(name + " complete"), "Hurt", Var<StateBool>(name + " hurt") };
+      return new object[] { "ColourState", Level.Int(name + " colour"), "Open", Level.Bool(name + " open"), "Idle", Level.Bool(name + " idle"),
+        "Close", Level.Bool(name + " close"), "Complete", Level.Bool(name + " complete"), "Hurt", Level.Bool(name + " hurt") };
     }
 
     static GiantBattleHotspot Hotspot(string name, float x, float y, bool hands, List<StateBool> requirements, StateBool defeat,
@@ -146,7 +143,7 @@ namespace GameTests
       LighthousePuzzleRotator rotator = null;
       LighthousePuzzleResetButton reset = null;
       StateInt[] shapeTypes = new StateInt[3];
-      for (int i = 0; i < 3; i++) shapeTypes[i] = Var<StateInt>("shape" + i);
+      for (int i = 0; i < 3; i++) shapeTypes[i] = Level.Int("shape" + i);
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Lighthouse", typeof(LighthousePuzzle)).GetComponent<LighthousePuzzle>());
@@ -191,8 +188,8 @@ namespace GameTests
     /// <summary>The lockbox's level variables, made now (before Play), and the content that builds its objects into b.</summary>
     static Action<Node> LockboxLevel(Completion k, Lockbox b)
     {
-      b.DialState = Var<StateInt>("dial");
-      StateBool initted = Var<StateBool>("lockbox initted");
+      b.DialState = Level.Int("dial");
+      StateBool initted = Level.Bool("lockbox initted");
       return node =>
       {
         b.Puzzle = k.Completes(Make("Lockbox", typeof(LockboxParentPuzzle)).GetComponent<LockboxParentPuzzle>());
@@ -250,8 +247,8 @@ namespace GameTests
     {
       Completion k = new Completion();
       MirrorFlowerParentPuzzle puzzle = null;
-      StateBool[] toWin = { Var<StateBool>("mirror 1 placed"), Var<StateBool>("mirror 2 placed") };
-      StateBool initted = Var<StateBool>("mirror initted");
+      StateBool[] toWin = { Level.Bool("mirror 1 placed"), Level.Bool("mirror 2 placed") };
+      StateBool initted = Level.Bool("mirror initted");
       Level.FirstLevel(node =>
       {
         puzzle = Level.Fields(k.Completes(Make("Mirror flower", typeof(MirrorFlowerParentPuzzle)).GetComponent<MirrorFlowerParentPuzzle>()),
@@ -278,7 +275,7 @@ namespace GameTests
       Completion k = new Completion();
       ParentTestPuzzle puzzle = null;
       TestCompleteButton button = null;
-      StateBool missing = Var<StateBool>("test prerequisite");
+      StateBool missing = Level.Bool("test prerequisite");
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Parent test", typeof(ParentTestPuzzle)).GetComponent<ParentTestPuzzle>());
@@ -309,7 +306,6 @@ namespace GameTests
     {
       PotionsBottle bottle = Level.Add<PotionsBottle>(Level.Hotspot(name, new Vector2(x, 0f)));
       Sprite glass = Level.Spr(name + " glass", bottle.transform);
-      glass.transform.position = bottle.transform.position;
       return Level.Fields(bottle, "m_targetColorIndex", target, "m_bottleSprite", glass, "m_fluidSprite", Level.Spr(name + " fluid", bottle.transform),
         "m_isHidden", hidden);
     }
@@ -404,7 +400,7 @@ namespace GameTests
       Completion k = new Completion();
       SunMoonController puzzle = null;
       SunMoonInput turnRight = null, turnLeft = null;
-      StateBool sun = Var<StateBool>("sun lit"), moon = Var<StateBool>("moon lit"), sunsComplete = Var<StateBool>("suns complete");
+      StateBool sun = Level.Bool("sun lit"), moon = Level.Bool("moon lit"), sunsComplete = Level.Bool("suns complete");
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Sun and moon", typeof(SunMoonController)).GetComponent<SunMoonController>());
@@ -438,8 +434,8 @@ namespace GameTests
       TerrariumController puzzle = null;
       TerrariumHotspot first = null, second = null;
       List<StateBool> closed = new List<StateBool>();
-      for (int i = 0; i < 5; i++) closed.Add(Var<StateBool>("flap closed " + i));
-      StateBool lidRaised = Var<StateBool>("lid raised");
+      for (int i = 0; i < 5; i++) closed.Add(Level.Bool("flap closed " + i));
+      StateBool lidRaised = Level.Bool("lid raised");
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Terrarium", typeof(TerrariumController)).GetComponent<TerrariumController>());
@@ -470,7 +466,7 @@ namespace GameTests
       Completion k = new Completion();
       JigsawPuzzle puzzle = null;
       JigsawPiece[] pieces = new JigsawPiece[2];
-      StateString saved = Var<StateString>("jigsaw pieces");
+      StateString saved = Level.Var<StateString>("jigsaw pieces");
       Vector2[] goals = { new Vector2(-50f, 0f), new Vector2(10f, 0f) };
       Level.FirstLevel(node =>
       {
@@ -503,7 +499,7 @@ namespace GameTests
     {
       Completion k = new Completion();
       HiddenObjectComboPart key = null, lid = null, stick = null;
-      StateBool opened = Var<StateBool>("lid opened");
+      StateBool opened = Level.Bool("lid opened");
       Level.FirstLevel(node =>
       {
         HiddenObjectComboPuzzle combo = Make("Combo", typeof(HiddenObjectComboPuzzle)).GetComponent<HiddenObjectComboPuzzle>();
@@ -565,7 +561,7 @@ namespace GameTests
       AssemblyPuzzle puzzle = null;
       SubtitledAudio hintLine = ScriptableObject.CreateInstance<SubtitledAudio>();
       hintLine.lines = new[] { new SubtitleLine { text = "The key might fit the lid.", startTime = 0f, endTime = 3f } };
-      StateBool opened = Var<StateBool>("lid opened");
+      StateBool opened = Level.Bool("lid opened");
       Level.FirstLevel(node =>
       {
         puzzle = k.Completes(Make("Assembly", typeof(AssemblyPuzzle)).GetComponent<AssemblyPuzzle>());
