@@ -339,9 +339,11 @@ public class AudioManager : MonoBehaviour {
             return;
         }
 
-        // An empty request list always starts a fade to silence. Ambient only reacts when the clip
-        // differs.
-        if(!desiredClip || desiredClip != m_instance.m_BGMAudioSource.clip) {
+        // An empty request list always starts a fade to silence. Otherwise a fade starts when the
+        // clip differs, or while a fade runs, so that it ends on the clip wanted now; ambient
+        // follows the same rule.
+        if(!desiredClip || desiredClip != m_instance.m_BGMAudioSource.clip
+            || m_instance.m_fadeOuts.ContainsKey(m_instance.m_BGMAudioSource)) {
             m_instance.StartCoroutine(
                 m_instance.FadeOutAndPlay(desiredClip, m_instance.m_BGMAudioSource, m_bgmVolume)
                 );
@@ -361,7 +363,8 @@ public class AudioManager : MonoBehaviour {
             return;
         }
 
-        if(desiredClip != m_instance.m_AmbAudioSource.clip) {
+        if(desiredClip != m_instance.m_AmbAudioSource.clip
+            || m_instance.m_fadeOuts.ContainsKey(m_instance.m_AmbAudioSource)) {
             m_instance.StartCoroutine(
                 m_instance.FadeOutAndPlay(desiredClip, m_instance.m_AmbAudioSource, m_ambVolume)
                 );
