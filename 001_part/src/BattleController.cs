@@ -173,7 +173,7 @@ public class BattleController : Puzzle, IStateListener
                 angle += 360;
         }
         yield return 0;
-        while(Disc.localRotation.eulerAngles.z < TargetZ-1 || Disc.localRotation.eulerAngles.z > TargetZ+1)
+        while(Mathf.Abs(Mathf.DeltaAngle(Disc.localRotation.eulerAngles.z, TargetZ)) > 1)
         {
             if (Clockwise)
             {

@@ -430,6 +430,15 @@ namespace UnityEngine
 
     public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
 
+    /// <summary>The shortest turn from current to target, in degrees within [-180, 180].</summary>
+    public static float DeltaAngle(float current, float target)
+    {
+      float delta = (target - current) % 360f;
+      if (delta > 180f) delta -= 360f;
+      else if (delta < -180f) delta += 360f;
+      return delta;
+    }
+
     public static float InverseLerp(float from, float to, float value)
     {
       if (from == to) return 0f;
