@@ -323,6 +323,7 @@ public class JournalPageData
     public int CompareTo(JournalPageData other)
     {
         // Unrecorded pages always sort after recorded ones.
+        if (Recency < 0 && other.Recency < 0) return m_tiebreakOrder.CompareTo(other.m_tiebreakOrder);
         if (Recency < 0) return 1;
         if (other.Recency < 0) return -1;
         
