@@ -91,6 +91,7 @@ public class BridgePieceDefinition : MonoBehaviour
 	void OnInputDown()
 	{
 		if(m_puzzle.CanBeActive == false) return;
+		if(m_numPieces - m_numPiecesUsed <= 0) return;
 		
 		m_puzzle.SelectBridgePiece(this);		
 		if(SelectClip != null) AudioManager.PlaySFX(SelectClip);
