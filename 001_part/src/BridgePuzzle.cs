@@ -149,10 +149,15 @@ public class BridgePuzzle : Puzzle, IStateListener
 			m_selectedPieceDefinition.transform.position = new Vector3(pos.x, pos.y, m_selectedPieceDefinition.transform.position.z);
 		}
 		
-		if(m_selectedPieceDefinition == null || LastHoveredHotspot == null) return;
+		if(m_selectedPieceDefinition == null || LastHoveredHotspot == null)
+		{
+			UnhighlightAll();
+			return;
+		}
 		
 		if(SelectedPieceCanBePlaced())
 		{
+			UnhighlightAll();
 			HighlightSelectedPiece();
 	     }
 		else
