@@ -38,7 +38,7 @@ public class ChallengeMapChallenge : IComparer<ChallengeMapChallenge>
         // With no metastates the challenge is active. Otherwise the highest-index enabled
         // metastate is found, and any disabled metastate below it moves the choice to the entry
         // just under that one. Example: [A enabled, B disabled, C enabled] gives A.active. The
-        // result is false when no metastate is enabled.
+        // result is false when no metastate is enabled, or when the first one is disabled.
         get
         {
             if (m_metastates.Count == 0)
@@ -62,7 +62,7 @@ public class ChallengeMapChallenge : IComparer<ChallengeMapChallenge>
                         {
                         }
                     }
-                    return m_metastates[metastateIndex].active;
+                    return metastateIndex >= 0 && m_metastates[metastateIndex].active;
                 }
             }
             return false;
