@@ -104,6 +104,7 @@ public class ChallengeMapNode : AStarNode
                 ChallengeMapNode newNode = new ChallengeMapNode(this, GoalNode, Cost + 1, node.x, node.y);
                 //Copy over the relevent data
                 newNode.name = node.name;
+                newNode.completer = node.completer;
                 // The lists are shared with the map's node, not copied. Sorting challenges on a
                 // copy therefore reorders the map's list too.
                 newNode.m_paths = node.m_paths;
