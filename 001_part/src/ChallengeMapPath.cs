@@ -50,7 +50,7 @@ public class ChallengeMapPath
                         {
                         }
                     }
-                    return m_metastates[metastateIndex].active;
+                    return metastateIndex >= 0 && m_metastates[metastateIndex].active;
                 }
             }
             return false;
