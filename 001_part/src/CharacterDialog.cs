@@ -144,6 +144,7 @@ public class CharacterDialog : MonoBehaviour
 		s_instance.collider.enabled = true;
 		if (ShowBlur)
 		{
+			s_instance.StopCoroutine("_HideEnd");
 			s_instance.Blur.active = true;
 			s_instance.BlurCam.gameObject.active = true;
 			// The blur camera copies the main camera's culling mask so it renders the same layers
@@ -179,7 +180,7 @@ public class CharacterDialog : MonoBehaviour
 		{
 			s_instance.Blur.animation.Play("FadeOut");
 			// Blur objects are disabled only after the fade-out animation finishes, not at once.
-			s_instance.StartCoroutine(s_instance._HideEnd());
+			s_instance.StartCoroutine("_HideEnd");
 		}
 		
 		if (HideBars)
