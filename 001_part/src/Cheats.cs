@@ -76,8 +76,8 @@ public class Cheats : MonoBehaviour
 	protected void Update()
 	{
 		// m_cheatCodeState serves both the keyboard sequence and the touch gesture. Any touch
-		// count other than three resets it to 0 every frame, so on a device with touches, keyboard
-		// progress is wiped unless three fingers are held down.
+		// count other than zero or three resets it to 0, so keyboard progress is wiped while
+		// one, two, or four or more fingers are held down.
 		if(!m_cheatsEnabled)
 		{
 			// Keys must come in order C, H, E, A, T. Any other key pressed mid-sequence sends the
@@ -113,7 +113,10 @@ public class Cheats : MonoBehaviour
 			Touch[] touches = Input.touches;
 			if(touches.Length != 3)
 			{
-				m_cheatCodeState = 0;
+				if(touches.Length > 0)
+				{
+					m_cheatCodeState = 0;
+				}
 			}
 			else if(m_cheatCodeState == 0)
 			{
@@ -757,7 +760,7 @@ public class Cheats : MonoBehaviour
 			{
 				failFilter = true;
 			}
-			else if(!curr.Vars.Exists(delegate(string s) { return s.ToLower().Contains(m_dagVar.ToLower()); }))
+			else if(m_dagVar.Length > 0 && !curr.Vars.Exists(delegate(string s) { return s.ToLower().Contains(m_dagVar.ToLower()); }))
 			{
 				failFilter = true;
 			}
