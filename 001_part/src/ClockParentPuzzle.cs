@@ -221,6 +221,13 @@ public class ClockParentPuzzle : Puzzle, IStateListener {
 			yield return StartCoroutine(m_currentTarget._Hide());
 		}
 		
+		// Targets may all have been hit while the hide ran; the caller that hit them raises the win.
+		if ( IsWin() )
+		{
+			m_swapping = false;
+			yield break;
+		}
+		
 		int idx = Random.Range(0, m_targets.Length);
 		// Keeps drawing at random until it finds an unhit target, waiting a frame between draws;
 		// this only ends if such a target exists, which ShowNextTarget checks first.
@@ -251,7 +258,7 @@ public class ClockParentPuzzle : Puzzle, IStateListener {
 			cStatue.SetHit();
 		}
 		ShowNextTarget();
-		CheckWin();
+		if ( Active ) CheckWin();
 	}
 
 }
