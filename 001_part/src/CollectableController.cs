@@ -59,6 +59,19 @@ public class CollectableController : MonoBehaviour, IProfileDependent, IStateLis
 		
 	}
 	
+	public void OnDestroy()
+	{
+		foreach(StateBool sb in m_collectableEggsStateBools)
+		{
+			StateManager.Unsubscribe(sb,(IStateListener)this);
+		}
+		
+		foreach(StateBool sb in m_collectableBeansStateBools)
+		{
+			StateManager.Unsubscribe(sb,(IStateListener)this);
+		}
+	}
+	
 	/// <summary>
 	/// Skips the collectable scenes themselves, so returning never lands back in one. Throws if no
 	/// instance exists yet.
