@@ -17,6 +17,7 @@ public class Cursed : MonoBehaviour, IMetaStateControlled
 
     private bool m_hasInit;
     private bool m_setCurrentState;
+    private bool m_currentCursed;
 
     private int m_cleanLayer;
     private int m_cursedLayer;
@@ -147,8 +148,8 @@ public class Cursed : MonoBehaviour, IMetaStateControlled
             return;
         }
 
-        // The first state change applies the look at once; later changes go through the animated
-        // mask.
+        // The first state change applies the look at once; later changes of the cursed flag go
+        // through the animated mask.
         if (!m_setCurrentState)
         {
             CursedInfo aci = CurrentStateInfo();
@@ -161,10 +162,12 @@ public class Cursed : MonoBehaviour, IMetaStateControlled
                 SetClean();
             }
 
+            m_currentCursed = aci.IsCursed;
             m_setCurrentState = true;
         }
-        else
+        else if (CurrentStateInfo().IsCursed != m_currentCursed)
         {
+            m_currentCursed = CurrentStateInfo().IsCursed;
             ToggleCurse();
         }
     }
