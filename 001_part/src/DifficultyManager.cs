@@ -475,11 +475,13 @@ public class DifficultyManager : MonoBehaviour, IProfileDependent, IProfileData
     public static void SetDefault()
     {
         s_instance.InitDefaults();
+        s_instance.FireDifficultyChanged();
     }
 
     public static void SetAdvanced()
     {
         s_instance.InitAdvanced();
+        s_instance.FireDifficultyChanged();
     }
 
     /// <summary>
