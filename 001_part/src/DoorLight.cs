@@ -23,11 +23,15 @@ public class DoorLight : MonoBehaviour
         {
             return m_isWinStateVar.Value;
         }
-        // Setting true starts the fade-in; setting false only changes the state and leaves the
-        // fade to the reset path.
+        // Setting true starts the fade-in; setting false on a lit light starts the fade-out.
         set
         {
+            bool wasWin = m_isWinStateVar.Value;
             m_isWinStateVar.Value = value;
+            if (wasWin && !value)
+            {
+                StartCoroutine(_Hide());
+            }
             UpdateWin();
         }
     }
