@@ -1,5 +1,3 @@
-using System.Globalization;
-
 public static class English {
 	/// <summary>
 	/// Natural order. Digit runs compare by value, so "file2" sorts before "file10". Other
@@ -30,10 +28,11 @@ public static class English {
 				aPosn += aSpanLen;
 				bPosn += bSpanLen;
 
-				// Runs must fit in an int; one above 2147483647 makes int.Parse throw
-				// OverflowException. "007" equals "7" here, so "a007" and "a7" are decided by
-				// length below.
-				int comparison = int.Parse(aSpan, NumberFormatInfo.InvariantInfo).CompareTo(int.Parse(bSpan, NumberFormatInfo.InvariantInfo));
+				// Runs of any length compare by value, leading zeros ignored. "007" equals "7"
+				// here, so "a007" and "a7" are decided by length below.
+				string aNum = aSpan.TrimStart('0');
+				string bNum = bSpan.TrimStart('0');
+				int comparison = aNum.Length != bNum.Length ? aNum.Length.CompareTo(bNum.Length) : string.CompareOrdinal(aNum, bNum);
 
 				if (comparison != 0) return comparison;
 			} else if (a[aPosn] == b[bPosn]) {
