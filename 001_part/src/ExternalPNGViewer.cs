@@ -19,6 +19,7 @@ public class ExternalPNGViewer : MonoBehaviour
 	protected int			m_currentFileIdx;
 
 	private string m_numImagesDisplay;
+	private Texture2D m_loadedTexture;
     #endregion
 
 	#region Public Properties and Functions
@@ -84,8 +85,13 @@ public class ExternalPNGViewer : MonoBehaviour
 			Texture2D texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 			texture.LoadImage(File.ReadAllBytes(m_filePaths[m_currentFileIdx]));
 			texture.wrapMode = TextureWrapMode.Clamp;
-			// A new texture is made on every change, and the previous one is not destroyed here.
+			// A new texture is made on every change, and the previous one is destroyed here.
 			m_renderer.material.mainTexture = texture;
+			if (m_loadedTexture != null)
+			{
+				Destroy(m_loadedTexture);
+			}
+			m_loadedTexture = texture;
 		}
 
 		m_numImagesDisplay = (m_currentFileIdx + 1).ToString() + " / " + NumOfImages;
