@@ -15,6 +15,7 @@ public class HiddenObjectComboPart : UnityEngine.MonoBehaviour, IStateListener
     public SubtitledAudio m_subtitleOnClick;
 
     protected UnityEngine.Vector3 m_restPosition;
+    private bool m_started = false;
 
     /// <summary>
     /// States are checked from last to first, so a later state in the array takes priority when
@@ -75,6 +76,16 @@ public class HiddenObjectComboPart : UnityEngine.MonoBehaviour, IStateListener
 	protected void Start()
     {
         m_restPosition = this.transform.localPosition;
+        m_started = true;
+        OnEnable();
+	}
+
+    protected void OnEnable()
+    {
+        if (!m_started)
+        {
+            return;
+        }
         foreach (HiddenObjectComboPartState state in m_states)
         {
             foreach (StateBool sb in state.m_requirements)
@@ -83,7 +94,7 @@ public class HiddenObjectComboPart : UnityEngine.MonoBehaviour, IStateListener
             }
         }
         OnStateChange();
-	}
+    }
 
     /// <summary>
     /// Clears the shared held part whichever part is destroyed, not only this one.
@@ -94,8 +105,8 @@ public class HiddenObjectComboPart : UnityEngine.MonoBehaviour, IStateListener
     }
 
     /// <summary>
-    /// Subscriptions are made in Start but removed here, so re-enabling the part does not subscribe
-    /// again.
+    /// Subscriptions are made in OnEnable once Start has run, so again after a re-enable, and
+    /// removed here.
     /// </summary>
     protected void OnDisable()
     {
