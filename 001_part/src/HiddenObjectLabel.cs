@@ -88,7 +88,7 @@ public class HiddenObjectLabel : MonoBehaviour
     }
 
     /// <summary>
-    /// The object list is not emptied here, so earlier objects still count for the lock and
+    /// The object list is emptied here too, so only objects added afterwards count for the lock and
     /// membership checks.
     /// </summary>
     public void Clear()
@@ -96,6 +96,7 @@ public class HiddenObjectLabel : MonoBehaviour
         m_name = string.Empty;
         m_currentCount = 0;
         m_totalCount = 0;
+        m_hiddenObjects.Clear();
     }
 
     /// <summary>
