@@ -13,6 +13,8 @@ public class HiddenObjectOnFound : MonoBehaviour
 
     public HiddenObject m_hiddenObject;
 
+    private bool m_started;
+
     public static bool Exists(HiddenObject ho)
     {
         return m_extant.ContainsKey(ho);
@@ -53,9 +55,15 @@ public class HiddenObjectOnFound : MonoBehaviour
 
     protected virtual void Start()
     {
-        // Registration happens in Start but removal in OnDisable, so a component re-enabled after
-        // being disabled is not registered again.
+        // Registration happens in Start and again in OnEnable after a disable, with removal in
+        // OnDisable.
         m_extant[m_hiddenObject] = this;
+        m_started = true;
+    }
+
+    protected virtual void OnEnable()
+    {
+        if(m_started) { m_extant[m_hiddenObject] = this; }
     }
 
     protected virtual void OnDisable()
