@@ -207,7 +207,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser {
             List<HiddenObject> discardedHos = new List<HiddenObject>();
 
             foreach(HiddenObject ho in filteredList){
-                if(currentLabels < totalLabels){
+                if(currentLabels < totalLabels || ho.PrettyName == previousLabel){
                     if(ho.PrettyName != previousLabel) {
                         previousLabel = ho.PrettyName;
                         currentLabels++;
