@@ -52,14 +52,13 @@ public class HintController : MonoBehaviour, IProfileDependent {
 			{
 				HintUsageMode result = RegisteredHintUser.OnHintRequest();
 				// Only FALLTHROUGH falls back to the challenge map; any other answer means the
-				// hint user handled the request itself, yet the method still plays the failure
-				// sound and returns false.
+				// hint user handled the request itself.
 				if(result == HintUsageMode.FALLTHROUGH)
 				{
 					GiveChallengeMapHint();
-					if(s_instance.m_hintSounds != null && s_instance.m_hintSounds.Length > 0) AudioManager.PlaySFX(s_instance.m_hintSounds);
-					return true;
 				}
+				if(s_instance.m_hintSounds != null && s_instance.m_hintSounds.Length > 0) AudioManager.PlaySFX(s_instance.m_hintSounds);
+				return true;
 			}
 		}
 		else if(ChargeProgress == 1.0f)		// Controller fully charged: this check is Safe Keeping
