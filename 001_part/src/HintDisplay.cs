@@ -202,6 +202,7 @@ public class HintDisplay : MonoBehaviour
 					{
 						hintEffect.Die();
 					}
+					effects.RemoveAt(j);
 				}
 				
 				// for the rest, tell them to go to their new targets
