@@ -150,7 +150,7 @@ public class HintFinder : MonoBehaviour
             m_currentChallengeNode = node;
             m_currentChallengeNodeCost = true;
         }
-        else
+        else if (CurrentChallenge.Name != "PathCN")
         {
             m_currentChallengeNodeCost = false;
         }
