@@ -255,7 +255,7 @@ public class HybridInput : MonoBehaviour
 
   protected void NotifyListeners(string functionName, Vector2 inputPosition, GameObject hitObject)
   {
-    foreach (IInputListener listener in m_listeners)
+    foreach (IInputListener listener in new List<IInputListener>(m_listeners))
     {
       switch (functionName)
       {
