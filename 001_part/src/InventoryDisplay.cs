@@ -441,8 +441,11 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
 		//calculate speed so everything moves constant speed
 		Vector3 start = go.transform.position;
 		// Use the target's depth, so distance and the lerp are measured only in the screen plane.
-		start.z = m_animatingItemTarget[item].z;
-		Vector3 delta = start - m_animatingItemTarget[item];
+		Vector3 target;
+		if(!m_animatingItemTarget.TryGetValue(item, out target))
+			target = start;
+		start.z = target.z;
+		Vector3 delta = start - target;
 		float distance = delta.magnitude;
 		// Duration is distance over m_attractRate, so every fly-in moves at the same speed.
 		// Example: 250 units at 500 per second takes 0.5 s. A zero distance gives a zero duration
@@ -978,10 +981,9 @@ public class InventoryDisplayItem : MonoBehaviour
 			return;
 		}
 		
-		// Both values are clamped to non-negative before being used as indices into
-		// m_quantitySpriteUVs.
-		m_numerator = Mathf.Clamp(numerator, 0, m_quantitySpriteUVs.Length);
-		m_denominator = Mathf.Clamp(denominator, 0, m_quantitySpriteUVs.Length);
+		// Both values are clamped to valid indices into m_quantitySpriteUVs.
+		m_numerator = Mathf.Clamp(numerator, 0, m_quantitySpriteUVs.Length - 1);
+		m_denominator = Mathf.Clamp(denominator, 0, m_quantitySpriteUVs.Length - 1);
 		UpdateQuantitySprites();
 	}
 	#endregion
