@@ -83,6 +83,7 @@ public class InventoryTab : MonoBehaviour
 			// A fade-out time of zero or less hides the tooltip at once instead of dividing by
 			// zero.
 			if (m_tooltipFadeOutTime <= 0) {
+				m_tooltipAlpha = 0;
 				SetTooltip(null);
 			} else {
 				// Fade out.
