@@ -20,9 +20,11 @@ public class ItemParadeItem : MonoBehaviour
             SpriteUV spriteUV = m_sprite.GetSpriteUV();
             SpriteMaterial mat = m_sprite.SpriteMaterial;
 
-            // This assignment does not check m_stateVariable for null, so every parade item needs
-            // one assigned.
-            m_stateVariable.Value    = true;
+            // The state variable is optional; when it is null nothing is set here.
+            if (m_stateVariable != null)
+            {
+                m_stateVariable.Value    = true;
+            }
 
             // A null item means a journal entry, which flies to the book instead of the inventory.
             if (m_item != null)
