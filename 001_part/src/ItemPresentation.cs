@@ -254,7 +254,13 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		if (HybridInput.CurrentInterloper != null && HybridInput.CurrentInterloper == s_instance)
 		{
 			HybridInput.RegisterInterloper(null);
-		}		
+		}
+		if (s_instance == this)
+		{
+			s_runningPresentation = false;
+			s_items.Clear();
+			s_stateBools.Clear();
+		}
 	}
 		
 	public bool InputUp(Vector2 inputPosition, GameObject hitObject)
