@@ -8,11 +8,12 @@ public class NetFollower : MonoBehaviour
     public Sprite Net;
     public Sprite NetMask;
     public Sprite HotSpot;
+    private float lastMouseX;
 
     // Use this for initialization
     void Start()
     {
-
+        lastMouseX = Input.mousePosition.x;
     }
 
     // Update is called once per frame
@@ -20,14 +21,14 @@ public class NetFollower : MonoBehaviour
     {
         float MouseX = Input.mousePosition.x;
         
-        // MouseX is read in the same frame, so this comparison is never true and the flip never
-        // happens.
-        if (MouseX < Input.mousePosition.x)
+        // MouseX is compared with the position from the previous frame to detect leftward movement.
+        if (MouseX < lastMouseX)
         {
-            Vector3 flip = new Vector3(-1.0f, 0.0f, 0.0f);
+            Vector3 flip = new Vector3(-1.0f, 1.0f, 1.0f);
             Net.transform.localScale = flip;
             NetMask.transform.localScale = flip;
             HotSpot.transform.localScale = flip;
         }
+        lastMouseX = MouseX;
     }
 }
