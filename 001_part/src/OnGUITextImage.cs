@@ -3,7 +3,7 @@ using UnityEngine;
 [AddComponentMenu("GUI/OnGUI Text + Image")]
 public class OnGUITextImage : OnGUIText
 {
-  public OnGUITextImagePlacement m_placement = OnGUITextImagePlacement.LEFT;
+  public OnGUITextImagePlacement m_placement = OnGUITextImagePlacement.ABOVE;
 
   // Computed properties -------------------------------------------------------
 
@@ -22,7 +22,7 @@ public class OnGUITextImage : OnGUIText
     if(!m_alignToTop)
       GUILayout.FlexibleSpace();
     
-    if(m_placement == OnGUITextImagePlacement.LEFT && Image != null)
+    if(m_placement == OnGUITextImagePlacement.ABOVE && Image != null)
     {
       GUILayout.BeginHorizontal();
 

@@ -6,6 +6,5 @@ public enum OnGUITextImagePlacement
 	/// Whether the image sits above or below the text.
 	/// </summary>
 	ABOVE,
-	LEFT = ABOVE,
 	BELOW
 }
