@@ -20,6 +20,7 @@ public class PotionsPuzzle : Puzzle, IStateListener
 	[SerializeField] private SpriteUV[] m_pouringPaintSpriteUVs;
 
 	private PotionsBottle m_selectedBottle;
+	private bool m_bottleMoving;
 	private Vector3 m_pouringPaintStartPos;
 
 	public AudioClip m_slideopen;
@@ -88,7 +89,7 @@ public class PotionsPuzzle : Puzzle, IStateListener
 			m_selectedBottle = bottle;
 			StartCoroutine(_MoveSelectedBottleToMixingTray());
 		}
-		else if ((m_selectedBottle != null) && (bottle == m_mixingBottle))
+		else if ((m_selectedBottle != null) && (bottle == m_mixingBottle) && !m_bottleMoving)
 		{
 			StartCoroutine(_MoveMixingBottleToOrigin());
 		}
@@ -97,11 +98,13 @@ public class PotionsPuzzle : Puzzle, IStateListener
 	private IEnumerator _MoveSelectedBottleToMixingTray()
 	{
 		SkippableLockout.Add();
+		m_bottleMoving = true;
 
 		yield return m_selectedBottle.MoveBottleToPosition(m_mixingBottle.GetBottlePosition());
 		m_mixingBottle.SetColor(m_selectedBottle.GetColor());
 		m_selectedBottle.Hide();
 		m_resetButton.ActivateButton();
+		m_bottleMoving = false;
 
 		SkippableLockout.Subtract();
 	}
@@ -109,6 +112,7 @@ public class PotionsPuzzle : Puzzle, IStateListener
 	private IEnumerator _MoveMixingBottleToOrigin()
 	{
 		SkippableLockout.Add();
+		m_bottleMoving = true;
 
 		// The mixed colour goes back to the selected bottle before it is cleared, so the
 		// completion check sees the new colour.
@@ -117,6 +121,7 @@ public class PotionsPuzzle : Puzzle, IStateListener
 		m_mixingBottle.Hide();
 		m_selectedBottle = null;
 		m_resetButton.DeactivateButton();
+		m_bottleMoving = false;
 
 		// Selectors re-check their bottles here, so mixing a bottle's target colour unlocks that
 		// bottle's selector.
