@@ -10,10 +10,11 @@ public class ShakeEffect : MonoBehaviour {
 	
 	protected void OnEnable() 
 	{
-        // Guards against a second coroutine when re-enabled before the first loop has seen
-        // m_running go false.
+        // Stops any loop still alive from before the disable, so only one coroutine runs when
+        // re-enabled before the first loop has seen m_running go false.
+        StopCoroutine("_ShakeTransform");
         if (!m_running)
-		    StartCoroutine(_ShakeTransform());
+		    StartCoroutine("_ShakeTransform");
 	}
 	
 	protected void OnDisable() 
