@@ -517,6 +517,8 @@ public class Sprite : MonoBehaviour
                 if (CurrentCoroutineID != id)
                 { //changed sprite UV again already
 					m_fadingAdjustedColor = false;
+					if (wasBackground && m_material == SpriteMaterial.AlphaBlended)
+						m_material = SpriteMaterial.Solid;
                     yield break;
                 }
             }
@@ -568,12 +570,21 @@ public class Sprite : MonoBehaviour
 			
 			if (renderer)
 			{
+				if (m_tintMaterial != null)
+				{
+					Destroy(m_tintMaterial);
+					m_tintMaterial = null;
+				}
 				renderer.sharedMaterial = m_spriteUV.atlas.GetMaterial(m_material);
 		
 			    GenerateMesh();
 				
 				if (m_useAdjustedColor && !m_fadingAdjustedColor)
+				{
 	            	renderer.material.color = m_tintColor;
+					if (Application.isPlaying)
+						m_tintMaterial = renderer.material;
+				}
 			}
 		}
 		else
@@ -802,6 +813,7 @@ public class Sprite : MonoBehaviour
     }
 	
 	bool m_syncTintColor;
+	Material m_tintMaterial;
 	/// <summary>
 	/// Null forces a sync on the first loop pass, since null never equals a colour.
 	/// </summary>
