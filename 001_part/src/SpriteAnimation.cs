@@ -123,7 +123,6 @@ public class SpriteAnimation : MonoBehaviour
         {
             if (id != CurrentCoroutineID)
             {
-                m_playing = false;
                 yield break;
             }
 
@@ -179,7 +178,6 @@ public class SpriteAnimation : MonoBehaviour
             {
                 if (id != CurrentCoroutineID)
                 {
-                    m_playing = false;
                     yield break;
                 }
 
@@ -306,6 +304,8 @@ public class SpriteAnimation : MonoBehaviour
                 sprite.FadeToSpriteUV(m_sequence.sprites[i], m_secondsPerFrame * m_fadingFactor);
 
                 float endTime = Time.time + m_secondsPerFrame;
+                if (endTime <= Time.time)
+                    yield return 1;
                 while (Time.time < endTime && id == CurrentCoroutineID)
                 { //keep playing this frame for SPF seconds
                     yield return 1;
@@ -337,5 +337,6 @@ public class SpriteAnimation : MonoBehaviour
 					transform.localPosition.z);
 			}
         }
+        m_playing = false;
     }
 }
