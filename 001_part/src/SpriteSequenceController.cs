@@ -19,6 +19,7 @@ public class SpriteSequenceController : MonoBehaviour, IMetaStateControlled
     protected bool       m_useAltState;
     protected int        m_currentCoroutineID;
     protected int        m_prevStateIndex;
+    private int          m_loopWatchID;
     private Sprite m_refSprite;
     private SpriteAnimation m_refSpriteAnim;
     private bool m_setCurrentState;
@@ -74,6 +75,7 @@ public class SpriteSequenceController : MonoBehaviour, IMetaStateControlled
     private void setCurrentSpriteAnimationState(int index)
     {
         var ssci   = CurrentStateInfo();
+        ++m_loopWatchID;
         // Stop the running sequence before its settings are overwritten.
         if(m_spriteAnimation.m_sequence != null)
             m_spriteAnimation.Stop();
@@ -123,9 +125,10 @@ public class SpriteSequenceController : MonoBehaviour, IMetaStateControlled
     /// </summary>
     private IEnumerator _LoopWatch()
     {
+        int watchID = m_loopWatchID;
         AnimationState playingState = m_spriteAnimation.m_syncAnim[m_spriteAnimation.m_syncClip.name];
         bool isPlaying = m_spriteAnimation.m_syncAnim.IsPlaying(playingState.name);
-        while(m_spriteAnimation.m_loop && (m_spriteAnimation.m_syncAnim != null && m_spriteAnimation.m_syncClip != null))
+        while(watchID == m_loopWatchID && m_spriteAnimation.m_loop && (m_spriteAnimation.m_syncAnim != null && m_spriteAnimation.m_syncClip != null))
         {
             if (isPlaying != m_spriteAnimation.m_syncAnim.IsPlaying(playingState.name))
             {
@@ -156,7 +159,7 @@ public class SpriteSequenceController : MonoBehaviour, IMetaStateControlled
             setCurrentSpriteAnimationState(i);
             if(m_spriteAnimation.m_sequence != null)
             {
-                if(m_refSpriteAnim.m_syncAnim != null)
+                if(m_refSpriteAnim.m_syncAnim != null && m_refSpriteAnim.m_syncClip != null)
                 {
                     AnimationState playingState = m_refSpriteAnim.m_syncAnim[m_refSpriteAnim.m_syncClip.name];
                     while(playingState != null &&
