@@ -45,6 +45,7 @@ public class StateManager : MonoBehaviour, IProfileData {
 		
 		HashSet<StateVariable> loadedVars = new HashSet<StateVariable>();
 		
+		try {
 		// load all variables
 		foreach (string stateString in stateStrings) {
 			string[] fields = stateString.Split('\t');
@@ -62,9 +63,11 @@ public class StateManager : MonoBehaviour, IProfileData {
 			}
 		}
 		
-		// Batching ends before Loading is cleared, so listeners run while Loading is still true.
-		EndBatching();
-		Loading = false;
+		} finally {
+			// Batching ends before Loading is cleared, so listeners run while Loading is still true.
+			EndBatching();
+			Loading = false;
+		}
 		
 		// An empty array is taken as a new profile and gets the one-time values. A non-empty array
 		// only logs a warning for each variable it leaves unset.
