@@ -266,9 +266,13 @@ public class Subtitles : MonoBehaviour
             // Cancel playback if another line has been issued
             if (s_instance.m_currentTicket != myTicket)
             {
-                // An early exit here skips restoring the music and ambience volumes and leaves
-                // Displaying true.
+                // An early exit here still restores the music and ambience volumes and clears
+                // Displaying.
                 m_activeSubtitleCount--;
+                CharacterDialog.Hide(sta.HideBars, true);
+                AudioManager.BGMVolume = PrevBGMVol;
+                AudioManager.AmbVolume = PrevAMBVol;
+                Displaying = false;
                 yield break;
             }
             
@@ -292,8 +296,8 @@ public class Subtitles : MonoBehaviour
 			if (sta.lines[i].Clip != null)
 			{
                 // Lower the background music while the player is reading the subtitle
-                AudioManager.BGMVolume *= 0.5f;
-                AudioManager.AmbVolume *= 0.5f;
+                AudioManager.BGMVolume = PrevBGMVol * 0.5f;
+                AudioManager.AmbVolume = PrevAMBVol * 0.5f;
 				AudioManager.PlayVoice(sta.lines[i].Clip);
 			}
 			
