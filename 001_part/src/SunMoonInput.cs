@@ -53,7 +53,7 @@ public class SunMoonInput : MonoBehaviour
 		yield return 0;
 		
 		// Steps 5 degrees per frame until within one degree of the target, then snaps exactly.
-		while(Crystal.rotation.eulerAngles.z < TargetZ-1 || Crystal.rotation.eulerAngles.z > TargetZ+1)
+		while(Mathf.Abs(Mathf.DeltaAngle(Crystal.rotation.eulerAngles.z, TargetZ)) > 1f)
 		{
 			if(Clockwise)
 			{
