@@ -597,7 +597,7 @@ public class SystemGUI : MonoBehaviour
         yield return StartCoroutine(_WindowedCheck());
         Debug.Log("Done Waiting for window check 1 (" + (Time.time - st) + ")");
 
-        while (!Input.GetKeyUp(KeyCode.LeftAlt) && !Input.GetKeyUp(KeyCode.RightAlt))
+        while (Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt))
         {
             st = Time.time;
             Debug.Log("Waiting for window check 2");

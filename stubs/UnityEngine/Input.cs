@@ -15,6 +15,13 @@ namespace UnityEngine
     public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && !HostInput.Button(HostInput.s_prevButtons, button); }
     public static bool GetMouseButtonUp(int button) { return !GetMouseButton(button) && HostInput.Button(HostInput.s_prevButtons, button); }
 
+    /// <summary>True while the key is down (a key the host pressed is down for one frame).</summary>
+    public static bool GetKey(KeyCode key)
+    {
+      if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) return GetMouseButton(key - KeyCode.Mouse0);
+      return HostInput.s_keys.Contains(key);
+    }
+
     public static bool GetKeyDown(KeyCode key)
     {
       if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) return GetMouseButtonDown(key - KeyCode.Mouse0);
