@@ -61,12 +61,12 @@ public class VeltaliaSpriteCrossFade : MonoBehaviour {
 		float startTime = Time.time;
 		float t = 0.0f;
 		// t is clamped to 1 so the final frame lands exactly on the limit. A fade time of zero
-		// gives an infinite t, which is clamped to 1, so the fade finishes in one frame.
+		// gives an infinite or undefined t, which is clamped to 1, so the fade finishes in one frame.
 		while( t < 1.0f )
 		{
 			t = (Time.time - startTime) / m_fadeInTime;
 			
-			if( t > 1.0f )
+			if( !(t <= 1.0f) )
 			{
 				t = 1.0f;
 			}
@@ -91,7 +91,7 @@ public class VeltaliaSpriteCrossFade : MonoBehaviour {
 		{
 			t = (Time.time - startTime) / m_fadeOutTime;
 			
-			if( t > 1.0f )
+			if( !(t <= 1.0f) )
 			{
 				t = 1.0f;
 			}
