@@ -40,9 +40,7 @@ public class GALDEVEXChartboost : MonoBehaviour {
 
 	public static bool ShowInterstitial() {
 		AndroidJavaClass jc = new AndroidJavaClass("com.pelbetia.chartboost.Instance");
-		jc.CallStatic<bool>("showInterstitial");
-		
-		return false;
+		return jc.CallStatic<bool>("showInterstitial");
 	}	
 	
 	void Awake() {
