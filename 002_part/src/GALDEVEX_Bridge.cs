@@ -5,6 +5,12 @@ public class GALDEVEX_Bridge : MonoBehaviour
 	//MUST!!! Have instance named like this in every scene you use Bridge
 	void Awake()
 	{
+		if( s_instance != null && s_instance != this )
+		{
+			Destroy( gameObject );
+			return;
+		}
+		
 		// Survives scene loads so native callbacks sent to this object's name keep arriving;
 		// s_instance is what the static SKU lookups read.
 		DontDestroyOnLoad( gameObject );
@@ -464,7 +470,8 @@ public class GALDEVEX_Bridge : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		_jc.CallStatic( "OnApplicationDestroy" );
+		if( s_instance == this )
+			_jc.CallStatic( "OnApplicationDestroy" );
 	}
 	
 	void OnApplicationPause( bool flag )
