@@ -17,6 +17,7 @@ public class AssemblyPart : MonoBehaviour, IStateListener
 	public AudioClip Pickup;
 
 	protected Vector3 m_restPosition;
+	private bool m_started;
 	public AssemblyPuzzle ParentPuzzle { get; set; }
 		
 	public void OnStateChange()
@@ -59,6 +60,17 @@ public class AssemblyPart : MonoBehaviour, IStateListener
 	{
 		// For now, we only look for state affecting our appearance
 		m_restPosition = transform.position;
+		m_started = true;
+		OnEnable();
+	}
+	
+	/// <summary>
+	/// Subscribes once Start has run, so again after OnDisable when the part is re-enabled.
+	/// </summary>
+	protected void OnEnable()
+	{
+		if (!m_started)
+			return;
 		
 		foreach (PartState partState in m_states)
 			foreach (StateBool prereq in partState.m_requirements)

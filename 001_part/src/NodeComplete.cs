@@ -15,11 +15,14 @@ public class NodeComplete : MonoBehaviour, IStateListener {
 		CheckStatus( true );
 	}
 	
+	private bool m_started;
+	
 	/// Standard MonoBehaviour Start(). 
 	protected void Start() {
+		m_started = true;
 		foreach (StateVariableChecker svc in m_checks) {
-			// One subscription per checker; OnDisable removes them, but Start is not run again on
-			// re-enable.
+			// One subscription per checker; OnDisable removes them, and OnEnable runs Start
+			// again on re-enable.
 			StateManager.Subscribe( svc.Relevant(), this );
 		}
 		
@@ -27,6 +30,12 @@ public class NodeComplete : MonoBehaviour, IStateListener {
 		// nodes.
 		if( !GetComponent<Node>().m_titleInitOnly ) {
 			CheckStatus( false );
+		}
+	}
+	
+	protected void OnEnable() {
+		if( m_started ) {
+			Start();
 		}
 	}
 	

@@ -2,11 +2,19 @@ using UnityEngine;
 
 public class StrategyGuideDisabler : MonoBehaviour, IOptionListener {
 	public OptionBool		m_isCE;
+	private bool			m_started;
 
 	// External API --------------------------------------------------------
 	protected void Start() {
+		m_started = true;
 		OptionManager.Subscribe(m_isCE, this);
 		OnOptionChange();
+	}
+
+	protected void OnEnable() {
+		if (m_started) {
+			Start();
+		}
 	}
 
 	// Helper Functions ----------------------------------------------------
@@ -24,8 +32,8 @@ public class StrategyGuideDisabler : MonoBehaviour, IOptionListener {
 	}
 
 	/// <summary>
-	/// Subscription is dropped on level load and disable, and Start does not run again on
-	/// re-enable, so after either event the children stop following the option.
+	/// Subscription is dropped on level load and disable. A re-enable subscribes again, but after
+	/// a level load the children stop following the option.
 	/// </summary>
 	private void OnLevelWasLoaded() {
 		OptionManager.Unsubscribe(m_isCE, this);
