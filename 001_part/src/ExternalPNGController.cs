@@ -6,6 +6,7 @@ public class ExternalPNGController : MonoBehaviour
 	protected bool m_update = false;
 	protected string[] m_filePaths;
 	protected int m_currentFileIdx = 0;
+	private Texture2D m_loadedTexture;
 	
 	[SerializeField] protected Renderer m_renderer;
 	[SerializeField] protected string m_folderName;
@@ -65,6 +66,12 @@ public class ExternalPNGController : MonoBehaviour
 			tex.LoadImage(File.ReadAllBytes(m_filePaths[m_currentFileIdx]));
 			tex.wrapMode = TextureWrapMode.Clamp;
 			m_renderer.material.mainTexture = tex as Texture;
+			// The previous page's texture is destroyed, as nothing shows it any more.
+			if (m_loadedTexture != null)
+			{
+				Destroy(m_loadedTexture);
+			}
+			m_loadedTexture = tex;
 		}
 	}
 	
