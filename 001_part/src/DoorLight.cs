@@ -83,7 +83,7 @@ public class DoorLight : MonoBehaviour
         while (t < 1)
         {
             t = (Time.time - startTime) / m_fadeInTime;
-            if (t > 1)
+            if (!(t <= 1))
                 t = 1;
 			// Alpha rises from 0 to 0.5 over m_fadeInTime seconds; with 0.45 s, after 0.225 s
 			// alpha is 0.25.
@@ -99,7 +99,7 @@ public class DoorLight : MonoBehaviour
         while (t < 1)
         {
             t = (Time.time - startTime) / m_fadeOutTime;
-            if (t > 1)
+            if (!(t <= 1))
                 t = 1;
 			gameObject.renderer.material.color = new Color(0.5f, 0.5f, 0.5f, 0.5f - t * 0.5f);
             yield return 0;

@@ -222,7 +222,7 @@ public class DoorParentPuzzle : Puzzle, IStateListener
 		while (t < 1)
 		{
 			t = (Time.time - startTime) / m_fadeInTime;
-			if (t > 1)
+			if (!(t <= 1))
 				t = 1;
 			m_textSprite.renderer.material.color = new Color(1, 1, 1, t);
 			yield return 0;
@@ -236,7 +236,7 @@ public class DoorParentPuzzle : Puzzle, IStateListener
 		while (t < 1)
 		{
 			t = (Time.time - startTime) / m_fadeOutTime;
-			if (t > 1)
+			if (!(t <= 1))
 				t = 1;
 			m_textSprite.renderer.material.color = new Color(1, 1, 1, 1 - t);
 			yield return 0;

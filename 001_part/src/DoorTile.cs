@@ -135,7 +135,7 @@ public class DoorTile : MonoBehaviour
 		while(t < 1)
 		{
 			t = (Time.time - startTime) / m_fadeInTime;
-			if (t > 1)
+			if (!(t <= 1))
 				t = 1;
 			m_wrongSprite.renderer.material.color = new Color(0.5f, 0.5f, 0.5f, t * 0.5f);
 			yield return 0;
@@ -149,7 +149,7 @@ public class DoorTile : MonoBehaviour
 		while(t < 1)
 		{
 			t = (Time.time - startTime) / m_fadeOutTime;
-			if (t > 1)
+			if (!(t <= 1))
 				t = 1;
 			m_wrongSprite.renderer.material.color = new Color(0.5f, 0.5f, 0.5f, 0.5f - t * 0.5f);
 			yield return 0;

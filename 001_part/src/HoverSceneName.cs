@@ -65,10 +65,10 @@ public class HoverSceneName : MonoBehaviour
 		float t = 0;
 		while ( t < 1.0f ) 
 		{
-			// A zero fade time divides to infinity, which the clamp turns into 1, so the label
-			// jumps straight to its end state.
+			// A zero fade time divides to infinity, or to NaN in the first frame, which the clamp
+			// turns into 1, so the label jumps straight to its end state.
 			t = (Time.time - startTime) / m_instance.m_fadeInTime;
-			if ( t > 1.0f ) 
+			if ( !(t <= 1.0f) ) 
 				t = 1.0f;
 			
 			m_instance.transform.position
@@ -96,7 +96,7 @@ public class HoverSceneName : MonoBehaviour
 		while ( t < 1.0f ) 
 		{
 			t = (Time.time - startTime) / m_instance.m_fadeOutTime;
-			if ( t > 1.0f ) 
+			if ( !(t <= 1.0f) ) 
 				t = 1.0f;
 			
 			m_instance.transform.position

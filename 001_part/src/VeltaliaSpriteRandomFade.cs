@@ -50,7 +50,7 @@ public class VeltaliaSpriteRandomFade : MonoBehaviour {
 		{
 			t = (Time.time - startTime) / m_fadeInTime;
 			
-			if( t > 1.0f )
+			if( !(t <= 1.0f) )
 			{
 				t = 1.0f;
 			}
@@ -70,7 +70,7 @@ public class VeltaliaSpriteRandomFade : MonoBehaviour {
 		{
 			t = (Time.time - startTime) / m_fadeOutTime;
 			
-			if( t > 1.0f )
+			if( !(t <= 1.0f) )
 			{
 				t = 1.0f;
 			}

@@ -61,7 +61,7 @@ public class VeltaliaSpriteRandomFadeMulti : MonoBehaviour
 		{
 			t = (Time.time - startTime) / m_fadeInTime;
 			
-			if( t > 1.0f )
+			if( !(t <= 1.0f) )
 			{
 				t = 1.0f;
 			}
@@ -85,7 +85,7 @@ public class VeltaliaSpriteRandomFadeMulti : MonoBehaviour
 		{
 			t = (Time.time - startTime) / m_fadeOutTime;
 			
-			if( t > 1.0f )
+			if( !(t <= 1.0f) )
 			{
 				t = 1.0f;
 			}
