@@ -14,7 +14,9 @@ public class MeshDistortor : MonoBehaviour
 
     private void OnEnable()
     {
-        StartCoroutine(Distort());
+        // A loop still alive from before a disable is stopped, so only one moves the mesh.
+        StopCoroutine("Distort");
+        StartCoroutine("Distort");
     }
 
     /// <summary>
