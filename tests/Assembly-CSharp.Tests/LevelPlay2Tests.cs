@@ -335,6 +335,41 @@ namespace GameTests
       Assert.Empty(Host.Exceptions);
     }
 
+    [Fact]
+    public void P15_VoicedDialogHalvesTheMusicOnceAndASkipClosesIt()
+    {
+      StateBool after = Level.Bool("talked");
+      Level.Prefab<CharacterDialog>("GameInitPrefabs/CharacterDialog").CharacterList.Add(Host.MakePrefab(() => new GameObject("Ann", typeof(MeshRenderer))));
+      SubtitledAudio talk = Play2.Subtitle(SubtitleType.Dialog, "Ann", "Ann_1", "Ann_2", "Ann_3");
+      foreach (SubtitleLine line in talk.lines) line.Clip = new AudioClip(line.text, 0.5f);
+      ActionQueue cutscene = null;
+      Level.FirstLevel(node =>
+      {
+        GameObject go = new GameObject("Cutscene");
+        cutscene = Level.Queue(go, Level.Wait(go, 0.1f), Level.Add<SubtitleAction>(go, a => a.m_subtitle = new[] { talk }), Level.Set(go, after));
+      });
+      Level.Play();
+      CharacterDialog cd = (CharacterDialog)Object.FindObjectOfType(typeof(CharacterDialog));
+      float music = AudioManager.BGMVolume;
+
+      cutscene.StartActionQueue();
+      Host.RunSeconds(1.5f);
+      Assert.Equal("Ann_1", cd.TextSprite.Text);
+      Level.Click(Vector3.zero);
+      Host.RunSeconds(0.6f);
+      Assert.Equal("Ann_2", cd.TextSprite.Text);
+      Assert.Equal(music * 0.5f, AudioManager.BGMVolume, 3);  // half while a line is voiced, not less with each line
+
+      SkipManager.TriggerSkip();                            // the skip halts the dialog; its next click closes it and the cutscene ends
+      Level.Click(Vector3.zero);
+      Host.RunSeconds(1.5f);
+      Assert.False(CharacterDialog.Speaking());
+      Assert.False(cd.collider.enabled);
+      Assert.True(after.Value);
+      Assert.Equal(music, AudioManager.BGMVolume, 3);
+      Assert.Empty(Host.Exceptions);
+    }
+
     // P16 ------------------------------------------------------------------------------------
 
     [Fact]
