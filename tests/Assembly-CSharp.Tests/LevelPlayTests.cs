@@ -209,6 +209,22 @@ namespace GameTests
       Assert.Empty(Host.Exceptions);
     }
 
+    [Fact]
+    public void P4_ACountPastTheDigitsShowsTheLastDigit()
+    {
+      StateInt coins = Level.Int("coins");
+      InventoryItem purse = Level.Item("Coins", true);
+      purse.m_intEnablers = new[] { coins };
+      Level.Items(new[] { purse });
+      Level.FirstLevel(node => { });
+      Level.Play();
+
+      coins.Value = 12;
+      Host.RunSeconds(2f);
+      Assert.Equal("Digit 9", Assert.Single(Level.Shown(purse)).m_numeratorSprite.GetSpriteUV().name);
+      Assert.Empty(Host.Exceptions);
+    }
+
     // P5
     [Fact]
     public void P5_UseItemFromBarOrPutBack()
