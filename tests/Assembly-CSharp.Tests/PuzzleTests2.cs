@@ -527,6 +527,34 @@ namespace GameTests
       Assert.Null(HybridInput.CurrentInterloper);
     }
 
+    [Fact]
+    public void Z23_APartInACloseUpFollowsItsStateAfterTheCloseUpOpensAgain()
+    {
+      StateBool opened = Level.Bool("lid opened");
+      HiddenObjectComboPart lid = null;
+      Level.FirstLevel(node =>
+      {
+        Zoomup closeUp = Level.Child(new GameObject("Zoomups"), "Box Zoomup").AddComponent<Zoomup>();
+        lid = Level.Add<HiddenObjectComboPart>(Level.Hotspot("Lid", new Vector3(150f, 100f, -1f), closeUp.gameObject));
+        lid.gameObject.AddComponent<Sprite>();
+        lid.m_states = new[] { new HiddenObjectComboPartState { m_requirements = new StateBool[0] },
+          new HiddenObjectComboPartState { m_requirements = new[] { opened }, m_disabled = true } };
+        GameObject box = Level.Hotspot("Box", Vector3.zero);
+        Level.Meta(box);
+        Level.Add<OpenZoomup>(box, open => { open.m_zoomup = closeUp; open.m_info = Level.On(); });
+      });
+      Level.Play();
+      Level.Click(Vector3.zero);                            // open, close with the HUD's back button, open again
+      Host.RunSeconds(1f);
+      Level.Click("Back Button");
+      Host.RunSeconds(1f);
+      Level.Click(Vector3.zero);
+      Host.RunSeconds(1f);
+      Assert.Equal(8, lid.gameObject.layer);
+      opened.Value = true;
+      Assert.Equal(Layer.GetIgnore(lid.gameObject), lid.gameObject.layer);
+    }
+
     // Z24 ---------------------------------------------------------------------------------------------------
 
     [Fact]
