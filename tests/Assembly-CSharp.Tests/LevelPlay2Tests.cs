@@ -56,6 +56,29 @@ namespace GameTests
       return sa;
     }
 
+    /// <summary>The scene's curse, cursed or clean by the state of its MetaState (state 1 while the bool holds), seen by the node camera.</summary>
+    public static Cursed Curse(StateBool next, params bool[] cursedByState)
+    {
+      GameObject curse = new GameObject("Curse");
+      Level.Meta(curse, Checks(next));
+      Cursed cursed = curse.AddComponent<Cursed>();
+      cursed.m_stateInfo = Array.ConvertAll(cursedByState, c => new CursedInfo { m_isCursed = c });
+      cursed.m_MaskCamera = Level.Child(curse, "MaskCamera", typeof(Camera)).GetComponent<Camera>();
+      cursed.m_CleanContainer = Level.Child(curse, "Clean").transform;
+      cursed.m_CursedContainer = Level.Child(curse, "Cursed").transform;
+      cursed.m_MaskPrefab = Host.MakePrefab(() =>
+      {
+        GameObject mask = new GameObject("Mask", typeof(CursedTransition));
+        AnimationClip wipe = new AnimationClip("Wipe", 0.2f);
+        wipe.AddEvent(new AnimationEvent { time = 0.2f, functionName = "Toggle" });
+        mask.AddComponent<Animation>().AddClip(wipe, "Wipe");
+        mask.animation.clip = wipe;
+        return mask;
+      });
+      GameObject.Find("Main Camera").AddComponent<NodeCamera>();
+      return cursed;
+    }
+
     /// <summary>A tutorial window prefab; closing it starts its own queue, which sets the next step.</summary>
     public static GameObject TutorialWindow(string name, StateBool next)
     {
@@ -537,23 +560,7 @@ namespace GameTests
         sfx.m_stateInfo[1].m_clips[0] = creak;
         sfx.m_stateInfo[1].m_clips[1] = thud;
 
-        GameObject curse = new GameObject("Curse");
-        Level.Meta(curse, Play2.Checks(lifted));
-        cursed = curse.AddComponent<Cursed>();
-        cursed.m_stateInfo = new[] { new CursedInfo { m_isCursed = true }, new CursedInfo() };
-        cursed.m_MaskCamera = Level.Child(curse, "MaskCamera", typeof(Camera)).GetComponent<Camera>();
-        cursed.m_CleanContainer = Level.Child(curse, "Clean").transform;
-        cursed.m_CursedContainer = Level.Child(curse, "Cursed").transform;
-        cursed.m_MaskPrefab = Host.MakePrefab(() =>
-        {
-          GameObject mask = new GameObject("Mask", typeof(CursedTransition));
-          AnimationClip wipe = new AnimationClip("Wipe", 0.2f);
-          wipe.AddEvent(new AnimationEvent { time = 0.2f, functionName = "Toggle" });
-          mask.AddComponent<Animation>().AddClip(wipe, "Wipe");
-          mask.animation.clip = wipe;
-          return mask;
-        });
-        GameObject.Find("Main Camera").AddComponent<NodeCamera>();
+        cursed = Play2.Curse(lifted, true, false);
 
         lever = new GameObject("Lever");
         lever.AddComponent<AnimEvents>();
@@ -599,6 +606,20 @@ namespace GameTests
       Host.RunSeconds(1.5f);
       Assert.Equal("Room2", Application.loadedLevelName);
       Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void P19_AStateChangeThatKeepsTheCurseKeepsTheCursedLook()
+    {
+      StateBool stirred = Level.Bool("curse stirred");
+      Level.FirstLevel(node => Play2.Curse(stirred, true, true));
+      Level.Play();
+      int cleanLayer = 1 << LayerMask.NameToLayer("Clean"), cursedLayer = 1 << LayerMask.NameToLayer("Cursed");
+
+      stirred.Value = true;
+      Host.RunSeconds(0.3f);
+      Assert.Null(GameObject.Find("Mask(Clone)"));
+      Assert.Equal(cursedLayer, Camera.main.cullingMask & (cleanLayer | cursedLayer));
     }
 
     // P11 ------------------------------------------------------------------------------------
