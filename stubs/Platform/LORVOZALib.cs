@@ -1,5 +1,5 @@
 // Stand-in for the publisher library's static API (LORVOZALib). Each call is printed; where the
-// library's own Android bridge (002_part galdevex_lorvoza.cs) has the matching member and its
+// library's own Android bridge (Assets/Scripts/galdevex_lorvoza.cs) has the matching member and its
 // component is in the scene, the call is handed on to it (which calls the device through
 // AndroidJavaClass). Members with no match in the bridge are only printed.
 using UnityEngine;
