@@ -88,8 +88,8 @@ public class HiddenObjectLabel : MonoBehaviour
     }
 
     /// <summary>
-    /// The object list is emptied here too, so only objects added afterwards count for the lock and
-    /// membership checks.
+    /// The object list is emptied here too, so only objects added afterwards count for the lock
+    /// and membership checks.
     /// </summary>
     public void Clear()
     {

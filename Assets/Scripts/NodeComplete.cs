@@ -10,12 +10,12 @@ public class NodeComplete : MonoBehaviour, IStateListener {
 	/// Array of state conditions for completion.
 	public StateVariableChecker[] m_checks = new StateVariableChecker[0];
 	
+	private bool m_started;
+	
 	/// Recheck status when requested. 
 	public void OnStateChange() {
 		CheckStatus( true );
 	}
-	
-	private bool m_started;
 	
 	/// Standard MonoBehaviour Start(). 
 	protected void Start() {

@@ -46,23 +46,22 @@ public class StateManager : MonoBehaviour, IProfileData {
 		HashSet<StateVariable> loadedVars = new HashSet<StateVariable>();
 		
 		try {
-		// load all variables
-		foreach (string stateString in stateStrings) {
-			string[] fields = stateString.Split('\t');
-			// A line without a tab is skipped; anything after the second field is ignored.
-			if (fields.Length < 2) {
-				Debug.LogWarning(stateString + " lacks a value and could not be loaded.");
-				continue;
+			// load all variables
+			foreach (string stateString in stateStrings) {
+				string[] fields = stateString.Split('\t');
+				// A line without a tab is skipped; anything after the second field is ignored.
+				if (fields.Length < 2) {
+					Debug.LogWarning(stateString + " lacks a value and could not be loaded.");
+					continue;
+				}
+				StateVariable var = FindVariable(fields[0]);
+				if (var != null) {
+					var.Deserialize(fields[1]);
+					loadedVars.Add(var);
+				} else {
+					Debug.LogWarning("The state variable " + fields[0] + " was not found");
+				}
 			}
-			StateVariable var = FindVariable(fields[0]);
-			if (var != null) {
-				var.Deserialize(fields[1]);
-				loadedVars.Add(var);
-			} else {
-				Debug.LogWarning("The state variable " + fields[0] + " was not found");
-			}
-		}
-		
 		} finally {
 			// Batching ends before Loading is cleared, so listeners run while Loading is still true.
 			EndBatching();

@@ -266,8 +266,8 @@ public class Subtitles : MonoBehaviour
             // Cancel playback if another line has been issued
             if (s_instance.m_currentTicket != myTicket)
             {
-                // An early exit here still restores the music and ambience volumes and clears
-                // Displaying.
+                // An early exit here still hides the dialog, restores the music and ambience volumes
+                // and clears Displaying.
                 m_activeSubtitleCount--;
                 CharacterDialog.Hide(sta.HideBars, true);
                 AudioManager.BGMVolume = PrevBGMVol;
