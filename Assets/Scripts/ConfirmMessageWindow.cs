@@ -46,14 +46,13 @@ public class ConfirmMessageWindow : SystemGUIModule
         
         UnityEngine.GUILayout.BeginHorizontal();
         UnityEngine.GUILayout.Space(-15.0f);
-        // The callback runs before the dialog pops, so a callback that pushes its own state lands
-        // beneath this dialog, which the pop then removes.
+        // The dialog pops before the callback runs, so a state the callback pushes stays on top.
         if (UnityEngine.GUILayout.Button(LocalText.Get(kQuitConfirmKey)))
         {
+            SystemGUI.PopState();
             // Show does not check for a null callback, so pressing Yes calls whatever delegate was
             // passed.
             m_confirmFunction();
-            SystemGUI.PopState();
         }
 
         if (UnityEngine.GUILayout.Button(LocalText.Get(kQuitCancelKey)))

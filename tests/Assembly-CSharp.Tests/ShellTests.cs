@@ -582,6 +582,11 @@ namespace GameTests
       Press("Yes");
       Assert.Equal(1, confirmed);
       Assert.Equal("main", Stack);
+      ConfirmMessageWindow.Show("Copy the file?", () => AcknowledgeMessageWindow.Show("Copied."));   // an answer that opens a notice keeps it up
+      Host.RunSeconds(kSettle);
+      Press("Yes");
+      Assert.Equal("main>acknowledgeMessage", Stack);
+      Press("OK");
 
       // Popup in a level: shown over the game, dismissed by a tap once it is up.
       PlayFromNewProfile();
