@@ -398,12 +398,10 @@ public class galdevex_lorvoza : MonoBehaviour {
 	void OnApplicationPause (bool pause)
 	{
 		if (jClass != null) {
-			// Pausing sends "onResume" and resuming sends "onPause"; native handlers receive the
-			// opposite of Unity's state.
 			if (pause == true) {
-				jClass.CallStatic ("onResume");
-			} else {
 				jClass.CallStatic ("onPause");
+			} else {
+				jClass.CallStatic ("onResume");
 			}
 		}
 	}

@@ -422,6 +422,11 @@ namespace GameTests
       World.Press("Support");
       Assert.Contains(Host.Log, l => l.Contains("Manager.ShowSupport()"));
       Assert.Equal("main", SystemGUI.GetCurrentMode());
+      Host.Focus(false);                                   // the publisher's library follows the app's pause and resume
+      Assert.Contains(Host.Log, l => l.Contains("Manager.onPause()"));
+      Assert.DoesNotContain(Host.Log, l => l.Contains("Manager.onResume()"));
+      Host.Focus(true);
+      Assert.Contains(Host.Log, l => l.Contains("Manager.onResume()"));
       Assert.Empty(Host.Exceptions);
     }
 
