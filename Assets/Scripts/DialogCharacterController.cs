@@ -15,13 +15,14 @@ public class DialogCharacterController : MonoBehaviour {
 	}
 	
     /// <summary>
-    /// Loops talk only if it is not already running, so repeated StartLine calls don't restart it.
+    /// Loops talk, and starts it only if it is not already running, so repeated StartLine calls
+    /// don't restart it.
     /// </summary>
     public void StartLine()
     {
+        Talk[Talk_Name].wrapMode = WrapMode.Loop;
         if (!Talk.isPlaying)
         {
-            Talk[Talk_Name].wrapMode = WrapMode.Loop;
             Talk.Play();
         }
     }

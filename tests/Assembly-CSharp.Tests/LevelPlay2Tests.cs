@@ -393,6 +393,41 @@ namespace GameTests
       Assert.Empty(Host.Exceptions);
     }
 
+    [Fact]
+    public void P15_ALineStartedAsTheLastOneStopsTalkingKeepsTheTalkLooping()
+    {
+      Level.Prefab<CharacterDialog>("GameInitPrefabs/CharacterDialog").CharacterList.Add(Host.MakePrefab(() =>
+      {
+        GameObject ann = new GameObject("Ann", typeof(MeshRenderer));
+        Animation mouth = Play2.Anim(ann);
+        mouth.AddClip(new AnimationClip("Talk", 1f), "Talk");
+        mouth.clip = mouth.GetClip("Talk");
+        Level.Add<DialogCharacterController>(ann, c => { c.Talk = mouth; c.Talk_Name = "Talk"; });
+        return ann;
+      }));
+      SubtitledAudio talk = Play2.Subtitle(SubtitleType.Dialog, "Ann", "Ann_1", "Ann_2");
+      talk.lines[0].Clip = new AudioClip("Ann_1", 1f);
+      talk.lines[1].Clip = new AudioClip("Ann_2", 3f);
+      ActionQueue cutscene = null;
+      Level.FirstLevel(node =>
+      {
+        GameObject go = new GameObject("Cutscene");
+        cutscene = Level.Queue(go, Level.Add<SubtitleAction>(go, a => a.m_subtitle = new[] { talk }));
+      });
+      Level.Play();
+      CharacterDialog cd = (CharacterDialog)Object.FindObjectOfType(typeof(CharacterDialog));
+
+      cutscene.StartActionQueue();
+      Level.RunUntil(() => cd.TextSprite.Text == "Ann_1", 3f);
+      Animation portrait = cd.CharacterTwo.transform.Find("Ann(Clone)").animation;
+      Host.RunSeconds(0.7f);                                // the first line has stopped talking; its last cycle runs out
+      Level.Click(Vector3.zero);
+      Host.RunSeconds(0.8f);
+      Assert.Equal("Ann_2", cd.TextSprite.Text);
+      Assert.True(portrait.isPlaying);
+      Assert.Empty(Host.Exceptions);
+    }
+
     // P16 ------------------------------------------------------------------------------------
 
     [Fact]
