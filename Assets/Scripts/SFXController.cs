@@ -204,17 +204,17 @@ public class SFXController : MonoBehaviour,
                                                                sfxci.m_loop[i]);
                         break;
                     case AudioType.AMB:
-                        if(AudioManager.AmbClip != sfxci.m_clips[sfxci.TotalClips - 1])
+                        if(AudioManager.AmbClip != sfxci.m_clips[i])
                         {
                             AudioManager.CancelAmb(m_isInZoomup ? 11 : 10);
-                            AudioManager.PlayAmb(sfxci.m_clips[sfxci.TotalClips - 1], m_isInZoomup ? 11 : 10);
+                            AudioManager.PlayAmb(sfxci.m_clips[i], m_isInZoomup ? 11 : 10);
                         }
                         break;
                     case AudioType.BGM:
-                        if(AudioManager.BGMClip != sfxci.m_clips[sfxci.TotalClips - 1])
+                        if(AudioManager.BGMClip != sfxci.m_clips[i])
                         {
                             AudioManager.CancelBGM(m_isInZoomup ? 11 : 10);
-                            AudioManager.PlayBGM(sfxci.m_clips[sfxci.TotalClips - 1], m_isInZoomup ? 11 : 10);
+                            AudioManager.PlayBGM(sfxci.m_clips[i], m_isInZoomup ? 11 : 10);
                         }break;
                 }
                 yield return new WaitForSeconds(sfxci.m_clips[i].length);

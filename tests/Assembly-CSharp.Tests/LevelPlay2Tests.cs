@@ -644,6 +644,36 @@ namespace GameTests
     }
 
     [Fact]
+    public void P19_AStateChangePlaysEachAmbienceAndMusicClipInTurn()
+    {
+      StateBool storm = Level.Bool("storm");
+      AudioClip[] amb = { new AudioClip("Wind", 2f), new AudioClip("Rain", 2f) }, bgm = { new AudioClip("Drums", 2f), new AudioClip("Horns", 2f) };
+      Level.FirstLevel(node =>
+      {
+        GameObject sky = new GameObject("Sky");
+        Level.Meta(sky, Play2.Checks(storm));
+        foreach (AudioClip[] clips in new[] { amb, bgm })
+        {
+          SFXController sfx = Level.Child(sky, clips[0].name).AddComponent<SFXController>();
+          sfx.audioType = clips == amb ? AudioType.AMB : AudioType.BGM;
+          sfx.m_stateInfo = new[] { new SFXControllerInfo { TotalClips = 1 }, new SFXControllerInfo { TotalClips = 2 } };
+          sfx.m_stateInfo[1].m_clips[0] = clips[0];
+          sfx.m_stateInfo[1].m_clips[1] = clips[1];
+        }
+      });
+      Level.Play();
+
+      storm.Value = true;
+      Host.RunSeconds(1f);
+      Assert.Same(amb[0], AudioManager.AmbClip);
+      Assert.Same(bgm[0], AudioManager.BGMClip);
+      Host.RunSeconds(2f);
+      Assert.Same(amb[1], AudioManager.AmbClip);
+      Assert.Same(bgm[1], AudioManager.BGMClip);
+      Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void P19_AStateChangeThatKeepsTheCurseKeepsTheCursedLook()
     {
       StateBool stirred = Level.Bool("curse stirred");
