@@ -1624,9 +1624,12 @@ public class InventoryItemTabManager : MonoBehaviour, IProfileDependent, IStateL
 		Vector3 start = actor.transform.position;
 		// The actor's Z is set to the target's Z, so the path length is measured only in the
 		// screen plane. Duration is that distance at 500 units per second; for example, 250 units
-		// take 0.5 s.
-		start.z = m_animatingItemTarget[ item ].z;
-		Vector3 diff = start - m_animatingItemTarget[ item ];
+		// take 0.5 s. An item with no target has no flight.
+		Vector3 target;
+		if ( ! m_animatingItemTarget.TryGetValue( item, out target ) )
+			target = start;
+		start.z = target.z;
+		Vector3 diff = start - target;
 		
 		float distance = diff.magnitude;
 		float duration = distance / 500.0f;

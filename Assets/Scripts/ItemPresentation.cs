@@ -215,8 +215,10 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		InventoryItemTabManager.ForceStopAnimate(s_items[0], s_stateBools[0]);
 		SpriteUV uv = m_activeItem.GetSpriteUV();
 		SpriteMaterial mat = m_activeItem.SpriteMaterial;
-		// Marks the item's state as collected before the acquisition animation starts.
-		s_stateBools[0].Value = true;
+		// Marks the item's state as collected before the acquisition animation starts; a pair with
+		// no state variable leaves it to the level.
+		if(s_stateBools[0] != null)
+			s_stateBools[0].Value = true;
 		if(m_activeItem.gameObject.GetComponent<SpriteAnimation>().m_sequence != null)
 		{
 			m_activeItem.gameObject.GetComponent<SpriteAnimation>().Stop();

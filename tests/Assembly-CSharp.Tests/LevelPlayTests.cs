@@ -356,6 +356,17 @@ namespace GameTests
       Assert.False(window.m_activeItem.renderer.enabled);
       Assert.Single(Level.Shown(lantern));
       Assert.Equal(Slot(0).x, Level.Shown(lantern)[0].transform.position.x);
+
+      // A parade pair with no state variable, its item not in the bar: the presentation still ends.
+      InventoryItem map = Level.Item("Map", true, Level.Bool("got map"));
+      ItemPresentation.DisplayHOItem(map, null);
+      Host.RunSeconds(1f);
+      Level.Click(new Vector3(300f, 200f, 0f));
+      Host.RunSeconds(2f);
+      Assert.False(ItemPresentation.IsRunning());
+      Assert.Null(HybridInput.CurrentInterloper);
+      Assert.False(InventoryItemTabManager.IsAnimating(map));
+      Assert.Null(GameObject.Find("Inventory Pickup Actor Map"));
       Assert.Empty(Host.Exceptions);
     }
 
