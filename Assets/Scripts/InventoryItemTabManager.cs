@@ -490,13 +490,17 @@ public class InventoryItemTabManager : MonoBehaviour, IProfileDependent, IStateL
 	private void RemoveTab( InventoryItemTab itemTab)
 	{
 		// Tabs are matched by id, and the selection is cleared before the tab is destroyed so it
-		// never points at a destroyed tab.
+		// never points at a destroyed tab; the last remaining tab then takes it.
 		if( m_selectedItemTab && m_selectedItemTab.GetId() == itemTab.GetId() )
 		{
 			m_selectedItemTab = null;
 		}
 
 		m_displayTabList.Remove(itemTab);
+		if( !m_selectedItemTab && m_displayTabList.Count > 0 )
+		{
+			m_selectedItemTab = m_displayTabList[ m_displayTabList.Count - 1 ];
+		}
 		Destroy( itemTab.gameObject);
 	}
 	

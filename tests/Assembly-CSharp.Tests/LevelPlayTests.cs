@@ -326,6 +326,13 @@ namespace GameTests
       Host.Frame();
       Assert.True(PopupMessageDisplay.IsOpen);
       Assert.Contains("This is found somewhere else.", HostGui.Texts);
+
+      // The tab in front (Fish) removed by the debug tab button: the other tab takes the selection.
+      InventoryItemTab fishTab = Array.Find((InventoryItemTab[])Object.FindObjectsOfType(typeof(InventoryItemTab)), t => t.TabInfo == fish);
+      InventoryItemTabManager.SetSelectedItemTab(fishTab);
+      new GameObject("Remove Tab").AddComponent<RemoveItemTab>().OnInputDown();
+      Host.Frame();
+      Assert.True(InventoryItemTabManager.IsSelectedItemTab(birdsTab));
       Assert.Empty(Host.Exceptions);
     }
 
