@@ -892,10 +892,9 @@ public class InventoryItemTabManager : MonoBehaviour, IProfileDependent, IStateL
 				//make sure we have enough displays for the current inventory
 				if ( m_scrollOffset > 0 )
 				{
-					// The offset is clamped only when it is positive. The upper bound can be
-					// negative when there are fewer items than slots, and Clamp then returns it,
-					// which brings the offset below zero.
-					m_scrollOffset = Mathf.Clamp( m_scrollOffset, 0, m_inventoryDisplayList.Count - m_inventoryItemSlots.Length );
+					// The offset is clamped only when it is positive. The upper bound stays at zero
+					// or above when there are fewer items than slots.
+					m_scrollOffset = Mathf.Clamp( m_scrollOffset, 0, Mathf.Max( 0, m_inventoryDisplayList.Count - m_inventoryItemSlots.Length ) );
 				}
 				
 				//rebuild the itemDisplays

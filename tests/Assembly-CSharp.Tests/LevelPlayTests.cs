@@ -289,6 +289,8 @@ namespace GameTests
     public void P6_BrowseInventory()
     {
       InventoryItem[] tools = Array.ConvertAll(new[] { "Hammer", "Saw", "Nails", "Glue" }, n => Level.Item(n, true, Level.Bool("got " + n)));
+      StateBool built = Level.Bool("built shed");
+      tools[2].m_disablers = tools[3].m_disablers = new[] { built };
       InventoryItem feather = Level.Item("Feather", false, Level.Bool("got feather"));
       feather.m_availableInScene = "Garden";
       InventoryItemTabInfo birds = Tab("Birds", null, Level.Bool("made nest"), feather);
@@ -309,6 +311,10 @@ namespace GameTests
       Level.Click("Scroll Right");
       Assert.Empty(Level.Shown(tools[0]));
       Assert.Equal(Slot(2).x, Level.Shown(tools[3])[0].transform.position.x);
+      built.Value = true;                                  // one change uses up two tools: the other two move back to the first slots
+      Host.Frame();
+      Assert.Equal(Slot(0).x, Level.Shown(tools[0])[0].transform.position.x);
+      Assert.Equal(Slot(1).x, Level.Shown(tools[1])[0].transform.position.x);
 
       // A task tab: the newer one (Fish) is in front; choosing Birds shows its collection.
       InventoryItemTab birdsTab = Array.Find((InventoryItemTab[])Object.FindObjectsOfType(typeof(InventoryItemTab)), t => t.TabInfo == birds);
